@@ -1,0 +1,18 @@
+using brimelio.FiscalPOS.Driver;
+using brimelio.FiscalPOS.Model;
+using brimelio.FiscalPOS.Model.CR;
+using brimelio.FiscalPOS.Model.Reply;
+using brimelio.FiscalPOS.Model.Request;
+using brimelio.FiscalPOS.Driver.CR.Datecs.Command;
+
+namespace brimelio.FiscalPOS.Driver.CR.Datecs
+{
+    /// <summary>
+    /// Holder that lets a value of any type be set and read by reference.
+    /// </summary>
+    public class OneValue<T>
+    {
+        public T Value { get; set; }
+    }
+
+}

@@ -1,0 +1,47 @@
+namespace brimelio.FiscalPOS.Model.Request
+{
+    /// <summary>
+    /// Members carry implicit values 0 to 8 in the order listed. Add new members only at the end.
+    /// </summary>
+    public enum CurrentBusinessDayReportType
+    {
+        /// <summary>
+        /// Raport Z
+        /// </summary>
+        Z,
+
+        /// <summary>
+        /// Raport X
+        /// </summary>
+        X,
+
+        /// <summary>
+        /// Raport X sumar
+        /// </summary>
+        XSummary,
+
+        /// <summary>
+        /// Raport pe Department
+        /// </summary>
+        Department,
+
+        /// <summary>
+        /// Raport pe PLUCategory
+        /// </summary>
+        PLUCategory,
+
+        /// <summary>
+        /// Header Changes
+        /// </summary>
+        HeaderChanges,
+
+        /// <summary>
+        /// The last three members have implicit values 6, 7 and 8.
+        /// </summary>
+        EJHistory,
+
+        ActiveProfile,
+
+        VATChanges,
+    }
+}

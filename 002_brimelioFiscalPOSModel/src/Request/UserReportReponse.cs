@@ -1,0 +1,7 @@
+namespace brimelio.FiscalPOS.Model.Request {
+    /// <summary>
+    /// Has no members and serializes as an empty object.
+    /// </summary>
+    public class UserReportReponse {
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
+
+namespace brimeLio.Utilities.Connection
+{
+    public static class ConnectionExtension
+    {
+        public static void Connect(this IDbConnection connection)
+        {
+            if (connection == null)
+            {
+                return;
+            }
+
+            if (connection.State == ConnectionState.Broken)
+            {
+                connection.Close();
+            }
+
+            if (connection.State == ConnectionState.Closed)
+            {
+                Task<bool> result = Task.Run(() =>
+                {
+                    connection.Open();
+                    return true;
+                });
+
+                if (!result.Wait(connection.ConnectionTimeout * 1000) || !result.Result)
+                {
+                    throw new ConnectorTimeOutException();
+                }
+
+                if (result.Status == TaskStatus.Faulted)
+                {
+                    var exception = result.Exception.InnerException;
+                    ExceptionDispatchInfo.Capture(exception).Throw();
+                }
+            }
+        }
+    }
+}
