@@ -48,13 +48,13 @@ namespace brimelio.FiscalPOS.Model.Model
         // Clone
         public object Clone()
         {
-            // Copies Index, Rate and Amount into a new instance. State is not set here, so the
-            // copy starts at the enum default, Enabled.
+            // Copies Index, Rate, Amount and State into a new instance.
             return new VATCategory()
             {
                 Index = this.Index,
                 Rate = this.Rate,
-                Amount = this.Amount
+                Amount = this.Amount,
+                State = this.State
             };
         }
         #endregion
