@@ -30,5 +30,11 @@ namespace brimelio.FiscalPOS.Model.Request
         CRDateTimeFault,        // DateTime
         [EnumMember]
         CRZReportRequired,      // FM Full
+        [EnumMember]
+        NoError,                // Fara eroare
+        [EnumMember]
+        DeviceUsedByMe,         // Imprimanta ocupata de aceasta aplicatie
+        [EnumMember]
+        DeviceInUse,            // Imprimanta ocupata de alta aplicatie
     }
 }

@@ -189,13 +189,13 @@ namespace brimelio.FiscalPOS.UI.Helpers
                     case ResponseCodeType.DeviceUsedByMe:
                     case ResponseCodeType.DeviceInUse:
                         break;
-                    case ResponseCodeType.ConnectionError:
+                    case ResponseCodeType.CROffline:
                         message = "Imprimanta este oprita / setarile de conectare sunt incorecte.";
                         break;
-                    case ResponseCodeType.DifferentVats:
+                    case ResponseCodeType.CRVATFault:
                         message = "Cotele de TVA ale sistemului nu corespund cu cele ale imprimantei.";
                         break;
-                    case ResponseCodeType.DifferentDate:
+                    case ResponseCodeType.CRDateTimeFault:
                         message = "Data sistemului nu este egala cu cea a imprimantei.";
                         break;
                     default:
@@ -216,7 +216,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
         #region Culture Properties
 
         /// <summary>
-        /// Built once on first read and cached; MonthNames needs 13 entries, the last empty,
+        /// Built once on first read and cached; AbbreviatedMonthNames needs 13 entries, the last empty,
         /// because the 13-month calendar slot must be present.
         /// </summary>
         public static CultureInfo CurrentCulture
@@ -227,7 +227,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
                 {
                     string[] monthNames = { "Ian.", "Feb.", "Mar.", "Apr.", "Mai", "Iun.", "Iul.", "Aug.", "Sept.", "Oct.", "Noi.", "Dec.", "" };
                     currentCulture = CultureInfo.CreateSpecificCulture("ro-RO");
-                    currentCulture.DateTimeFormat.MonthNames = monthNames;
+                    currentCulture.DateTimeFormat.AbbreviatedMonthNames = monthNames;
                 }
                 return currentCulture;
             }
@@ -245,7 +245,14 @@ namespace brimelio.FiscalPOS.UI.Helpers
         /// </summary>
         public static void TitleBarMouseDown(IWin32Window owner = null)
         {
-            ReleaseCapture();
+            try
+            {
+                ReleaseCapture();
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // Mono has no ReleaseCapture; its SendMessage below still starts the move.
+            }
             // With no owner given, the main page is the window that moves.
             if (owner == null)
                 owner = Program.MainPage;
@@ -359,14 +366,14 @@ namespace brimelio.FiscalPOS.UI.Helpers
         public  async static Task<bool> ActivateServicePassword()
         {
             bool activated = false;
-            if (Settings.ExcludedFiscalDevices.Contains(Static.ECRModel))
+            if (Settings.ExcludedFiscalDevices != null && Settings.ExcludedFiscalDevices.Contains(Static.ECRModel))
                 return true;
             // An empty password or cancelled dialog gives false without contacting the driver.
             var result = InputDialogView<string>.ShowView<string>(new TextControl { IsPassword = true }, "Activare parola service", "Introduceti parola de service.", true, true);
             if (result.DialogResult == DialogResult.OK && !string.IsNullOrEmpty(result.Result))
             {
                 Service service = new Service() { ServicePassword = result.Result, ActivateServicePassword = true };
-                var response = await RemoteService.Instance.ServiceCallAsync<Model.Request.SystemConfigResponse>(DriverCommandType.SystemConfig,  SerializeObject(new SystemConfigArgument() { ArgumentType = SystemConfigArgumentType.ServicePassword, Service = service }));
+                var response = await RemoteService.Instance.ServiceCallAsync<Model.Request.SystemConfigResponse>(DriverCommandType.SystemConfig,  SerializeObject(new SystemConfigArgument() { ArgumentType = SystemConfigArgumentType.ServiceActivatePassword, Service = service }));
                 // Success is taken as a reply whose Service part is null; no reply at all counts
                 // as failure.
                 if (response != null && response.Service == null)

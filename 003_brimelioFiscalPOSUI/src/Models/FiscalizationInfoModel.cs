@@ -1,6 +1,6 @@
 using System;
 using brimelio.FiscalPOS.Model.Request;
-using eXpress.Common.Utilities;
+using brimeLio.Utilities.Extensions;
 
 namespace brimelio.FiscalPOS.UI.Models
 {

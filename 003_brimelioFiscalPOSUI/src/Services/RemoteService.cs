@@ -275,7 +275,7 @@ namespace brimelio.FiscalPOS.UI.Services
         {
             string userMessage = Static.GetServiceReponseMessage(responseCode);
             Static.Audit.ToLog(string.Format("commandType: {0}{3}argument: {1}{3}response: {2} ({4}:{5})", commandType.ToString(), commandArgument, userMessage, Environment.NewLine, responseCode.Code, responseCode.Value));
-            XMessage.Show(string.Format("{0} ({1}:{2})", userMessage, responseCode.Code, responseCode.Value), "Atentie", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            XMessage.Show(string.Format("{0} ({1}:{2})", userMessage, responseCode.Code, responseCode.Value), "Atentie", MessageBoxButtons.OK, isError ? MessageBoxIcon.Error : MessageBoxIcon.Warning);
         }
 
         private DateTime lastClosingDay = DateTime.Now;
@@ -306,7 +306,7 @@ namespace brimelio.FiscalPOS.UI.Services
             var peer = new Peer()
             {
                 Port = Settings.LocalCommunicationPort,
-                ServiceAddress = Settings.LocalCommunicationHost,
+                ServiceAddress = Model.Definition.CashRegisterUIServiceRelativeURL,
                 NetAddress = "localhost"
             };
             try
@@ -316,7 +316,7 @@ namespace brimelio.FiscalPOS.UI.Services
                     (UI.Helpers.Static.SerializeObject(new SystemConfigArgument()
                     {
                         Peer = peer,
-                        ArgumentType = SystemConfigArgumentType.Register
+                        ArgumentType = SystemConfigArgumentType.RegisterPeer
                     })));
             }
             catch (Exception ex)
@@ -332,7 +332,7 @@ namespace brimelio.FiscalPOS.UI.Services
             var peer = new Peer()
             {
                 Port = Settings.LocalCommunicationPort,
-                ServiceAddress = Settings.LocalCommunicationHost,
+                ServiceAddress = Model.Definition.CashRegisterUIServiceRelativeURL,
                 NetAddress = "localhost",
             };
             try
@@ -342,7 +342,7 @@ namespace brimelio.FiscalPOS.UI.Services
                     (UI.Helpers.Static.SerializeObject(new SystemConfigArgument()
                     {
                         Peer = peer,
-                        ArgumentType = SystemConfigArgumentType.Unregister
+                        ArgumentType = SystemConfigArgumentType.UnregisterPeer
                     }))) != null)
                 {
                     result = true;

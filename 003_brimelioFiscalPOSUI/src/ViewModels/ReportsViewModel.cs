@@ -88,8 +88,8 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                                                           .Where(
                                                               x =>
                                                               x.Value !=
-                                                              ElectronicJournalReportType.AllZReportsFromInterval &&
-                                                              x.Value != ElectronicJournalReportType.Command84AllZReports)
+                                                              ElectronicJournalReportType.ZReportFileValidation &&
+                                                              x.Value != ElectronicJournalReportType.ZReportECRValidation)
                                                           .ToArray();
 
             pluDocumentTypeList = EnumHelper<PLUReportType>.GetDescriptions();
@@ -130,7 +130,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
 
             // The folder is chosen before the busy flag is set, so cancelling the dialog leaves
             // the screen untouched and sends nothing.
-            if (arg.OutputType == FiscalMemoryReportOutputType.ToFileCSV)
+            if (arg.OutputType == FiscalMemoryReportOutputType.File)
             {
                 var result = Static.BrowseForFolder();
                 if (string.IsNullOrEmpty(result))
@@ -169,12 +169,12 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 // preview change.
                 switch (arg.OutputType)
                 {
-                    case FiscalMemoryReportOutputType.ToFileCSV:
+                    case FiscalMemoryReportOutputType.File:
                         XMessage.Show("Datele au fost salvate in calea specificata.", "Salvare",
                                                                      MessageBoxButtons.OK,
                                                                      MessageBoxIcon.Information);
                         break;
-                    case FiscalMemoryReportOutputType.ToPreview:
+                    case FiscalMemoryReportOutputType.Text:
                         CurrentReportText = retval.OutputText;
                         break;
                 }
@@ -195,7 +195,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 return;
             }
 
-            if (arg.OutputType == ElectronicJournalOutputType.ToFileCSV)
+            if (arg.OutputType == ElectronicJournalOutputType.File)
             {
                 var result = Static.BrowseForFolder();
                 if (string.IsNullOrEmpty(result))
@@ -230,7 +230,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
 
                 switch (arg.OutputType)
                 {
-                    case ElectronicJournalOutputType.ToFileCSV:
+                    case ElectronicJournalOutputType.File:
                         // The service may name the file it wrote; without a name only the generic
                         // saved message is shown.
                         if (!string.IsNullOrEmpty(retval.OutputFile))
@@ -246,14 +246,14 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                                                                          MessageBoxIcon.Information);
                         }
                         break;
-                    case ElectronicJournalOutputType.ToPreview:
+                    case ElectronicJournalOutputType.Text:
                         CurrentReportText = retval.OutputText;
                         break;
                 }
 
                 // Validity is set only for the two "all Z reports" types; for every other type it
                 // stays null after the reset above.
-                if (arg.ReportType == ElectronicJournalReportType.AllZReportsFromInterval || arg.ReportType == ElectronicJournalReportType.Command84AllZReports)
+                if (arg.ReportType == ElectronicJournalReportType.ZReportFileValidation || arg.ReportType == ElectronicJournalReportType.ZReportECRValidation)
                 {
                     ElectonicJurnalIsValidZ = retval.IsValid;
                 }
@@ -286,7 +286,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             Program.MainPage.IsBusy = true;
             try
             {
-                retval = await RemoteService.Instance.ServiceCallAsync<ANAFDataResponse>(DriverCommandType.ANAFReport, Static.SerializeObject(arg));
+                retval = await RemoteService.Instance.ServiceCallAsync<ANAFDataResponse>(DriverCommandType.ANAFData, Static.SerializeObject(arg));
             }
             finally
             {
@@ -327,7 +327,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             Program.MainPage.IsBusy = true;
             try
             {
-                await RemoteService.Instance.ServiceCallAsync<PLUReportResponse>(DriverCommandType.PluReport, Static.SerializeObject(arg));
+                await RemoteService.Instance.ServiceCallAsync<PLUReportResponse>(DriverCommandType.PLUReport, Static.SerializeObject(arg));
             }
             finally
             {
@@ -368,7 +368,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
         {
             var reportType = (CurrentBusinessDayReportType)parameter;
 
-            await RemoteService.Instance.ServiceCallAsync<CurrentBusinessDayReportResponse>(DriverCommandType.StatusUpdate,
+            await RemoteService.Instance.ServiceCallAsync<CurrentBusinessDayReportResponse>(DriverCommandType.CurrentBusinessDayReport,
                                              Static.SerializeObject(new CurrentBusinessDayReportArgument { ReportType = reportType }));
         }
 

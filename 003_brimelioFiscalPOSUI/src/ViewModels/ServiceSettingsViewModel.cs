@@ -52,7 +52,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             Program.MainPage.IsBusy = true;
             try
             {
-                var result = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceSettings }));
+                var result = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceGetServiceDate }));
                 if (result != null && result.Service != null)
                 {
                     // The property has a private setter with no notification, so the change is
@@ -107,7 +107,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 service.OldServicePassword = oldPass;
                 service.NewServicePassword = newPass;
 
-                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServicePassword, Service = service }));
+                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceChangePassword, Service = service }));
                 // Any non-null response counts as success here; its response code is not
                 // inspected.
                 if (retval != null)
@@ -135,7 +135,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 service.ServiceDate = serviceDate;
                 service.ServiceMessage = serviceText;
 
-                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceDate, Service = service }));
+                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceSetServiceDate, Service = service }));
                 if (retval != null)
                 {
                     XMessage.Show("Salvare efectuata.", "Salvare", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -161,7 +161,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             Program.MainPage.IsBusy = true;
             try
             {
-                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ECRMode, ECRMode = mode }));
+                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.SetECRMode, ECRMode = mode }));
                 if (retval != null)
                 {
                     var service = retval.Service;
@@ -188,7 +188,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 var service = new Service();
                 service.FactoryReset = true;
 
-                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.FactoryReset, Service = service }));
+                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceActivatePassword, Service = service }));
                 if (retval != null)
                 {
                     XMessage.Show("Resetare efectuata.", "Salvare", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -216,7 +216,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
 
                 // Sent with the FactoryReset argument type; only the CloseCurrentEJ flag on the
                 // Service tells this request apart from a factory reset.
-                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.FactoryReset, Service = service }));
+                var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceActivatePassword, Service = service }));
                 if (retval != null)
                 {
                     XMessage.Show("Inchidere jurnal electronic efectuata.", "Salvare", MessageBoxButtons.OK, MessageBoxIcon.Information);

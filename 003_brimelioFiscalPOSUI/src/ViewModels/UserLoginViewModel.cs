@@ -43,7 +43,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                     // the remote call.
                     if (Users != null)
                         return;
-                    SystemConfigResponse response = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Helpers.Static.SerializeObject(new SystemConfigArgument {  ArgumentType = SystemConfigArgumentType.NSAuth}));
+                    SystemConfigResponse response = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Helpers.Static.SerializeObject(new SystemConfigArgument {  ArgumentType = SystemConfigArgumentType.GetUserName}));
                     if (response != null)
                     {
                         if (response.Users != null)
@@ -70,7 +70,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 };
                 SystemConfigResponse userValidate = RemoteService.Instance.
                     ServiceCall<SystemConfigResponse>(DriverCommandType.SystemConfig, Helpers.Static.
-                    SerializeObject(new SystemConfigResponse { ArgumentType = SystemConfigArgumentType.ValidateUser, Users= new User[] { result } }
+                    SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.GetUserValidPassword, Users= new User[] { result } }
                      ));
                 // Only the first returned user is examined; an empty or missing list counts as a
                 // failed login.

@@ -354,7 +354,7 @@ namespace brimelio.FiscalPOS.UI.Views
         {
             // A Zero report is the closing-the-day report. The X report below uses the same
             // command.
-            ViewModel.DailyReportCommand.Execute(CurrentBusinessDayReportType.Zero);
+            ViewModel.DailyReportCommand.Execute(CurrentBusinessDayReportType.Z);
         }
 
         private void BtnXReport_Click(object sender, EventArgs e)

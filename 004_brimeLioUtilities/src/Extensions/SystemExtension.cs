@@ -175,6 +175,28 @@ namespace brimeLio.Utilities.Extensions
             return sNumeric;
         }
 
+        public static Int32 IntegerValue(this String text)
+        {
+            Int32 value;
+            // Text that is not a whole number (empty too) gives 0.
+            Int32.TryParse(text, out value);
+            return value;
+        }
+
+        public static Boolean IsUBigInteger(this String text)
+        {
+            UInt64 value;
+            // Digits only: no sign, no spaces, no separators.
+            return UInt64.TryParse(text, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out value);
+        }
+
+        public static UInt64 UBigIntegerValue(this String text)
+        {
+            UInt64 value;
+            UInt64.TryParse(text, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out value);
+            return value;
+        }
+
         public delegate void PropertySetterDelegate<T>(object propertyValue, ref T classInstance);
         /// <summary>
         /// 轉換 DataTable 成 List<T>

@@ -1,0 +1,86 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using brimelio.FiscalPOS.Model;
+using brimelio.FiscalPOS.UI.Controls;
+using brimelio.FiscalPOS.UI.Helpers;
+
+namespace brimelio.FiscalPOS.UI.Views
+{
+    /// <summary>
+    /// The versions of the application and of the driver, and the printer model.
+    /// </summary>
+    public class AboutView : UserControl
+    {
+        private Panel pnlTop;
+        private Label lblTitle;
+        private ButtonX btnClose;
+        private Label lblAbout;
+
+        public Action OnCloseAction { get; set; }
+
+        public AboutView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The view is kept between showings; the model is read again each time it is shown.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            lblAbout.Text = string.Format("Brimelio Fiscal POS{0}{0}Versiune aplicatie: {1}{0}Versiune driver: {2}{0}Imprimanta: {3}{0}{0}Copyright © Brimelio Technology SRL",
+                Environment.NewLine, Definition.ApplicationVersion, Definition.DriverVersion, Static.ECRModel);
+        }
+
+        private void BtnClose_Click(object sender, EventArgs e)
+        {
+            if (OnCloseAction != null)
+                OnCloseAction();
+        }
+
+        private void InitializeComponent()
+        {
+            pnlTop = new Panel();
+            lblTitle = new Label();
+            btnClose = new ButtonX();
+            lblAbout = new Label();
+            SuspendLayout();
+
+            pnlTop.BackColor = ProjectColors.MainColor;
+            pnlTop.Dock = DockStyle.Top;
+            pnlTop.Height = 60;
+            pnlTop.Controls.Add(lblTitle);
+            pnlTop.Controls.Add(btnClose);
+
+            lblTitle.Dock = DockStyle.Fill;
+            lblTitle.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
+            lblTitle.ForeColor = Color.White;
+            lblTitle.Text = "Despre";
+            lblTitle.TextAlign = ContentAlignment.MiddleLeft;
+
+            btnClose.Dock = DockStyle.Right;
+            btnClose.FlatStyle = FlatStyle.Flat;
+            btnClose.FlatAppearance.BorderSize = 0;
+            btnClose.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
+            btnClose.ForeColor = Color.White;
+            btnClose.BackColor = ProjectColors.MainColor;
+            btnClose.OriginalBackColor = ProjectColors.MainColor;
+            btnClose.Text = "X";
+            btnClose.Width = 60;
+            btnClose.Click += BtnClose_Click;
+
+            lblAbout.Dock = DockStyle.Fill;
+            lblAbout.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
+            lblAbout.Padding = new Padding(30);
+
+            BackColor = Color.White;
+            Controls.Add(lblAbout);
+            Controls.Add(pnlTop);
+            Name = "AboutView";
+            Size = new Size(1024, 768);
+            ResumeLayout(false);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Windows.Forms;
+
+namespace brimelio.FiscalPOS.UI.Views
+{
+    /// <summary>
+    /// The program's own forms: the main window and its modal dialogs.
+    /// </summary>
+    public class BaseView : Form
+    {
+        private Form previousView;
+
+        public BaseView()
+        {
+            // MainView's constructor already calls the service from worker threads: the main page and
+            // its window handle must exist by then, so that a message is shown on this form's thread.
+            var mainView = this as MainView;
+            if (mainView != null)
+            {
+                Program.MainPage = mainView;
+                CreateHandle();
+            }
+        }
+
+        /// <summary>
+        /// Shows this form as a modal dialog over the form on top; while it is open it is
+        /// Program.ActiveView, the owner of the message boxes.
+        /// </summary>
+        public DialogResult ShowModal(IWin32Window owner = null)
+        {
+            previousView = Program.ActiveView;
+            Program.ActiveView = this;
+            try
+            {
+                return ShowDialog(owner ?? (IWin32Window)previousView ?? Program.MainPage);
+            }
+            finally
+            {
+                Program.ActiveView = previousView;
+            }
+        }
+    }
+}
