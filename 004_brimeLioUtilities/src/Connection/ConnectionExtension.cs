@@ -22,7 +22,7 @@ namespace brimeLio.Utilities.Connection
 
             if (connection.State == ConnectionState.Closed)
             {
-                Task<bool> result = Task.Run(() =>
+                Task<bool> result = System.Threading.Tasks.Task.Run(() =>
                 {
                     connection.Open();
                     return true;

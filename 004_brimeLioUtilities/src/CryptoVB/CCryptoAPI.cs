@@ -1,8 +1,6 @@
-using brimeLio.Utilities.CryptoVB.Unused;
 using System;
 using System.Linq;
 using System.Text;
-using brimeLio.Utilities.EncryptorsVB;
 using brimeLio.Utilities.CryptoVB;
 
 namespace brimeLio.Utilities.CryptoVB

@@ -6,7 +6,6 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using brimeLio.Utilities;
 using brimeLio.Utilities.Extensions;
-using brimeLio.Utilities.Implementations;
 
 namespace brimeLio.Utilities.Protocol
 {
@@ -25,8 +24,8 @@ namespace brimeLio.Utilities.Protocol
         #region Properties
 
         public Audit Audit { get; set; }
-        public Implementations.DelegateBase.GenericArgumentDelegate<string> ReceivedText { get; set; }
-        public Implementations.DelegateBase.GenericArgumentDelegate<byte[]> ReceivedBytes { get; set; }
+        public DelegateBase.GenericArgumentDelegate<string> ReceivedText { get; set; }
+        public DelegateBase.GenericArgumentDelegate<byte[]> ReceivedBytes { get; set; }
         public bool ThrowExceptionOnCommunicationError { get; set; }
 
         #endregion

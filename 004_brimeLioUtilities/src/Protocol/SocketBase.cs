@@ -310,10 +310,10 @@ namespace brimeLio.Utilities.Protocol
 
         #region IProtocol implements
 
-        public Utilities.Protocol.DelegateBase.GenericArgumentDelegate<Exception> ExceptionCallback { get; set; }
-        public Utilities.Protocol.DelegateBase.GenericArgumentDelegate<string> ReceivedText { get; set; }
-        public Utilities.Protocol.DelegateBase.GenericArgumentDelegate<byte[]> ReceivedBytes { get; set; }
-        public Utilities.Protocol.Audit Audit { get; set; }
+        public DelegateBase.GenericArgumentDelegate<Exception> ExceptionCallback { get; set; }
+        public DelegateBase.GenericArgumentDelegate<string> ReceivedText { get; set; }
+        public DelegateBase.GenericArgumentDelegate<byte[]> ReceivedBytes { get; set; }
+        public Audit Audit { get; set; }
 
         /// <summary>
         /// Disconnects first, so calling again rebinds. A listen failure is always rethrown,

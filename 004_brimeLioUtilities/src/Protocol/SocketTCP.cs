@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using brimeLio.Utilities;
-using brimeLio.Utilities.Implementations;
 
 namespace brimeLio.Utilities.Protocol
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using brimeLio.Utilities;
-using brimeLio.Utilities.Implementations;
 
 namespace brimeLio.Utilities.Protocol
 {

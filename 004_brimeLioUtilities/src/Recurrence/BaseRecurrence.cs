@@ -1,5 +1,4 @@
 using System;
-using DevExpress.Data;
 using DevExpress.XtraScheduler;
 using brimeLio.Utilities.Extensions;
 

@@ -28,8 +28,8 @@ namespace brimeLio.Utilities.Task
 
         public QueueJobsRecords(QueueJobsType queueJobsType)
         {
-            // None means no practical cap; any other type allows two counted jobs at once.
-            _maximumStep = (queueJobsType == QueueJobsType.None ? long.MaxValue : 2);
+            // Default means no practical cap; any other type allows two counted jobs at once.
+            _maximumStep = (queueJobsType == QueueJobsType.Default ? long.MaxValue : 2);
         }
 
         public bool InProgress()
