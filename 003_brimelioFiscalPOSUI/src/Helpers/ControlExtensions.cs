@@ -62,7 +62,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
                 @this.Invoke((MethodInvoker)(() =>
                 {
                     result = function();
-                }));
+                }), null);
                 return result;
             }
             else

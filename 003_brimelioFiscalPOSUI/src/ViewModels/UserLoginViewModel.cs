@@ -8,7 +8,6 @@ using brimelio.FiscalPOS.UI.Services;
 using brimelio.FiscalPOS.UI.Views;
 using brimelio.FiscalPOS.UI.Models;
 using DevExpress.XtraGrid.Views.Base;
-using brimeLio.Utilities.Logging;
 namespace brimelio.FiscalPOS.UI.ViewModels
 {
         public class UserLoginViewModel :ModelBase
