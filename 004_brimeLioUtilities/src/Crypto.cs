@@ -27,7 +27,7 @@ namespace brimeLio.Utilities
 
             try
             {
-                byte[] DecryptedData = System.Text.Encoding.ASCII.GetBytes(decryptedText);
+                byte[] DecryptedData = System.Text.Encoding.UTF8.GetBytes(decryptedText);
                 MemoryStream encryptedStream = new MemoryStream();
                 byte[] saltBytes = System.Text.Encoding.ASCII.GetBytes(salt);
                 Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(encryptionPassword, saltBytes);

@@ -109,15 +109,15 @@ namespace brimeLio.Utilities
         }
 
         /// <summary>
-        /// Sets to null the writable reference-type properties that the control's own classes
-        /// declare; returns how many were not null.
+        /// Sets to null the reference-type properties with a public setter that the control's own
+        /// classes declare; returns how many were not null.
         /// </summary>
         public static int ResetProperties(Control control)
         {
             int total = 0;
             foreach (var property in OwnMembers(control, (type, flags) => type.GetProperties(flags)))
             {
-                if (property.PropertyType.IsValueType || !property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0)
+                if (property.PropertyType.IsValueType || !property.CanRead || property.GetSetMethod() == null || property.GetIndexParameters().Length > 0)
                     continue;
                 try
                 {

@@ -28,7 +28,9 @@ namespace brimeLio.Utilities.Connection
                     return true;
                 });
 
-                if (!result.Wait(connection.ConnectionTimeout * 1000) || !result.Result)
+                // Waiting on the handle does not throw, so a failed Open reaches the rethrow below
+                // with its own exception instead of an AggregateException.
+                if (!((IAsyncResult)result).AsyncWaitHandle.WaitOne(connection.ConnectionTimeout * 1000))
                 {
                     throw new ConnectorTimeOutException();
                 }

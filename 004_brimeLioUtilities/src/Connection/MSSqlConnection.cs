@@ -151,14 +151,12 @@ namespace brimeLio.Utilities.Connection
         }
 
         /// <summary>
-        /// The missingSchemaAction argument is not passed on; the fill always uses
-        /// MissingSchemaAction.Add. The default timeout here is 10 seconds, against 600 in the
-        /// other helpers.
+        /// The default timeout here is 10 seconds, against 600 in the other helpers.
         /// </summary>
         public static DataTable DataTable(SqlConnection connection, SqlTransaction transaction, MissingSchemaAction missingSchemaAction, string query, int commandTimeout = 10)
         {
             using (var command = new SqlCommand(query))
-            using (var data = DataSetFill(connection, transaction, command, MissingSchemaAction.Add, commandTimeout))
+            using (var data = DataSetFill(connection, transaction, command, missingSchemaAction, commandTimeout))
             {
                 // Only the first result table is returned, so a query yielding several result sets
                 // loses the rest.

@@ -114,7 +114,7 @@ namespace brimeLio.Utilities.Extensions
             // Union drops duplicates, so the root control is never processed twice.
             if (deep) controls = controls.Union(GetAllControls<Control>(control)).ToArray();
             foreach (var c in controls) total += Tools.CleanDelegates(c);
-            if (total > 0) Console.WriteLine("View '{0}' had {1} non null delegates", control.Name, total, (deep ? " (deep search)" : ""));
+            if (total > 0) Console.WriteLine("View '{0}' had {1} non null delegates{2}", control.Name, total, (deep ? " (deep search)" : ""));
             if (resetProperties)
                 ResetProperties(control, deep);
         }
@@ -124,7 +124,7 @@ namespace brimeLio.Utilities.Extensions
             Control[] controls = new[] { control };
             if (deep) controls = controls.Union(GetAllControls<Control>(control)).ToArray();
             foreach (var c in controls) total += Tools.ResetProperties(c);
-            if (total > 0) Console.WriteLine("View '{0}' had {1} non null properties", control.Name, total, (deep ? " (deep search)" : ""));
+            if (total > 0) Console.WriteLine("View '{0}' had {1} non null properties{2}", control.Name, total, (deep ? " (deep search)" : ""));
         }
 
         public static void RemoveAllBindings(this Control control, bool deep)
@@ -139,7 +139,7 @@ namespace brimeLio.Utilities.Extensions
                     total += c.DataBindings.Count;
                     c.DataBindings.Clear();
                 }
-            if (total > 0) Console.WriteLine("View '{0}' had {1} bindings", control.Name, total, (deep ? " (deep search)" : ""));
+            if (total > 0) Console.WriteLine("View '{0}' had {1} bindings{2}", control.Name, total, (deep ? " (deep search)" : ""));
         }
 
         /// <summary>

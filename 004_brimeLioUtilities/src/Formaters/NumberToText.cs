@@ -43,10 +43,10 @@ namespace brimeLio.Utilities.Formaters
             string tx;
 
             // Spaces in the pattern are literal group separators, and unused leading # positions
-            // leave blanks. With 0 decimals, 1234 gives "1 234" after the trim. The decimal
-            // separator comes from the current culture.
+            // leave blanks. With 0 decimals, 1234 gives "1 234" after the trim. The "." of the
+            // pattern prints the decimal separator of the current culture.
             if (decimals > 0)
-                tx = @"{0:### ### ### ### ##0" + SystemDecimalSeparator() + new String('#', decimals - 1) + (leadingZero ? "#" : "0");
+                tx = @"{0:### ### ### ### ##0." + new String('#', decimals - 1) + (leadingZero ? "#" : "0");
             else
                 tx = @"{0:### ### ### ### ##0";
             tx += "}";

@@ -52,11 +52,11 @@ namespace brimeLio.Utilities.Formaters
             if (string.IsNullOrEmpty(phoneNumber)) return phoneNumber;
             string tmpCadena = UnformatedPhoneNumber(phoneNumber);
             string cadena = "";
-            for (int i = 0; i < phoneNumber.Length; i++)
+            for (int i = 0; i < tmpCadena.Length; i++)
             {
                 if (i == 4 || i == 7)
                     cadena += '-';
-                cadena += phoneNumber[i];
+                cadena += tmpCadena[i];
             }
             return cadena;
         }

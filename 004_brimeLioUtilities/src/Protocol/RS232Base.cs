@@ -216,13 +216,13 @@ namespace brimeLio.Utilities.Protocol
 
         /// <summary>
         /// Returns null when the port is closed or the read fails, including a timeout. The buffer
-        /// has length lenght and data starts at offset from.
+        /// has length from + lenght and data starts at offset from.
         /// </summary>
         public byte[] Read(int from, int lenght)
         {
             if (!myPort.IsOpen) 
                 return null;
-            byte[] buffer = new byte[lenght];
+            byte[] buffer = new byte[from + lenght];
             try
             {
                 myPort.Read(buffer, from, lenght);

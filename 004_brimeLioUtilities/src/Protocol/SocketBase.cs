@@ -114,7 +114,10 @@ namespace brimeLio.Utilities.Protocol
                 if (socket == null)
                     return;
 
-                socket.EndReceiveFrom(ar, ref epSender);
+                // Zero bytes on a TCP connection means the remote side closed it, as in the server
+                // callback: returning without re-arming ends the loop.
+                if (socket.EndReceiveFrom(ar, ref epSender) == 0 && socket.SocketType == SocketType.Stream)
+                    return;
 
                 // Re-arms the receive on the same buffer. OnReceivedData calls it only after
                 // copying and clearing byteIn, so the next datagram cannot overwrite unread data.

@@ -97,7 +97,7 @@ namespace brimeLio.Utilities.Protocol
                 return;
             }
 
-            Socket.BeginSend(data, 0, data.Length, SocketFlags.None, OnSendCallback, null);
+            Socket.BeginSend(data, 0, data.Length, SocketFlags.None, OnSendCallback, Socket);
         }
 
         private void OnAcceptCallback(IAsyncResult ar)
