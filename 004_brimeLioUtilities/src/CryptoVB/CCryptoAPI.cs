@@ -18,6 +18,11 @@ namespace brimeLio.Utilities.CryptoVB
             bool Err;
             IntPtr Key;
 
+            // Without a provider handle there is no key to destroy; where advapi32 is missing
+            // (Mono on Linux) the calls below would throw from the finalizer and end the process.
+            if (hPH == (IntPtr)0)
+                return;
+
             // signature key (AT_SIGNATURE)
             Err = Crypto.CryptGetUserKey(hPH, 2, out Key);
             if (Err)
