@@ -1,18 +1,148 @@
 using System;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.Model.Request;
+using brimelio.FiscalPOS.UI.Controls;
+using brimelio.FiscalPOS.UI.Helpers;
+using brimelio.FiscalPOS.UI.Models;
+using brimelio.FiscalPOS.UI.ViewModels;
 
 namespace brimelio.FiscalPOS.UI.Views
 {
     /// <summary>
-    /// The options screen (its screen is not written yet: only what MainView uses).
+    /// The options screen: a menu of OptionItems and, beside it, the page of the one selected (a new
+    /// page each time, which reads its values again). It opens on the printer's options, or on the VAT
+    /// rates after SelectVatOnError.
     /// </summary>
     public class OptionsView : UserControl
     {
-        public Action OnCloseAction { get; set; }
+        private Panel pnlTop;
+        private Label lblTitle;
+        private ButtonX btnClose;
+        private TreeView trvMenu;
+        private Panel pnlPage;
+        private OptionsViewModel.OptionEnum firstPage = OptionsViewModel.OptionEnum.Options;
 
+        public Action OnCloseAction { get; set; }
+        public OptionsViewModel ViewModel { get; private set; }
+        public OptionItem[] Items { get; private set; }
+        public Control Page { get; private set; }
+
+        public OptionsView()
+        {
+            ViewModel = new OptionsViewModel();
+            InitializeComponent();
+            Items = new[]
+            {
+                new OptionItem("Optiuni imprimanta", () => ShowPage(new DeviceOptionsView(ViewModel)), OptionsViewModel.OptionEnum.Options),
+                new OptionItem("Cote TVA", () => ShowPage(new VatRatesView(ViewModel)), OptionsViewModel.OptionEnum.VAT),
+                new OptionItem("Comunicare", () => ShowPage(new CommunicationView(ViewModel))),
+                new OptionItem("Operatori", () => ShowPage(new OperatorsView(ViewModel))),
+                new OptionItem("Retea", () => ShowPage(new NetworkView())),
+                new OptionItem("Service", () => ShowPage(new ServiceSettingsView(ViewModel))),
+                new OptionItem("Fiscalizare", () => ShowPage(new FiscalizationView(ViewModel)))
+            };
+            trvMenu.Nodes.AddRange(Items.Select(ToNode).ToArray());
+        }
+
+        private static TreeNode ToNode(OptionItem item)
+        {
+            return new TreeNode(item.Text, item.Children.Select(ToNode).ToArray()) { Tag = item };
+        }
+
+        /// <summary>
+        /// Called before the view is shown: it opens on the VAT rates, and the code's message (the
+        /// one that led here) is not shown again.
+        /// </summary>
         public void SelectVatOnError(ResponseCodeType? noMessageForResponseCode)
         {
+            ViewModel.NoMessageForResponseCode = noMessageForResponseCode;
+            firstPage = OptionsViewModel.OptionEnum.VAT;
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            trvMenu.SelectedNode = trvMenu.Nodes.Cast<TreeNode>().First(node => ((OptionItem)node.Tag).OptionType == firstPage);
+        }
+
+        private void TrvMenu_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            var item = (OptionItem)e.Node.Tag;
+            if (item.Select != null)
+                item.Select();
+        }
+
+        private void ShowPage(Control page)
+        {
+            if (Page != null)
+                Page.Dispose();
+            Page = page;
+            page.Dock = DockStyle.Fill;
+            pnlPage.Controls.Add(page);
+        }
+
+        private void BtnClose_Click(object sender, EventArgs e)
+        {
+            if (OnCloseAction != null)
+                OnCloseAction();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                ViewModel.Dispose();
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            pnlTop = new Panel();
+            lblTitle = new Label();
+            btnClose = new ButtonX();
+            trvMenu = new TreeView();
+            pnlPage = new Panel();
+            SuspendLayout();
+
+            pnlTop.BackColor = ProjectColors.MainColor;
+            pnlTop.Dock = DockStyle.Top;
+            pnlTop.Height = 60;
+            pnlTop.Controls.Add(lblTitle);
+            pnlTop.Controls.Add(btnClose);
+
+            lblTitle.Dock = DockStyle.Fill;
+            lblTitle.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
+            lblTitle.ForeColor = Color.White;
+            lblTitle.Text = "Optiuni";
+            lblTitle.TextAlign = ContentAlignment.MiddleLeft;
+
+            btnClose.Dock = DockStyle.Right;
+            btnClose.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
+            btnClose.ForeColor = Color.White;
+            btnClose.BackColor = ProjectColors.MainColor;
+            btnClose.OriginalBackColor = ProjectColors.MainColor;
+            btnClose.Text = "X";
+            btnClose.Width = 60;
+            btnClose.Click += BtnClose_Click;
+
+            trvMenu.Dock = DockStyle.Left;
+            trvMenu.Width = 260;
+            trvMenu.Font = new Font("Microsoft Sans Serif", 12F);
+            trvMenu.HideSelection = false;
+            trvMenu.FullRowSelect = true;
+            trvMenu.ItemHeight = 40;
+            trvMenu.AfterSelect += TrvMenu_AfterSelect;
+
+            pnlPage.Dock = DockStyle.Fill;
+
+            BackColor = Color.White;
+            Controls.Add(pnlPage);
+            Controls.Add(trvMenu);
+            Controls.Add(pnlTop);
+            Name = "OptionsView";
+            Size = new Size(1024, 768);
+            ResumeLayout(false);
         }
     }
 }
