@@ -6,8 +6,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using brimeLio.Utilities;
-using brimeLio.Utilities.Protocol.SelfHostWCF;
-using brimelio.FiscalPOS.Driver.Client;
+using brimeLio.Utilities.Protocol;
 using brimelio.FiscalPOS.Driver.Common;
 using brimelio.FiscalPOS.Driver.Exceptions;
 using brimelio.FiscalPOS.Driver.License;
@@ -106,13 +105,13 @@ namespace brimelio.FiscalPOS.Driver.CR
                         case DriverCommandType.CurrentBusinessDayReport:
                             r = this.CurrentBusinessDayReport(arg);
                             break;
-                        case DriverCommandType.InfoSetCustomerDisplay:
+                        case DriverCommandType.CustomerDisplay:
                             r = this.InfoSetCustomerDisplay(arg);
                             break;
                         case DriverCommandType.Fiscalization:
                             r = this.Fiscalization(arg);
                             break;
-                        case DriverCommandType.ReceiptCashInCashOut:
+                        case DriverCommandType.CashInCashOut:
                             r = this.ReceiptCashInCashOut(arg);
                             break;
                         case DriverCommandType.FiscalMemoryReport:
@@ -121,7 +120,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                         case DriverCommandType.ElectronicJournalReport:
                             r = this.ElectronicJournalReport(arg);
                             break;
-                        case DriverCommandType.ANAFGetData:
+                        case DriverCommandType.ANAFData:
                             r = this.ANAFGetData(arg);
                             break;
                         case DriverCommandType.FiscalReceipt:
@@ -145,11 +144,11 @@ namespace brimelio.FiscalPOS.Driver.CR
                 }
                 catch (ArgumentNullException)
                 {
-                    ActiveResponse.NewError(ResponseCodeType.System, "metoda apelata fara argument");
+                    ActiveResponse.NewError(ResponseCodeType.ServiceArgumentFault, "metoda apelata fara argument");
                 }
                 catch (ArgumentException)
                 {
-                    ActiveResponse.NewError(ResponseCodeType.System, "argument de tip necunoscut");
+                    ActiveResponse.NewError(ResponseCodeType.ServiceArgumentFault, "argument de tip necunoscut");
                 }
                 catch (CRWarningException cRWarnings)
                 {
@@ -166,7 +165,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                     // A fresh response is created so that partial warnings or JSON from the failed
                     // command are dropped and only the exception message is returned.
                     ActiveResponse = new ResponseBase();
-                    ActiveResponse.NewError(ResponseCodeType.Exeption, ex.Message);
+                    ActiveResponse.NewError(ResponseCodeType.ServiceInternalError, ex.Message);
                 }
                 finally
                 {
@@ -178,7 +177,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                     }
                     catch (Exception exSetDeviceError)
                     {
-                        Core.Instance.ToLog(AuditMode.Error, $"Set devince flags error: {exSetDeviceError.Message}", false);
+                        Core.Instance.ToLog(AuditMode.Error, $"Set devince flags error: {exSetDeviceError.Message}");
                     }
 
                     this.Disconnect();
@@ -203,6 +202,14 @@ namespace brimelio.FiscalPOS.Driver.CR
                     Core.Instance.VerboseDump();
                 }
 
+                // Registered peers are told of every command that ends with errors or warnings.
+                if (output.HaveErros() || output.HaveWarnings())
+                {
+                    string notification = Routines.JsonText(new ServiceNotificationArgument { Errors = output.Errors, Warnings = output.Warnings });
+                    Task.Run(() => this.PeersCall(ClientCommandType.Notification, notification));
+                }
+
+
                 return output;
             }
             finally
@@ -222,9 +229,13 @@ namespace brimelio.FiscalPOS.Driver.CR
         {
             try
             {
-                SelfHostWCF.WCFChannelCall<IClient>(
+                Exception exception = SelfHostWCF.WCFChannelCall<IClient>(
                     SelfHostWCF.UrlAddressBuilder(peer.NetAddress, peer.Port, peer.ServiceAddress),
                     (c) => c.CommandExec(commandType, commandArgument));
+                if (exception != null)
+                {
+                    throw exception;
+                }
             }
             catch (EndpointNotFoundException)
             {
@@ -304,11 +315,11 @@ namespace brimelio.FiscalPOS.Driver.CR
                     $"campul '{fieldName}', conflict dimensiune: min [{minLength}] / max [{maxLength}]";
                 if (asWarning)
                 {
-                    this.ActiveResponse.NewWarning(ResponseCodeType.System, conflictMessage);
+                    this.ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, conflictMessage);
                 }
                 else
                 {
-                    this.ActiveResponse.NewError(ResponseCodeType.System, conflictMessage);
+                    this.ActiveResponse.NewError(ResponseCodeType.ServiceArgumentFault, conflictMessage);
                 }
 
                 if (abortStack)
@@ -355,7 +366,7 @@ namespace brimelio.FiscalPOS.Driver.CR
             {
                 this.Fiscalization(
                     JsonConvert.SerializeObject(
-                        new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.SystemInfo }));
+                        new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Read }));
             }
 
             if (string.IsNullOrEmpty(this.ActiveFiscalDeviceNumber))
@@ -388,7 +399,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                         message = $"Aplicatia nu poate functiona cu seria de aparat fiscal {this.ActiveFiscalDeviceNumber}";
                     }
 
-                    throw new CRErrorException(ResponseCodeType.System, 0, message);
+                    throw new CRErrorException(ResponseCodeType.ServiceInternalError, 0, message);
                 }
             }
         }
@@ -403,25 +414,25 @@ namespace brimelio.FiscalPOS.Driver.CR
                 // Only the bulk and bundle-start steps check registration. Step and terminate
                 // continue an already opened receipt, and only bulk and terminate check the
                 // receipt balance, since totals are complete only then.
-                case FiscalReceiptProcessType.BulkProcess:
+                case FiscalReceiptProcessType.Bulk:
                     this.FiscalDeviceRegisteredValidation();
                     this.FiscalReceiptValidation(argument, withReceiptBalanceValidation: true);
                     output = this.FiscalReceiptBulk(argument);
                     break;
 
-                case FiscalReceiptProcessType.BundleStart:
+                case FiscalReceiptProcessType.Open:
                     this.FiscalDeviceRegisteredValidation();
                     this.FiscalReceiptValidation(argument, withReceiptBalanceValidation: false);
                     output = this.FiscalReceiptOpen(argument);
                     break;
 
-                case FiscalReceiptProcessType.BundleStep:
+                case FiscalReceiptProcessType.Item:
                     this.FiscalReceiptValidation(argument, withReceiptBalanceValidation: false);
                     this.FiscalReceiptItem(argument);
                     output = new FiscalReceiptResponse();
                     break;
 
-                case FiscalReceiptProcessType.BundleTerminate:
+                case FiscalReceiptProcessType.PayAndClose:
                     this.FiscalReceiptValidation(argument, withReceiptBalanceValidation: true);
                     output = this.FiscalReceiptPay(argument);
                     break;

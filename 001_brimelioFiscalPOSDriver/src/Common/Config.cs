@@ -16,7 +16,7 @@ namespace brimelio.FiscalPOS.Driver.Common
         /// <summary>
         /// Static, so loading the audit modes changes them for every Config instance.
         /// </summary>
-        public static AuditMode[] AuditMode = { Model.Request.AuditMode.Critical, Model.Request.AuditMode.Trace };
+        public static AuditMode[] AuditMode = { Model.Request.AuditMode.Error, Model.Request.AuditMode.Information };
         private string _configFileName;
         //
         public int WCFPort { get; set; }
@@ -48,7 +48,7 @@ namespace brimelio.FiscalPOS.Driver.Common
                 <?xml version="1.0" encoding="utf-8" ?>
                 <ROOT>
                     <WCF Port = "5004" />
-                    <Audit Mode = "Trace,Critical" />
+                    <Audit Mode = "Information,Error" />
                     <CR Type="0">
                         <Connection Type="0" Port="4" BaudRate="115200" />
                         <VAT>
@@ -63,8 +63,12 @@ namespace brimelio.FiscalPOS.Driver.Common
                  */
                 //
                 var document = XElement.Load(_configFileName);
-                // Optional; a missing WCF Port sets the port to 0 instead of keeping the default.
-                WCFPort = document.GetAttributeValue<int>("Port", false, "WCF");
+                // Optional; a missing WCF Port keeps the default.
+                var wcfPort = document.GetAttributeValue<int>("Port", false, "WCF");
+                if (wcfPort > 0)
+                {
+                    WCFPort = wcfPort;
+                }
                 var auditModeText = document.GetAttributeValue<string>("Mode", false, "Audit");
                 if (!string.IsNullOrEmpty(auditModeText))
                 {
@@ -75,7 +79,7 @@ namespace brimelio.FiscalPOS.Driver.Common
                     }
                     catch (Exception ex)
                     {
-                        Core.Instance.ToLog(Model.Request.AuditMode.Critical, $"Cannot parse AuditMode: {auditModeText}; exception: {ex.Message}");
+                        Core.Instance.ToLog(Model.Request.AuditMode.Error, $"Cannot parse AuditMode: {auditModeText}; exception: {ex.Message}");
                     }
                 }
                 // A failure on a required attribute stops the load, so later settings keep their
@@ -111,11 +115,11 @@ namespace brimelio.FiscalPOS.Driver.Common
             }
             catch (brimeLio.Utilities.Exceptions.ManagedException ex)
             {
-                Core.Instance.ToLog(Model.Request.AuditMode.Trace, $"Config file: {ex.Message}");
+                Core.Instance.ToLog(Model.Request.AuditMode.Information, $"Config file: {ex.Message}");
             }
             catch (Exception ex)
             {
-                Core.Instance.ToLog(Model.Request.AuditMode.Critical, "Config load exception: {0}", ex.ToString());
+                Core.Instance.ToLog(Model.Request.AuditMode.Error, "Config load exception: {0}", ex.ToString());
             }
         }
         /// <summary>
@@ -130,7 +134,7 @@ namespace brimelio.FiscalPOS.Driver.Common
                 <?xml version="1.0" encoding="utf-8" ?>
                 <ROOT>
                     <WCF Port = "5004" />
-                    <Audit Mode = "Trace,Critical" />
+                    <Audit Mode = "Information,Error" />
                     <CR Type="0">
                         <Connection Type="0" Port="4" BaudRate="115200" />
                         <VAT>
@@ -198,11 +202,12 @@ namespace brimelio.FiscalPOS.Driver.Common
             }
             catch (brimeLio.Utilities.Exceptions.ManagedException ex)
             {
-                Core.Instance.ToLog(Model.Request.AuditMode.Trace, "Config file: {0}", ex.Message);
+                Core.Instance.ToLog(Model.Request.AuditMode.Information, "Config file: {0}", ex.Message);
             }
             catch (Exception ex)
             {
-                Core.Instance.ToLog(Model.Request.AuditMode.Critical, "Config load exception: {0}", ex.ToString());
+                Core.Instance.ToLog(Model.Request.AuditMode.Error, "Config save exception: {0}", ex.ToString());
+
             }
         }
     }

@@ -371,7 +371,96 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             return response;
         }
 
+        /// <summary>
+        /// Every line must hold a value of its type, orders and discounts must stay within the
+        /// Definition limits and, when asked, the payments must cover the sales and discounts.
+        /// </summary>
+        public override void FiscalReceiptValidation(FiscalReceiptArgument argument, bool withReceiptBalanceValidation)
+        {
+            TextFieldError("ClientTAXNumber", argument.ClientTAXNumber, 0, 18, true);
+
+            foreach (Item item in argument.Header.Concat(argument.Details).Concat(argument.Footer))
+            {
+                switch (item.ItemType)
+                {
+                    case ItemType.Sale:
+                        item.ToValue<Order>();
+                        break;
+                    case ItemType.BarCode:
+                        item.ToValue<BarCode>();
+                        break;
+                    case ItemType.Delimitator:
+                        item.ToValue<Delimitator>();
+                        break;
+                    case ItemType.FreeText:
+                        item.ToValue<FreeText>();
+                        break;
+                    case ItemType.CustomerDisplay:
+                        item.ToValue<CustomerDisplay>();
+                        break;
+                    case ItemType.Discount:
+                    case ItemType.SubtotalDiscount:
+                        item.ToValue<Discount>();
+                        break;
+                }
+                if (!item.IsValidValue())
+                {
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "linie {0} fara valoare", item.ItemType.ToString());
+                }
+            }
+
+            foreach (Order order in argument.OrderDetails())
+            {
+                if (!order.IsPLU())
+                {
+                    TextFieldError("ProductName", order.ProductName, 1, ushort.MaxValue, true);
+                }
+                if (Math.Abs(order.SalePriceWithVAT) > (decimal)Model.Definition.MaximummSalePrice)
+                {
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "pret in afara limitelor: {0}", order.SalePriceWithVAT.ToString());
+                }
+                if (order.Quantity == 0 || Math.Abs(order.Quantity) > (decimal)Model.Definition.MaximummQuantity)
+                {
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "cantitate in afara limitelor: {0}", order.Quantity.ToString());
+                }
+                DiscountValidation(order.Discount);
+            }
+
+            foreach (Discount discount in argument.AllSubtotalDiscountDetails())
+            {
+                DiscountValidation(discount);
+            }
+
+            if (withReceiptBalanceValidation)
+            {
+                decimal receiptAmount = argument.SaleAmount() + argument.SubtotalDiscountAmount();
+                if (receiptAmount > (decimal)Model.Definition.MaximumSaleAmount)
+                {
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "valoare bon in afara limitelor: {0}", receiptAmount.ToString());
+                }
+                if (argument.Payment != null && argument.Payment.Count() > 0 && argument.PaidAmount() < receiptAmount)
+                {
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "plata {0} mai mica decat valoarea bonului {1}", argument.PaidAmount().ToString(), receiptAmount.ToString());
+                }
+            }
+        }
+
+        private void DiscountValidation(Discount discount)
+        {
+            if (discount == null || !discount.IsValid())
+            {
+                return;
+            }
+            bool isPercent = discount.DiscountType == DiscountType.PercentageDiscount || discount.DiscountType == DiscountType.PercentageIncrease;
+            double maximum = isPercent ? Model.Definition.MaximumDiscountPercent : Model.Definition.MaximumDiscountValue;
+            if (Math.Abs(discount.DiscountValue) > (decimal)maximum)
+            {
+                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "reducere in afara limitelor: {0}", discount.DiscountValue.ToString());
+            }
+        }
+
         private void PrintItem(Item item, ReceiptInfo receiptInfo, decimal saleAmount)
+
         {
             switch (item.ItemType)
             {

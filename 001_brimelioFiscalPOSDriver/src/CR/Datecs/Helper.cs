@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using brimelio.FiscalPOS.Driver;
-using brimelio.FiscalPOS.Model.Reply;
 using brimelio.FiscalPOS.Model.Request;
 using System.IO;
 using brimeLio.Utilities;

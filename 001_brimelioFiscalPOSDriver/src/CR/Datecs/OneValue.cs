@@ -1,9 +1,6 @@
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model;
-using brimelio.FiscalPOS.Model.CR;
-using brimelio.FiscalPOS.Model.Reply;
 using brimelio.FiscalPOS.Model.Request;
-using brimelio.FiscalPOS.Driver.CR.Datecs.Command;
 
 namespace brimelio.FiscalPOS.Driver.CR.Datecs
 {
