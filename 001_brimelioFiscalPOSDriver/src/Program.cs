@@ -6,7 +6,7 @@ namespace brimelio.FiscalPOS.Driver
     {
         public static void Main()
         {
-            ServiceBase.Run(new Service());
+            ServiceBase.Run(new FiscalPOSService());
         }
     }
 }

@@ -5,9 +5,9 @@ namespace brimelio.FiscalPOS.Driver
     /// <summary>
     /// The Windows service (mono-service here) that runs Core.
     /// </summary>
-    public class Service : ServiceBase
+    public class FiscalPOSService : ServiceBase
     {
-        public Service()
+        public FiscalPOSService()
         {
             ServiceName = Core.ServiceName;
         }
