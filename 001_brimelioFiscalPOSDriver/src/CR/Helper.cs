@@ -36,7 +36,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                     case ItemType.Order:
                         item.ToValue<Order>();
                         break;
-                    case ItemType.ProductBarCode:
+                    case ItemType.BarCode:
                         item.ToValue<BarCode>();
                         break;
                     case ItemType.Delimitator:
@@ -45,7 +45,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                     case ItemType.FreeText:
                         item.ToValue<FreeText>();
                         break;
-                    case ItemType.FreeTextCustomerDisplay:
+                    case ItemType.CustomerDisplay:
                         item.ToValue<CustomerDisplay>();
                         break;
                     case ItemType.Discount:

@@ -38,6 +38,12 @@ namespace brimelio.FiscalPOS.Model.Model
         /// <summary>
         /// Discount / Increase)
         /// </summary>
-        SubtotalDiscount
+        SubtotalDiscount,
+
+        /// <summary>
+        /// Discount / Increase on the line before
+        /// </summary>
+        Discount
     }
+
 }

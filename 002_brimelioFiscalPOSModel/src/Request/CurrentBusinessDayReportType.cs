@@ -36,12 +36,33 @@ namespace brimelio.FiscalPOS.Model.Request
         HeaderChanges,
 
         /// <summary>
-        /// The last three members have implicit values 6, 7 and 8.
+        /// These three members have implicit values 6, 7 and 8.
         /// </summary>
         EJHistory,
 
         ActiveProfile,
 
         VATChanges,
+
+        /// <summary>
+        /// Raport ECR
+        /// </summary>
+        ECRReport,
+
+        /// <summary>
+        /// Raport orar
+        /// </summary>
+        HourlyReport,
+
+        /// <summary>
+        /// Raport jurnal
+        /// </summary>
+        JournalReport,
+
+        /// <summary>
+        /// Raport TVA
+        /// </summary>
+        VATReport,
     }
+
 }

@@ -170,5 +170,73 @@ namespace brimelio.FiscalPOS.Model.Request
         [EnumMember]
         [Description("Fara hartie")]
         EndOfPaper,
+
+        [EnumMember]
+        [Description("Sfarsit intrare")]
+        InputEnd,
+
+        [EnumMember]
+        [Description("Operatie neautorizata")]
+        NotAuthorized,
+
+        [EnumMember]
+        [Description("Aparat blocat")]
+        Blocked,
+
+        [EnumMember]
+        [Description("Eroare IDF")]
+        IDFError,
+
+        [EnumMember]
+        [Description("Eroare DF")]
+        DFError,
+
+        [EnumMember]
+        [Description("Depasire DF")]
+        DFOverflow,
+
+        [EnumMember]
+        [Description("DF inchis")]
+        DFClosed,
+
+        [EnumMember]
+        [Description("DF epuizat")]
+        DFSoldOut,
+
+        [EnumMember]
+        [Description("Eroare raport lunar")]
+        MonthlyReportError,
+
+        [EnumMember]
+        [Description("Dispozitiv nefiscalizat")]
+        NotFiscalized,
+
+        [EnumMember]
+        [Description("Pret gresit")]
+        WrongPrice,
+
+        [EnumMember]
+        [Description("Total gresit")]
+        WrongTotal,
+
+        [EnumMember]
+        [Description("Subtotal gresit")]
+        WrongSubTotal,
+
+        [EnumMember]
+        [Description("Plata gresita")]
+        WrongPayment,
+
+        [EnumMember]
+        [Description("Data gresita")]
+        WrongDate,
+
+        [EnumMember]
+        [Description("Memorie fiscala inchisa")]
+        FMClosed,
+
+        [EnumMember]
+        [Description("Eroare data fabricatie")]
+        BuildingDateError,
     }
 }

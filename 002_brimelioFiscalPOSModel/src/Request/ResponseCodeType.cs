@@ -36,5 +36,10 @@ namespace brimelio.FiscalPOS.Model.Request
         DeviceUsedByMe,         // Imprimanta ocupata de aceasta aplicatie
         [EnumMember]
         DeviceInUse,            // Imprimanta ocupata de alta aplicatie
+        [EnumMember]
+        InvalidOperation,       // Operatie nepermisa in starea curenta
+        [EnumMember]
+        NotSupported,           // Comanda nu este suportata
     }
+
 }

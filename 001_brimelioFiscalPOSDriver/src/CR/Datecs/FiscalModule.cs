@@ -78,10 +78,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     status.Add(statusType);
             };
 
-            flagValid(DeviceStatusCodeType.PaperEnd, 0, 6);
+            flagValid(DeviceStatusCodeType.EndOfPaper, 0, 6);
             flagValid(DeviceStatusCodeType.InputEnd, 0, 4);
-            flagValid(DeviceStatusCodeType.CoverOpened, 0, 3);
-            flagValid(DeviceStatusCodeType.InvalidCommand, 0, 2);
+            flagValid(DeviceStatusCodeType.CoverIsOpen, 0, 3);
+            flagValid(DeviceStatusCodeType.CommandCodeIsInvalid, 0, 2);
             flagValid(DeviceStatusCodeType.NotAuthorized, 0, 1);
             flagValid(DeviceStatusCodeType.Blocked, 0, 0);
 
@@ -89,11 +89,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             flagValid(DeviceStatusCodeType.DFError, 1, 1);
             flagValid(DeviceStatusCodeType.DFOverflow, 1, 0);
 
-            flagValid(DeviceStatusCodeType.OperationInNotAllowedState, 2, 5);
+            flagValid(DeviceStatusCodeType.CommandIsNotPermitted, 2, 5);
             flagValid(DeviceStatusCodeType.DFClosed, 2, 4);
             flagValid(DeviceStatusCodeType.DFSoldOut, 2, 3);
 
-            flagValid(DeviceStatusCodeType.DailyReportNeeded, 2, 2);
+            flagValid(DeviceStatusCodeType.MoreThan24HoursAfterDayOpening, 2, 2);
             flagValid(DeviceStatusCodeType.MonthlyReportError, 2, 1);
             flagValid(DeviceStatusCodeType.NotFiscalized, 2, 0);
 
@@ -103,10 +103,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             flagValid(DeviceStatusCodeType.WrongPayment, 4, 2);
             flagValid(DeviceStatusCodeType.WrongDate, 4, 1);
-            flagValid(DeviceStatusCodeType.WrongCommandParameter, 4, 0);
+            flagValid(DeviceStatusCodeType.SyntaxError, 4, 0);
 
             flagValid(DeviceStatusCodeType.FMClosed, 5, 4);
-            flagValid(DeviceStatusCodeType.FMOverflow, 5, 3);
+            flagValid(DeviceStatusCodeType.FiscalMemoryIsFull, 5, 3);
             flagValid(DeviceStatusCodeType.BuildingDateError, 5, 1);
 
 
@@ -149,7 +149,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             if (string.IsNullOrEmpty(systemArgument.Key) || !_batches.ContainsKey(systemArgument.Key))
                 return null;
 
-            if (systemArgument.Details.Count(P => P.ItemType == ItemType.Sale && P.ToValue<Order>().Quantity > 0) != lastOrCurrentFiscalReceiptInfo.ItemsCount)
+            if (systemArgument.Details.Count(P => P.ItemType == ItemType.Order && P.ToValue<Order>().Quantity > 0) != lastOrCurrentFiscalReceiptInfo.ItemsCount)
                 return null;
 
             if (systemArgument.SaleAmount() != lastOrCurrentFiscalReceiptInfo.SaleAmount)
@@ -207,7 +207,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             bool validItem = info.ItemsCount == 0;
             if (validItem)
             {
-                PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.StrikethroughLine });
+                PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.Dash });
             }
 
             foreach (Item item in argument.Details)
@@ -216,7 +216,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 {
                     if (!validItem)
                     {
-                        validItem = item.ItemType == ItemType.Sale;
+                        validItem = item.ItemType == ItemType.Order;
                     }
                     if (validItem)
                     {
@@ -225,7 +225,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 }
                 else
                 {
-                    if (item.ItemType == ItemType.Sale)
+                    if (item.ItemType == ItemType.Order)
                         info.ItemsCount--;
                 }
             }
@@ -260,14 +260,14 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 PrintItem(item, info, saleAmount);
             }
 
-            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.VerticalSpacing });
+            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
             _datecsDriver.ReceiptFiscalText(new FreeText
             {
                 Text = string.Format("(c) Brimelio Fiscal POS {0} v{1}", _deviceModelName, "1.1"),
-                AlignType = AlignType.Centered,
+                AlignType = AlignType.Center,
                 Bold = true
             });
-            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.VerticalSpacing });
+            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
 
             response = _datecsDriver.ReceiptFiscalClose();
 
@@ -363,9 +363,9 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 PrintItem(item, null, 0.0m);
             }
 
-            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.VerticalSpacing });
-            _datecsDriver.ReceiptFiscalText(new FreeText { Text = "(c) Brimelio Fiscal POS " + _deviceModelName + " v" + "1.1", AlignType = AlignType.Centered, Bold = true });
-            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.VerticalSpacing });
+            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
+            _datecsDriver.ReceiptFiscalText(new FreeText { Text = "(c) Brimelio Fiscal POS " + _deviceModelName + " v" + "1.1", AlignType = AlignType.Center, Bold = true });
+            PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
 
             response = _datecsDriver.ReceiptFiscalClose();
             return response;
@@ -383,7 +383,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             {
                 switch (item.ItemType)
                 {
-                    case ItemType.Sale:
+                    case ItemType.Order:
                         item.ToValue<Order>();
                         break;
                     case ItemType.BarCode:
@@ -405,7 +405,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 }
                 if (!item.IsValidValue())
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "linie {0} fara valoare", item.ItemType.ToString());
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "linie {0} fara valoare", item.ItemType.ToString());
                 }
             }
 
@@ -417,11 +417,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 }
                 if (Math.Abs(order.SalePriceWithVAT) > (decimal)Model.Definition.MaximummSalePrice)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "pret in afara limitelor: {0}", order.SalePriceWithVAT.ToString());
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "pret in afara limitelor: {0}", order.SalePriceWithVAT.ToString());
                 }
                 if (order.Quantity == 0 || Math.Abs(order.Quantity) > (decimal)Model.Definition.MaximummQuantity)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "cantitate in afara limitelor: {0}", order.Quantity.ToString());
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "cantitate in afara limitelor: {0}", order.Quantity.ToString());
                 }
                 DiscountValidation(order.Discount);
             }
@@ -436,11 +436,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 decimal receiptAmount = argument.SaleAmount() + argument.SubtotalDiscountAmount();
                 if (receiptAmount > (decimal)Model.Definition.MaximumSaleAmount)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "valoare bon in afara limitelor: {0}", receiptAmount.ToString());
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "valoare bon in afara limitelor: {0}", receiptAmount.ToString());
                 }
                 if (argument.Payment != null && argument.Payment.Count() > 0 && argument.PaidAmount() < receiptAmount)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "plata {0} mai mica decat valoarea bonului {1}", argument.PaidAmount().ToString(), receiptAmount.ToString());
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "plata {0} mai mica decat valoarea bonului {1}", argument.PaidAmount().ToString(), receiptAmount.ToString());
                 }
             }
         }
@@ -455,7 +455,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             double maximum = isPercent ? Model.Definition.MaximumDiscountPercent : Model.Definition.MaximumDiscountValue;
             if (Math.Abs(discount.DiscountValue) > (decimal)maximum)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "reducere in afara limitelor: {0}", discount.DiscountValue.ToString());
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "reducere in afara limitelor: {0}", discount.DiscountValue.ToString());
             }
         }
 
@@ -464,7 +464,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         {
             switch (item.ItemType)
             {
-                case ItemType.Sale:
+                case ItemType.Order:
                     Order order = item.ToValue<Order>();
 
                     if (order.IsPLU())
@@ -518,9 +518,9 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             {
                 if (receiptInfo.ItemsCount == 0 || (receiptInfo.SaleAmount > 0.0m && receiptInfo.SaleAmount == saleAmount))
                 {
-                    PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.StrikethroughLine });
+                    PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.Dash });
                     _datecsDriver.ReceiptFiscalSubtotal(discount);
-                    PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.StrikethroughLine });
+                    PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.Dash });
                 }
             }
         }
@@ -546,13 +546,13 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 case BarCodeType.Code128:
                     basicConditions = CR.Helper.IsBarCode128(barCode.Data);
                     break;
-                case BarCodeType.QRCode:
+                case BarCodeType.QR:
                     basicConditions = CR.Helper.IsQRCode(barCode.Data);
                     if (barCode.QRSize == 0) barCode.QRSize = 5;
 
                     if (barCode.QRSize < 3 || barCode.QRSize > 10)
                     {
-                        ActiveResponse.NewWarning(ResponseCodeType.InvalidArguments, "invalid qrCode size: {0}, min 3, max 10", new string[]
+                        ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, "invalid qrCode size: {0}, min 3, max 10", new string[]
                         {
                             barCode.QRSize.ToString()
                         });
@@ -569,11 +569,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             if (!basicConditions)
             {
-                ActiveResponse.NewWarning(ResponseCodeType.InvalidArguments, "{0} in format invalid: {1}", new string[] { barCode.BarCodeType.ToString(), barCode.Data });
+                ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, "{0} in format invalid: {1}", new string[] { barCode.BarCodeType.ToString(), barCode.Data });
                 return;
             }
 
-            if (barCode.BarCodeType == BarCodeType.QRCode)
+            if (barCode.BarCodeType == BarCodeType.QR)
             {
                 _datecsDriver.ReceiptPrintQRBarCode(barCode);
                 return;
@@ -589,7 +589,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 delimitator.Lines = 1;
             }
 
-            if (delimitator.DelimitatorType == DelimitatorType.VerticalSpacing)
+            if (delimitator.DelimitatorType == DelimitatorType.BlankLine)
             {
                 _datecsDriver.ReceiptPaperFeed(delimitator);
                 return;
@@ -603,7 +603,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             ANAFDataArgument argument = Argument<ANAFDataArgument>(arg);
 
             ReportDestinationFolderValidation(argument.DestinationFolder);
-            ReportPeriodValidation(argument.PeriodType == ANAFDataPeriodType.ByDate, argument);
+            ReportPeriodValidation(argument.PeriodType == ANAFDataPeriodType.Date, argument);
 
             return _datecsDriver.ANAFDownloadFiles(argument);
         }
@@ -666,7 +666,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 argument.EndPLU > 100000 ||
                 argument.StartPLU > argument.EndPLU)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Conflict interval PLU; intervalul posibil: 1 - 100 000");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Conflict interval PLU; intervalul posibil: 1 - 100 000");
             }
 
             _datecsDriver.PLUReportPrint(argument);
@@ -684,7 +684,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 argument.EndUser > 30 ||
                 argument.StartUser > argument.EndUser)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Conflict interval ID utilizator; intervalul posibil: 1 - 30");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Conflict interval ID utilizator; intervalul posibil: 1 - 30");
             }
 
             _datecsDriver.UserReportPrint(argument);
@@ -702,8 +702,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 {
                     case ElectronicJournalReportType.AllDocuments:
                     case ElectronicJournalReportType.NonFiscalReceipts:
-                    case ElectronicJournalReportType.PaidinReceipts:
-                    case ElectronicJournalReportType.PaidoutReceipts:
+                    case ElectronicJournalReportType.CashDrawerIO:
+
                         throw new Exceptions.CRErrorException(ResponseCodeType.NotSupported, 0, "Comanda nu este suportata");
                 }
             }
@@ -713,22 +713,22 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 ReportDestinationFolderValidation(argument.DestinationFolder);
             }
 
-            if (argument.ReportType == ElectronicJournalReportType.ECRZ)
+            if (argument.ReportType == ElectronicJournalReportType.ZReportECRValidation)
             {
                 return ElectronicJournalZReportECRValidation(argument);
             }
 
-            if (argument.ReportType == ElectronicJournalReportType.FMZ)
+            if (argument.ReportType == ElectronicJournalReportType.ZReportFileValidation)
             {
                 return ElectronicJournalZReportFileValidation(argument);
             }
 
             switch (argument.PeriodType)
             {
-                case ElectronicJournalPeriodType.ByDocumentNumber:
+                case ElectronicJournalPeriodType.DocumentNo:
                     return ElectronicJournalReportByDocumentNumber(argument, (ElectronicJournalReportArgument)argument.Clone());
 
-                case ElectronicJournalPeriodType.ByDate:
+                case ElectronicJournalPeriodType.Date:
                 default:
                     return ElectronicJournalReportByDate(argument);
             }
@@ -738,12 +738,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         {
             if (string.IsNullOrEmpty(argument.SourceFile))
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat nume fisier");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat nume fisier");
             }
 
             if (!new FileInfo(argument.SourceFile).Exists)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Fisierul '{0}' nu exista sau nu poate fi accesat", new string[] { argument.SourceFile });
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Fisierul '{0}' nu exista sau nu poate fi accesat", new string[] { argument.SourceFile });
             }
 
             string reportText = System.IO.File.ReadAllText(argument.SourceFile);
@@ -766,7 +766,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         {
             if (argument.StartZ == null || argument.StartZ == 0)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat numar Z");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat numar Z");
             }
 
             StringBuilder reportText = new StringBuilder();
@@ -774,7 +774,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             uint lastZ = _datecsDriver.InfoGetZReportNumber();
             if (lastZ < argument.StartZ)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Conflict numar Z; " +
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Conflict numar Z; " +
                     string.Format("intervalul posibil: 1 - {0}", lastZ.ToString()));
             }
 
@@ -869,7 +869,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             argument.EndZ = endZ;
             argument.DocumentStartNumber = startDocumentNumber;
             argument.DocumentEndNumber = endDocumentNumber;
-            argument.PeriodType = ElectronicJournalPeriodType.ByDocumentNumber;
+            argument.PeriodType = ElectronicJournalPeriodType.DocumentNo;
 
             return ElectronicJournalReportByDocumentNumber(clientArgument, argument);
         }
@@ -881,7 +881,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 return ElectronicJournalReportFiscalReceipts(clientArgument, argument);
             }
 
-            if (clientArgument.ReportType == ElectronicJournalReportType.LOG)
+            if (clientArgument.ReportType == ElectronicJournalReportType.EJDetailedReport)
             {
                 return ElectronicJournalDetailedReport(clientArgument, argument);
             }
@@ -896,7 +896,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 argument.StartZ == null || argument.StartZ == 0 ||
                 argument.EndZ == null || argument.EndZ == 0)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat numar document / Z");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat numar document / Z");
             }
 
             if (argument.StartZ > 2500) argument.StartZ = 2500;
@@ -913,7 +913,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 {
                     string documentNumberForZ = string.Format("{0}{1:0000}", z, d);
 
-                    if (argument.OutputType == ElectronicJournalOutputType.Printer)
+                    if (argument.OutputType == ElectronicJournalOutputType.Paper)
                     {
                         _datecsDriver.ElectronicJournalPrintDocument(int.Parse(documentNumberForZ), Datecs.Helper.ElectronicJournalDocumentTypeParameter(argument.ReportType));
                         haveData = true;
@@ -967,7 +967,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             if (argument.DocumentStartNumber == null || argument.DocumentStartNumber == 0 ||
                 argument.DocumentEndNumber == null || argument.DocumentEndNumber == 0)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat numar document");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat numar document");
             }
 
             ElectronicJournalReportResponse response = new ElectronicJournalReportResponse();
@@ -977,9 +977,9 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             bool haveData = false;
             for (int documentNumber = argument.DocumentStartNumber.Value; documentNumber <= argument.DocumentEndNumber; documentNumber++)
             {
-                if (argument.OutputType == ElectronicJournalOutputType.Printer)
+                if (argument.OutputType == ElectronicJournalOutputType.Paper)
                 {
-                    if (argument.ReportType == ElectronicJournalReportType.PaidoutReceipts)
+                    if (argument.ReportType == ElectronicJournalReportType.CashDrawerIO)
                     {
                         throw new Exceptions.CRErrorException(ResponseCodeType.NotSupported, 0, "Comanda nu este suportata");
                     }
@@ -992,7 +992,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     Drivers.EJResponseDocumentType resultType = Drivers.EJResponseDocumentType.AllDocuments;
                     if (_datecsDriver.ElectronicJournalSetDocumentForReading(documentNumber, Datecs.Helper.ElectronicJournalDocumentTypeParameter(argument.ReportType), out resultType))
                     {
-                        if (argument.ReportType == ElectronicJournalReportType.PaidoutReceipts && resultType != Drivers.EJResponseDocumentType.PaidoutReceipts)
+                        if (argument.ReportType == ElectronicJournalReportType.CashDrawerIO && resultType != Drivers.EJResponseDocumentType.PaidoutReceipts)
                         {
                             continue;
                         }
@@ -1040,12 +1040,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             if (argument.DocumentStartNumber == null || argument.DocumentStartNumber == 0 ||
                 argument.DocumentEndNumber == null || argument.DocumentEndNumber == 0)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat numar document");
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat numar document");
             }
 
             ElectronicJournalReportResponse response = new ElectronicJournalReportResponse();
 
-            if (argument.OutputType == ElectronicJournalOutputType.Printer)
+            if (argument.OutputType == ElectronicJournalOutputType.Paper)
             {
                 _datecsDriver.LogFilePrintDocument(argument.DocumentStartNumber.Value, argument.DocumentEndNumber.Value);
                 return response;
@@ -1146,7 +1146,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     header.AppendLine(CR.Helper.FreeTextLeftRight("LA", string.Format("Z:{0:0000} BF:{1:0000}", argument.EndZ, argument.DocumentEndNumber), lineLength));
                     break;
 
-                case ElectronicJournalReportType.PaidoutReceipts:
+                case ElectronicJournalReportType.CashDrawerIO:
                 default:
                     header.AppendLine(CR.Helper.FreeTextLeftRight("DE LA", string.Format("{0:0000}", argument.DocumentStartNumber), lineLength));
                     header.AppendLine(CR.Helper.FreeTextLeftRight("LA", string.Format("{0:0000}", argument.DocumentEndNumber), lineLength));
@@ -1185,22 +1185,22 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 ReportDestinationFolderValidation(argument.DestinationFolder);
             }
 
-            ReportPeriodValidation(argument.PeriodType == FiscalMemoryReportPeriodType.ByDate, argument);
+            ReportPeriodValidation(argument.PeriodType == FiscalMemoryReportPeriodType.Date, argument);
 
             switch (argument.PeriodType)
             {
-                case FiscalMemoryReportPeriodType.ByZ:
+                case FiscalMemoryReportPeriodType.Z:
                     response.NoData = !_datecsDriver.FiscalMemoryReportByZ(argument);
                     break;
 
-                case FiscalMemoryReportPeriodType.ByDate:
+                case FiscalMemoryReportPeriodType.Date:
                     response.NoData = !_datecsDriver.FiscalMemoryReportByDate(argument);
                     break;
             }
 
             if (response.NoData) return response;
 
-            if (argument.OutputType == FiscalMemoryReportOutputType.Printer) return response;
+            if (argument.OutputType == FiscalMemoryReportOutputType.Paper) return response;
 
             StringBuilder responseText = new StringBuilder();
 
@@ -1211,11 +1211,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 bool receiptEnd = false;
                 switch (argument.PeriodType)
                 {
-                    case FiscalMemoryReportPeriodType.ByZ:
+                    case FiscalMemoryReportPeriodType.Z:
                         rowResponse = _datecsDriver.FiscalMemoryReportByZNextLine(out receiptEnd);
                         break;
 
-                    case FiscalMemoryReportPeriodType.ByDate:
+                    case FiscalMemoryReportPeriodType.Date:
                         rowResponse = _datecsDriver.FiscalMemoryReportByDateNextLine(out receiptEnd);
                         break;
                 }
@@ -1240,7 +1240,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     response.OutputText = responseText.ToString();
                     break;
 
-                case FiscalMemoryReportOutputType.Printer:
+                case FiscalMemoryReportOutputType.Paper:
                     break;
             }
 
@@ -1257,11 +1257,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     ServiceFiscalizationWrite(argument);
                     return new FiscalizationResponse { IsFiscalized = _datecsDriver.FlagDeviceIsFiscalized() };
 
-                case FiscalizationArgumentType.TestPrint:
+                case FiscalizationArgumentType.Test:
                     ServiceFiscalizationTest(argument);
                     return null;
 
-                case FiscalizationArgumentType.WriteSerialNumber:
+                case FiscalizationArgumentType.SetSerialNumber:
                     TextFieldError("SerialNumber", argument.SerialNumber, 1, 12, true);
                     _datecsDriver.ServiceSetSerialNumber(argument.SerialNumber);
                     return null;
@@ -1305,7 +1305,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             ServiceFiscalizationValidation(argument);
 
-            _datecsDriver.CurrentBusinessDayReport(new CurrentBusinessDayReportArgument { ReportType = CurrentBusinessDayReportType.EndOfDay });
+            _datecsDriver.CurrentBusinessDayReport(new CurrentBusinessDayReportArgument { ReportType = CurrentBusinessDayReportType.Z });
 
             _datecsDriver.ConfigSetDateTime();
 
@@ -1333,21 +1333,21 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             ServiceFiscalizationValidation(argument);
 
             List<Item> lines = new List<Item>();
-            lines.Add(Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.VerticalSpacing }));
+            lines.Add(Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.BlankLine }));
 
-            lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyName, AlignType = AlignType.Centered }));
-            lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyAddress1, AlignType = AlignType.Centered }));
+            lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyName, AlignType = AlignType.Center }));
+            lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyAddress1, AlignType = AlignType.Center }));
             if (!string.IsNullOrEmpty(argument.CompanyAddress2))
             {
-                lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyAddress2, AlignType = AlignType.Centered }));
+                lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyAddress2, AlignType = AlignType.Center }));
             }
             if (!string.IsNullOrEmpty(argument.CompanyAddress3))
             {
-                lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyAddress3, AlignType = AlignType.Centered }));
+                lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.CompanyAddress3, AlignType = AlignType.Center }));
             }
-            lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.TaxNumber, AlignType = AlignType.Centered }));
+            lines.Add(Item.NewItem(ItemType.FreeText, new FreeText { Text = argument.TaxNumber, AlignType = AlignType.Center }));
 
-            lines.Add(Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.VerticalSpacing }));
+            lines.Add(Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.BlankLine }));
 
             NonFiscalReceiptArgument receiptArgument = new NonFiscalReceiptArgument { Lines = lines.ToArray() };
             NonFiscalReceipt(receiptArgument);
@@ -1401,83 +1401,83 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             switch (argument.ArgumentType)
             {
-                case SystemConfigArgumentType.ReadFiscalDeviceInfo:
+                case SystemConfigArgumentType.GetSysInfo:
                     response = ReadSysInfo();
                     break;
 
-                case SystemConfigArgumentType.ReadHeader:
+                case SystemConfigArgumentType.GetHeader:
                     response = SystemConfigGetHeader();
                     break;
 
-                case SystemConfigArgumentType.WriteHeader:
+                case SystemConfigArgumentType.SetHeader:
                     if (argument.HeaderText != null && argument.HeaderText.Count() != 0)
                     {
                         response = SystemConfigSetHeader(argument);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadFooter:
+                case SystemConfigArgumentType.GetFooter:
                     response = SystemConfigGetFooter();
                     break;
 
-                case SystemConfigArgumentType.WriteFooter:
+                case SystemConfigArgumentType.SetFooter:
                     if (argument.FooterText != null && argument.FooterText.Count() != 0)
                     {
                         SystemConfigSetFooter(argument);
                     }
                     break;
 
-                case SystemConfigArgumentType.WriteDateTime:
+                case SystemConfigArgumentType.SetCRDateTimeNow:
                     _datecsDriver.ConfigSetDateTime();
                     break;
 
-                case SystemConfigArgumentType.WriteVATRates:
+                case SystemConfigArgumentType.SetCRVATRates:
                     response = ServiceSetVATRates(argument.CRVATCategories == null ? Config.VATCategories : argument.CRVATCategories);
                     break;
 
-                case SystemConfigArgumentType.QueueEnable:
+                case SystemConfigArgumentType.SetEnableQueue:
                     Core.Instance.QueueEnabled = argument.QueueEnabled;
                     response.QueueEnabled = Core.Instance.QueueEnabled;
                     break;
 
-                case SystemConfigArgumentType.ReadDepartment:
+                case SystemConfigArgumentType.GetDepartments:
                     response.Departments = _datecsDriver.ConfigGetDepartments();
                     break;
 
-                case SystemConfigArgumentType.WriteDepartment:
+                case SystemConfigArgumentType.SetDepartments:
                     if (argument.Departments != null && argument.Departments.Count() != 0)
                     {
                         _datecsDriver.ConfigSetDepartments(argument.Departments);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadUnitMeasure:
+                case SystemConfigArgumentType.GetUnitMeasure:
                     response.UnitMeasures = _datecsDriver.ConfigGetUnitMeasures();
                     break;
 
-                case SystemConfigArgumentType.WriteUnitMeasure:
+                case SystemConfigArgumentType.SetUnitMeasure:
                     if (argument.UnitMeasures != null && argument.UnitMeasures.Count() != 0)
                     {
                         _datecsDriver.ConfigSetUnitMeasures(argument.UnitMeasures);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadPLUCategory:
+                case SystemConfigArgumentType.GetPLUCategory:
                     response.PLUCategories = _datecsDriver.ConfigGetPLUCategories();
                     break;
 
-                case SystemConfigArgumentType.WritePLUCategory:
+                case SystemConfigArgumentType.SetPLUCategory:
                     if (argument.PLUCategories != null && argument.PLUCategories.Count() != 0)
                     {
                         _datecsDriver.ConfigSetPLUCategories(argument.PLUCategories);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadPLUInfo:
+                case SystemConfigArgumentType.GetPLUInfos:
                     response.PLUInfos = _datecsDriver.ConfigGetPLUInformations();
                     break;
 
-                case SystemConfigArgumentType.ReadPLU:
+                case SystemConfigArgumentType.GetPLU:
                     List<int> pluIds = new List<int>();
                     if (argument.PLUItems != null)
                     {
@@ -1506,21 +1506,21 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
                     break;
 
-                case SystemConfigArgumentType.WritePLU:
+                case SystemConfigArgumentType.SetPLU:
                     if (argument.PLUItems != null && argument.PLUItems.Count() != 0)
                     {
                         _datecsDriver.ConfigSetPLUItems(argument.PLUItems);
                     }
                     break;
 
-                case SystemConfigArgumentType.DeletePLU:
+                case SystemConfigArgumentType.DelPLU:
                     if (argument.PLUItems != null && argument.PLUItems.Count() != 0)
                     {
                         _datecsDriver.ConfigDelPLUItems(argument.PLUItems);
                     }
                     break;
 
-                case SystemConfigArgumentType.WriteOptions:
+                case SystemConfigArgumentType.SetOptions:
                     if (argument.Options != null)
                     {
                         _datecsDriver.ConfigSetOptions(argument.Options);
@@ -1548,22 +1548,22 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadOptions:
+                case SystemConfigArgumentType.GetOptions:
                     response.Options = _datecsDriver.ConfigGetOptions();
                     break;
 
-                case SystemConfigArgumentType.ReadPayment:
+                case SystemConfigArgumentType.GetPayments:
                     response.Payments = _datecsDriver.ConfigGetPayments(true);
                     break;
 
-                case SystemConfigArgumentType.WritePayment:
+                case SystemConfigArgumentType.SetPayments:
                     if (argument.Payments != null)
                     {
                         _datecsDriver.ConfigSetPayments(argument.Payments);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadCommunication:
+                case SystemConfigArgumentType.GetCommunication:
                     response.CommunicationRS232 = new RS232Communication
                     {
                         Ports = System.IO.Ports.SerialPort.GetPortNames()
@@ -1591,17 +1591,17 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
                     break;
 
-                case SystemConfigArgumentType.WriteCommunication:
+                case SystemConfigArgumentType.SetCommunication:
                     if (argument.CommunicationRS232 != null && argument.CommunicationRS232.IsActive)
                     {
                         if (argument.CommunicationRS232.Port < 0)
                         {
-                            throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Port invalid");
+                            throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Port invalid");
                         }
 
                         if (argument.CommunicationRS232.BaudRate <= 0)
                         {
-                            throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Viteza port invalida");
+                            throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Viteza port invalida");
                         }
 
                         Config.Communication = argument.CommunicationRS232;
@@ -1612,12 +1612,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     {
                         if (string.IsNullOrEmpty(argument.CommunicationRJ45.IPAddress))
                         {
-                            throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Adresa IP invalida");
+                            throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Adresa IP invalida");
                         }
 
                         if (argument.CommunicationRJ45.Port <= 0)
                         {
-                            throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Port invalid");
+                            throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Port invalid");
                         }
 
                         Config.Communication = argument.CommunicationRJ45;
@@ -1625,25 +1625,25 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.ConfigurePassword:
+                case SystemConfigArgumentType.ServiceActivatePassword:
                     if (argument.Service != null)
                     {
                         _datecsDriver.ServiceActivatePassword(argument.Service);
                     }
                     break;
 
-                case SystemConfigArgumentType.ChangePassword:
+                case SystemConfigArgumentType.ServiceChangePassword:
                     if (argument.Service != null)
                     {
                         _datecsDriver.ServiceChangePassword(argument.Service);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadServiceDate:
+                case SystemConfigArgumentType.ServiceGetServiceDate:
                     response.Service = _datecsDriver.ServiceGetServiceDate();
                     break;
 
-                case SystemConfigArgumentType.WriteServiceDate:
+                case SystemConfigArgumentType.ServiceSetServiceDate:
                     if (argument.Service != null)
                     {
                         if (argument.Service.ServiceDate.HasValue)
@@ -1653,30 +1653,30 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadECRMode:
+                case SystemConfigArgumentType.GetECRMode:
                     response.ECRMode = _datecsDriver.ConfigGetECRMode();
                     break;
 
-                case SystemConfigArgumentType.WriteECRMode:
+                case SystemConfigArgumentType.SetECRMode:
                     response.ECRMode = _datecsDriver.ConfigSetECRMode(argument.ECRMode);
                     break;
 
-                case SystemConfigArgumentType.ReadCurrency:
+                case SystemConfigArgumentType.GetCurrency:
                     response.Currency = _datecsDriver.ConfigGetCurrency();
                     break;
 
-                case SystemConfigArgumentType.WriteCurrency:
+                case SystemConfigArgumentType.SetCurrency:
                     if (argument.Currency != null)
                     {
                         _datecsDriver.ConfigSetCurrency(argument.Currency);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadReceiptInfo:
+                case SystemConfigArgumentType.GetLastReceiptInfo:
                     response.ReceiptInfo = _datecsDriver.InfoGetFiscalTransaction();
                     break;
 
-                case SystemConfigArgumentType.CancelReceipt:
+                case SystemConfigArgumentType.CloseCurrentReceipt:
                     if (_datecsDriver.FlagFiscalReceiptIsOpen())
                     {
                         _datecsDriver.ReceiptFiscalCancel();
@@ -1689,22 +1689,22 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
                     break;
 
-                case SystemConfigArgumentType.PrintDiagnostic:
+                case SystemConfigArgumentType.PrintFiscalDiagnostic:
                     _datecsDriver.InfoPrintDiagnostic();
                     break;
 
-                case SystemConfigArgumentType.ReadUserName:
+                case SystemConfigArgumentType.GetUserName:
                     response.Users = _datecsDriver.ConfigGetUserName();
                     break;
 
-                case SystemConfigArgumentType.WriteUserName:
+                case SystemConfigArgumentType.SetUserName:
                     if (argument.Users != null)
                     {
                         _datecsDriver.ConfigSetUserName(argument.Users);
                     }
                     break;
 
-                case SystemConfigArgumentType.ChangePasswordUser:
+                case SystemConfigArgumentType.SetUserPassword:
                     if (argument.Users != null)
                     {
                         foreach (User item in argument.Users) { TextFieldError("Parola noua", item.NewPassword, 4, 8, true); }
@@ -1715,7 +1715,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.CheckPasswordUser:
+                case SystemConfigArgumentType.GetUserValidPassword:
                     if (argument.Users != null)
                     {
                         User[] usersRes = argument.Users.Select(P => new User { ID = P.ID, IsValidPassword = _datecsDriver.ConfigGetUserValidPassword(P.ID - 1, P.Password) }).ToArray();
@@ -1723,18 +1723,18 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadNetworkConfig:
+                case SystemConfigArgumentType.GetNetworkConfig:
                     response.Network = _datecsDriver.ConfigGetNetworkConfig();
                     break;
 
-                case SystemConfigArgumentType.WriteNetworkConfig:
+                case SystemConfigArgumentType.SetNetworkConfig:
                     if (argument.Network != null)
                     {
                         _datecsDriver.ConfigSetNetworkConfig(argument.Network);
                     }
                     break;
 
-                case SystemConfigArgumentType.ComandRestart:
+                case SystemConfigArgumentType.RestartDevice:
                     _datecsDriver.ServiceRestartDevice();
                     break;
 
@@ -1752,11 +1752,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadAuditMode:
+                case SystemConfigArgumentType.GetAuditMode:
                     response.AuditMode = Common.Config.AuditMode;
                     break;
 
-                case SystemConfigArgumentType.WriteAuditMode:
+                case SystemConfigArgumentType.SetAuditMode:
                     if (argument.AuditMode != null)
                     {
                         Common.Config.AuditMode = argument.AuditMode;
@@ -1764,41 +1764,41 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadProfileInfo:
+                case SystemConfigArgumentType.GetProfileInfo:
                     response.ProfileInfo = _datecsDriver.ConfigGetProfileInfo();
                     break;
 
-                case SystemConfigArgumentType.ReadBusinessDayBlockMinutes:
+                case SystemConfigArgumentType.GetBusinessDayBlockOn:
                     response.BusinessDayBlockOn = _datecsDriver.ConfigGetBusinessDayBlockOn();
                     break;
                 
-                case SystemConfigArgumentType.WriteSYSVATCateogries:
+                case SystemConfigArgumentType.SetSYSVATRates:
                     Config.VATCategories = argument.SYSVATCategories == null ? new VATCategory[] { } : argument.SYSVATCategories;
                     Config.Save(false);
                     break;
 
-                case SystemConfigArgumentType.WriteANAFCert:
+                case SystemConfigArgumentType.SetCertificate:
                     if (argument.AnafCertificatePath != null)
                     {
                         ANAFSetCertificate(argument.AnafCertificatePath);
                     }
                     break;
 
-                case SystemConfigArgumentType.WriteANAFProfile:
+                case SystemConfigArgumentType.SetProfile:
                     if (argument.AnafProfilePath != null)
                     {
                         ANAFSetProfile(argument.AnafProfilePath);
                     }
                     break;
 
-                case SystemConfigArgumentType.WriteNetInterface:
+                case SystemConfigArgumentType.SetNetInterfaceToUse:
                     if (argument.NetInterfaceToUse != null)
                     {
                         SystemConfigSetNetInterfaceToUse(argument);
                     }
                     break;
 
-                case SystemConfigArgumentType.ReadNetInterface:
+                case SystemConfigArgumentType.GetNetInterfaceToUse:
                     response = SystemConfigGetNetInterfaceToUse();
                     break;
             }
@@ -1885,7 +1885,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             ActiveDriver.Connect();
             if (!ActiveDriver.IsConnected)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.NoConnection);
+                throw new Exceptions.CRErrorException(ResponseCodeType.CROffline);
             }
 
             OneValue<double> datetime = _datecsDriver.InfoGetDateTime();
@@ -1985,20 +1985,20 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             {
                 if (!argument.StartDate.HasValue || !argument.EndDate.HasValue)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat perioada");
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat perioada");
                 }
             }
             else
             {
                 if (argument.StartZ == null || argument.EndZ == null)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Nu s-a specificat intervalul Z");
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Nu s-a specificat intervalul Z");
                 }
 
                 uint lastZ = _datecsDriver.InfoGetZReportNumber();
                 if (lastZ < argument.StartZ || lastZ < argument.EndZ)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidArguments, 0, "Conflict interval Z; " +
+                    throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Conflict interval Z; " +
                         string.Format("intervalul posibil: 1 - {0}", lastZ.ToString()));
                 }
             }

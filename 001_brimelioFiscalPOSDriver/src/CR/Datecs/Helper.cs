@@ -23,14 +23,14 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         {
             string ret = "";
 
-            if (argument.OutputType == FiscalMemoryReportOutputType.PrinterBuffer)
+            if (argument.OutputType == FiscalMemoryReportOutputType.Paper)
             {
                 switch (argument.DetailType)
                 {
-                    case FiscalMemoryReportDetailType.Brief:
+                    case FiscalMemoryReportDetailType.Short:
                         ret = "0";
                         break;
-                    case FiscalMemoryReportDetailType.Detailed:
+                    case FiscalMemoryReportDetailType.Large:
                         ret = "1";
                         break;
                     default:
@@ -41,10 +41,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             {
                 switch (argument.DetailType)
                 {
-                    case FiscalMemoryReportDetailType.Brief:
+                    case FiscalMemoryReportDetailType.Short:
                         ret = "10";
                         break;
-                    case FiscalMemoryReportDetailType.Detailed:
+                    case FiscalMemoryReportDetailType.Large:
                         ret = "11";
                         break;
                     default:
@@ -67,14 +67,14 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             switch (reportType)
             {
-                case ElectronicJournalReportType.BFReceipts: retValue = "1"; break;
-                case ElectronicJournalReportType.ZReport:
-                case ElectronicJournalReportType.JEReceipts:
-                case ElectronicJournalReportType.PLUS_SERTARReceipts: retValue = "2"; break;
-                case ElectronicJournalReportType.CITReceipts: retValue = "3"; break;
-                case ElectronicJournalReportType.UNFISCReceipts: retValue = "4"; break;
+                case ElectronicJournalReportType.FiscalReceipts: retValue = "1"; break;
+                case ElectronicJournalReportType.ZReports:
+                case ElectronicJournalReportType.FullEJContentPerZReport:
+                case ElectronicJournalReportType.CashDrawerIO: retValue = "2"; break;
+                case ElectronicJournalReportType.InvoiceReceipts: retValue = "3"; break;
+                case ElectronicJournalReportType.NonFiscalReceipts: retValue = "4"; break;
                 // AllReceipts and any unlisted type, including MINUS_SERTARReceipts, send "0".
-                case ElectronicJournalReportType.AllReceipts:
+                case ElectronicJournalReportType.AllDocuments:
                 default: retValue = "0"; break;
             }
 
@@ -91,14 +91,14 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             switch (reportType)
             {
-                case ElectronicJournalReportType.AllReceipts:
-                case ElectronicJournalReportType.MINUS_SERTARReceipts: retValue = "0"; break;
-                case ElectronicJournalReportType.BFReceipts: retValue = "1"; break;
-                case ElectronicJournalReportType.ZReport: retValue = "2"; break;
-                case ElectronicJournalReportType.CITReceipts: retValue = "3"; break;
-                case ElectronicJournalReportType.UNFISCReceipts: retValue = "4"; break;
-                case ElectronicJournalReportType.PLUS_SERTARReceipts:
+                case ElectronicJournalReportType.AllDocuments:
+                case ElectronicJournalReportType.CashDrawerIO: retValue = "0"; break;
+                case ElectronicJournalReportType.FiscalReceipts: retValue = "1"; break;
+                case ElectronicJournalReportType.ZReports: retValue = "2"; break;
+                case ElectronicJournalReportType.InvoiceReceipts: retValue = "3"; break;
+                case ElectronicJournalReportType.NonFiscalReceipts: retValue = "4"; break;
                 default:
+
                     retValue = "20"; break;
             }
 
@@ -114,25 +114,25 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             switch (reportType)
             {
-                case ElectronicJournalReportType.AllReceipts:
+                case ElectronicJournalReportType.AllDocuments:
                     retValue = "RAPORT TOATE BONURI";
                     break;
-                case ElectronicJournalReportType.BFReceipts:
+                case ElectronicJournalReportType.FiscalReceipts:
                     retValue = "RAPORT BF";
                     break;
-                case ElectronicJournalReportType.ZReport:
+                case ElectronicJournalReportType.ZReports:
                     retValue = "RAPORT Z";
                     break;
-                case ElectronicJournalReportType.CITReceipts:
+                case ElectronicJournalReportType.InvoiceReceipts:
                     retValue = "RAPORT BF CIF CLIENT";
                     break;
-                case ElectronicJournalReportType.UNFISCReceipts:
+                case ElectronicJournalReportType.NonFiscalReceipts:
                     retValue = "RAPORT BNEFISCALE";
                     break;
-                case ElectronicJournalReportType.JEReceipts:
+                case ElectronicJournalReportType.FullEJContentPerZReport:
                     retValue = "RAPORT JE";
                     break;
-                case ElectronicJournalReportType.MINUS_SERTARReceipts:
+                case ElectronicJournalReportType.CashDrawerIO:
                     retValue = "RAPORT +/- SERTAR";
                     break;
             }
@@ -149,14 +149,14 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             switch (reportType)
             {
-                case ElectronicJournalReportType.AllReceipts:
-                case ElectronicJournalReportType.JEReceipts:
-                case ElectronicJournalReportType.MINUS_SERTARReceipts:
+                case ElectronicJournalReportType.AllDocuments:
+                case ElectronicJournalReportType.FullEJContentPerZReport:
+                case ElectronicJournalReportType.CashDrawerIO:
                     retValue = "DUPA NR. BON"; break;
-                case ElectronicJournalReportType.BFReceipts: retValue = "DUPA NR. BF"; break;
-                case ElectronicJournalReportType.ZReport: retValue = "DUPA NR. Z"; break;
-                case ElectronicJournalReportType.CITReceipts: retValue = "DUPA NR. BF"; break;
-                case ElectronicJournalReportType.UNFISCReceipts: retValue = "DUPA NR. BNF"; break;
+                case ElectronicJournalReportType.FiscalReceipts: retValue = "DUPA NR. BF"; break;
+                case ElectronicJournalReportType.ZReports: retValue = "DUPA NR. Z"; break;
+                case ElectronicJournalReportType.InvoiceReceipts: retValue = "DUPA NR. BF"; break;
+                case ElectronicJournalReportType.NonFiscalReceipts: retValue = "DUPA NR. BNF"; break;
             }
 
             return retValue;

@@ -105,7 +105,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
             Connect();
             if(!IsConnected)
             {
-                throw new CRErrorException(ResponseCodeType.AgentError);
+                throw new CRErrorException(ResponseCodeType.CROffline);
             }
 
             // Read and diagnostic commands pass addBaseConflicts false, so they can still run, and
@@ -155,7 +155,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
             {
                 serviceErrorMessage = LastErrorMessage;
                 Core.Instance.ToLog(AuditMode.Error, "Datecs operation conflict: method '{0}', answer code '{1}', answer message '{2}' ", commandName, commandResult.ToString(), serviceErrorMessage);
-                throw new CRErrorException(ResponseCodeType.FiscalError, commandResult, serviceErrorMessage);
+                throw new CRErrorException(ResponseCodeType.CRError, commandResult, serviceErrorMessage);
             }
 
             return serviceResponse;
@@ -272,7 +272,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
 
                         CurrentBusinessDayReportData(argument, cmd, ref nRep, ref totA, ref totB, ref totC, ref totD, ref totE, ref totF, ref totEXEPTAT, ref totSInv, ref vatSInv);
 
-                        if (argument.ReportType == CurrentBusinessDayReportType.Xreport || argument.ReportType == CurrentBusinessDayReportType.Zreport)
+                        if (argument.ReportType == CurrentBusinessDayReportType.X || argument.ReportType == CurrentBusinessDayReportType.Z)
                         {
                             
                             List<VATCategory> vat = new List<VATCategory>();
@@ -355,7 +355,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                         // Exonerated and ByNorm slots carry no real rate, so they are never
                         // compared. After the first mismatch, later slots are still read but no
                         // longer compared.
-                        if(!isConflict && vatECR.State != VATCategoryState.Exonerated && vatECR.State!= VATCategoryState.ByNorm)
+                        if(!isConflict && vatECR.State != VATCategoryState.Exempt && vatECR.State!= VATCategoryState.NonTaxable)
                         {
                             var vatRegistered = _fiscalModule.Config.VATCategories.FirstOrDefault(P => P.Index == vatECR.Index);
                             if(vatRegistered!=null)
@@ -367,13 +367,13 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                     res.Value = vatData.ToArray();
                     // The old Error4 is removed first so that a fresh read that matches clears the
                     // conflict.
-                    _fiscalModule.Conflicts.RemoveAll(P=>P.Code== ResponseCodeType.Error4);
+                    _fiscalModule.Conflicts.RemoveAll(P=>P.Code== ResponseCodeType.CRVATFault);
                     // Non-short-circuit &; both operands are plain bools, so the result equals &&.
                     if (isConflict & isVATRegisteredOrganisation )
                     {
                         ResponseCode conflict = new ResponseCode()
                         {
-                            Code = ResponseCodeType.Error4,
+                            Code = ResponseCodeType.CRVATFault,
                         };
                         _fiscalModule.Conflicts.Add(conflict);
                     }
@@ -395,29 +395,29 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
             vatResponse.Rate = (Helper.CRDecimalToSYSDecimal(response) / 100);
             if (vatResponse.Rate == 100.02m)
             {
-                vatResponse.State =  VATCategoryState.DoNotStore;
+                vatResponse.State =  VATCategoryState.Disabled;
             }
             else if (vatResponse.Rate == 100.01m)
             {
-                vatResponse.State = VATCategoryState.Exonerated;
+                vatResponse.State = VATCategoryState.Exempt;
             }
             else if (vatResponse.Rate == 100m)
             {
-                vatResponse.State = VATCategoryState.ByNorm;
+                vatResponse.State = VATCategoryState.NonTaxable;
             }
             else
             {
-                vatResponse.State = VATCategoryState.Value;
+                vatResponse.State = VATCategoryState.Enabled;
             }
 
             // When a model is given, for writing, its wanted rate replaces the device rate unless
             // the device slot is ByNorm or Exonerated. A DoNotStore model sets the marker again,
             // and a rate of 100 or more is ignored.
-            if(vatResponse.State!= VATCategoryState.ByNorm && vatResponse.State!= VATCategoryState.Exonerated && model != null)
+            if(vatResponse.State!= VATCategoryState.NonTaxable && vatResponse.State!= VATCategoryState.Exempt && model != null)
             {
                 // This changes the caller's object: its rate becomes the absolute value.
                 model.Rate = Math.Abs(model.Rate);
-                if (model.State == VATCategoryState.DoNotStore)
+                if (model.State == VATCategoryState.Disabled)
                 {
                     vatResponse.Rate = 100.02m;
                     vatResponse.State = model.State;
@@ -449,12 +449,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                 (res, cmd) => {
                     DateTime ecrDate = Helper.CRDateToSYSDate(InfoGetDateTimeData(cmd));
                     res.Value = ecrDate.Subtract(DateTime.Now).TotalSeconds;
-                    _fiscalModule.Conflicts.RemoveAll(P => P.Code == ResponseCodeType.Error5);
+                    _fiscalModule.Conflicts.RemoveAll(P => P.Code == ResponseCodeType.CRDateTimeFault);
                     if (System.Math.Abs(res.Value) > 3900d)
                     {
                         ResponseCode conflict = new ResponseCode()
                         {
-                            Code = ResponseCodeType.Error5,
+                            Code = ResponseCodeType.CRDateTimeFault,
                         };
                         _fiscalModule.Conflicts.Add(conflict);
                     }

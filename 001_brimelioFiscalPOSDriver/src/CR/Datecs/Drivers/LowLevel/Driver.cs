@@ -998,7 +998,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
 
         #endregion variables
 
-        public Driver(brimelio.FiscalPOS.Driver.CR.FiscalModule fiscalModule) : base(fiscalModule)
+        public Driver(brimelio.FiscalPOS.Driver.CR.FiscalModule fiscalModule) : base((FiscalModule)(object)fiscalModule)
         {
             // The base module type is cast through object to this namespace's FiscalModule.
             _fiscalModule = (FiscalModule)(object)fiscalModule;
@@ -1227,10 +1227,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
 
                 switch (argument.OutputType)
                 {
-                    case ANAFDataOutputType.Folder:
+                    case ANAFDataOutputType.File:
                         destinationFolder = argument.DestinationFolder;
                         break;
-                    case ANAFDataOutputType.Base64:
+                    case ANAFDataOutputType.Base64Text:
                         break;
                 }
 
@@ -1258,10 +1258,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                         string saveAs = file.Attribute("saveas").Value;
                         switch (argument.OutputType)
                         {
-                            case ANAFDataOutputType.Folder:
+                            case ANAFDataOutputType.File:
                                 Helper.WriteSomeReport(destinationFolder, saveAs, Convert.FromBase64String(fileData));
                                 break;
-                            case ANAFDataOutputType.Base64:
+                            case ANAFDataOutputType.Base64Text:
                             default:
                                 base64Data.Add(new ANAFBase64Data() { Name = saveAs, Content = fileData });
                                 break;
@@ -1279,7 +1279,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                     LastErrorMessage = "";
                     // In Folder mode the files are already written to disk, so Base64Data stays
                     // unset.
-                    if (argument.OutputType != ANAFDataOutputType.Folder)
+                    if (argument.OutputType != ANAFDataOutputType.File)
                     {
                         res.Base64Data = base64Data.ToArray();
                     }
@@ -1293,7 +1293,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             {
                 switch (argument.PeriodType)
                 {
-                    case ANAFDataPeriodType.ZReport:
+                    case ANAFDataPeriodType.Z:
                         // Subcommand "0" selects the period, either by Z report range or by date
                         // range, before the info file is read.
                         CommandExec(128, "0", argument.StartZ.Value.ToString(), argument.EndZ.Value.ToString());
@@ -1387,7 +1387,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 }
                 // A WrongDateTime conflict is removed from the module only after one of the two
                 // writes succeeds. If both fail, the exception skips this line.
-                _fiscalModule.Conflicts.RemoveAll(p => p.Code == ResponseCodeType.WrongDateTime);
+                _fiscalModule.Conflicts.RemoveAll(p => p.Code == ResponseCodeType.CRDateTimeFault);
             }, false, null);
         }
 
@@ -2049,16 +2049,16 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             string reportType = "";
             switch (argument.ReportType)
             {
-                case CurrentBusinessDayReportType.ZReport:
+                case CurrentBusinessDayReportType.Z:
                     reportType = "Z";
                     break;
-                case CurrentBusinessDayReportType.XReport:
+                case CurrentBusinessDayReportType.X:
                     reportType = "X";
                     break;
                 case CurrentBusinessDayReportType.ECRReport:
                     reportType = "E";
                     break;
-                case CurrentBusinessDayReportType.DepartmentsReport:
+                case CurrentBusinessDayReportType.Department:
                     reportType = "D";
                     break;
                 case CurrentBusinessDayReportType.HourlyReport:
@@ -2067,7 +2067,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 case CurrentBusinessDayReportType.JournalReport:
                     reportType = "J";
                     break;
-                case CurrentBusinessDayReportType.PLUReport:
+                case CurrentBusinessDayReportType.PLUCategory:
                     reportType = "P";
                     break;
                 case CurrentBusinessDayReportType.VATReport:
@@ -2081,7 +2081,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             var result = CommandExec(69, reportType);
             // Totals are filled only for X and Z reports. For other types the ref values are left
             // as they were.
-            if (argument.ReportType == CurrentBusinessDayReportType.XReport || argument.ReportType == CurrentBusinessDayReportType.ZReport)
+            if (argument.ReportType == CurrentBusinessDayReportType.X || argument.ReportType == CurrentBusinessDayReportType.Z)
             {
                 nRep = result[0];
                 totA = result[1];
@@ -2519,7 +2519,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 res.SlipNumber = Tools.Convert<uint>(result[0]);
                 // The mode read at the last InfoGetEcrMode call is reused here. Z number and count
                 // are read only in Fiscal mode, which suggests the reply carries them only then.
-                if ((_infoGetEcrMode ?? InfoGetEcrMode()) == FiscalModule.CRMode.Fiscal)
+                if ((_infoGetEcrMode ?? InfoGetEcrMode()) == FiscalModule.CRMode.Normal)
                 {
                     res.ZNumber = Tools.Convert<uint>(result[1]);
                     res.ZFiscalReceiptsCount = Tools.Convert<uint>(result[2]);
@@ -2545,7 +2545,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 res.SlipNumber = Tools.Convert<uint>(result[0]);
                 // Opening always queries the mode again, which refreshes the cached value that the
                 // close reuses.
-                if (InfoGetEcrMode() == FiscalModule.CRMode.Fiscal)
+                if (InfoGetEcrMode() == FiscalModule.CRMode.Normal)
                 {
                     res.ZNumber = Tools.Convert<uint>(result[1]);
                     res.ZFiscalReceiptsCount = Tools.Convert<uint>(result[2]);
@@ -2768,7 +2768,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 // react to it separately. Other errors throw the usual exception.
                 if (LastErrorCode == FiscalDeviceZReportRequiredForThisOperation)
                 {
-                    throw new CRErrorException(ResponseCodeType.ZReportRequired, LastErrorCode, ErrorMessage(LastErrorCode));
+                    throw new CRErrorException(ResponseCodeType.CRZReportRequired, LastErrorCode, ErrorMessage(LastErrorCode));
                 }
                 if (LastErrorCode != 0)
                 {

@@ -74,7 +74,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             {
                 // Any status other than Ok, including a null result after retries run out, becomes
                 // a no-answer error before the reply is parsed.
-                throw new CRErrorException(ResponseCodeType.ErrorNoAnswerFromCR, 0, CommandExecStatus.ToString());
+                throw new CRErrorException(ResponseCodeType.CROffline, 0, CommandExecStatus.ToString());
             }
             //
             var i = 0;
@@ -133,7 +133,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             var outputValue = ConvertEx.ToInt(data, byteDecrement);
             if (!outputValue.Equals(inputValue))
             {
-                throw new CRErrorException(ResponseCodeType.ErrorBadConnection, 0, "ECR: nepotrivire iesire / intrare [{0}]", variableName);
+                throw new CRErrorException(ResponseCodeType.CRError, 0, "ECR: nepotrivire iesire / intrare [{0}]", variableName);
             }
             return outputValue;
         }

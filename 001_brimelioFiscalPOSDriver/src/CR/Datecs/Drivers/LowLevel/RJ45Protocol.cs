@@ -38,7 +38,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 _tcp = new SocketTCP(RJ45Data.Port)
                 {
                     RemoteAddress = RJ45Data.IPAddress,
-                    ConnectionMode = SocketTCPConnectionMode.Connected,
+                    ConnectionMode = SocketTCPConnectionMode.Client,
                     ThrowExceptionOnCommunicationError = true
                 };
                 try
