@@ -76,7 +76,7 @@ namespace brimeLio.Utilities.Protocol
         }
 
         /// <summary>
-        /// Flush allocates the 8000-byte receive buffer.
+        /// Flush allocates the receive buffer of BufferSize bytes.
         /// </summary>
         public SocketBase()
         {
@@ -358,12 +358,12 @@ namespace brimeLio.Utilities.Protocol
 
         /// <summary>
         /// Later calls clear the existing array in place, so a receive already started on it keeps
-        /// a valid buffer.
+        /// a valid buffer; only a changed BufferSize allocates a new one.
         /// </summary>
         public void Flush()
         {
-            if (byteIn == null)
-                byteIn = new byte[8000];
+            if (byteIn == null || byteIn.Length != BufferSize)
+                byteIn = new byte[BufferSize];
             else
                 Array.Clear(byteIn, 0, byteIn.Length);
         }
