@@ -76,7 +76,7 @@ namespace brimeLio.Utilities.Protocol
         }
 
         /// <summary>
-        /// Flush allocates the 8000-byte receive buffer.
+        /// Flush allocates the receive buffer of BufferSize bytes.
         /// </summary>
         public SocketBase()
         {
@@ -114,7 +114,10 @@ namespace brimeLio.Utilities.Protocol
                 if (socket == null)
                     return;
 
-                socket.EndReceiveFrom(ar, ref epSender);
+                // Zero bytes on a TCP connection means the remote side closed it, as in the server
+                // callback: returning without re-arming ends the loop.
+                if (socket.EndReceiveFrom(ar, ref epSender) == 0 && socket.SocketType == SocketType.Stream)
+                    return;
 
                 // Re-arms the receive on the same buffer. OnReceivedData calls it only after
                 // copying and clearing byteIn, so the next datagram cannot overwrite unread data.
@@ -355,12 +358,12 @@ namespace brimeLio.Utilities.Protocol
 
         /// <summary>
         /// Later calls clear the existing array in place, so a receive already started on it keeps
-        /// a valid buffer.
+        /// a valid buffer; only a changed BufferSize allocates a new one.
         /// </summary>
         public void Flush()
         {
-            if (byteIn == null)
-                byteIn = new byte[8000];
+            if (byteIn == null || byteIn.Length != BufferSize)
+                byteIn = new byte[BufferSize];
             else
                 Array.Clear(byteIn, 0, byteIn.Length);
         }
