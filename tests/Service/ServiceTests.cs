@@ -1,6 +1,11 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Xml.Linq;
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Driver.License.Data;
+using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Model;
 using brimelio.FiscalPOS.Model.Request;
@@ -56,7 +61,25 @@ namespace brimelio.FiscalPOS.Tests.Service
         }
 
         [Fact]
+        public void ChangedConfigFileIsReloadedIntoTheModule()
+        {
+            string file = Path.Combine(Core.ApplicationPath(), Definition.CashRegisterServiceConfigFileName);
+            int printerPort = RunningService.FreePort();
+            XElement config = XElement.Load(file);
+            config.Element("CR").Element("Connection").SetAttributeValue("Port", printerPort);
+            config.Save(file);
+
+            Stopwatch wait = Stopwatch.StartNew();
+            while (Core.Instance.FiscalModule.Config.Communication.Port != printerPort && wait.ElapsedMilliseconds < 10000)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(printerPort, Core.Instance.FiscalModule.Config.Communication.Port);
+        }
+
+        [Fact]
         public void ReceiptPaidLessThanItsSalesIsRefusedBeforeTheDevice()
+
         {
             ResponseBase response = _service.CommandExec(DriverCommandType.FiscalReceipt, Receipt(FiscalReceiptProcessType.PayAndClose, 5m));
 

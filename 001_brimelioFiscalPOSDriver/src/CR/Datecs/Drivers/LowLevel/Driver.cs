@@ -2518,7 +2518,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 var result = CommandExec(56);
                 res.SlipNumber = Tools.Convert<uint>(result[0]);
                 // The mode read at the last InfoGetEcrMode call is reused here. Z number and count
-                // are read only in Fiscal mode, which suggests the reply carries them only then.
+                // are read only in Normal (fiscal) mode, which suggests the reply carries them only then.
                 if ((_infoGetEcrMode ?? InfoGetEcrMode()) == FiscalModule.CRMode.Normal)
                 {
                     res.ZNumber = Tools.Convert<uint>(result[1]);
