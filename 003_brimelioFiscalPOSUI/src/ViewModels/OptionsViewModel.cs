@@ -89,7 +89,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             CommunicationRS232 = result.CommunicationRS232 ?? new RS232Communication();
             CommunicationRJ45 = result.CommunicationRJ45 ?? new RJ45Communication();
             Ports = (CommunicationRS232.Ports ?? new string[0]).Where(name => name.StartsWith("COM"))
-                .Union(new[] { "COM" + CommunicationRS232.Port }).Select(name => new PortModel(name)).ToArray();
+                .Union(CommunicationRS232.IsActive ? new[] { "COM" + CommunicationRS232.Port } : new string[0]).Select(name => new PortModel(name)).ToArray();
             NotifyPropertyChanged("Communication");
         }
 

@@ -22,7 +22,7 @@ namespace brimelio.FiscalPOS.UI.Views
         {
             ViewModel = viewModel;
             tblFields = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2, Padding = new Padding(10) };
-            pnlButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 70, FlowDirection = FlowDirection.RightToLeft };
+            pnlButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, FlowDirection = FlowDirection.RightToLeft };
             BackColor = Color.White;
             Font = new Font("Microsoft Sans Serif", 11F);
             Controls.Add(tblFields);
