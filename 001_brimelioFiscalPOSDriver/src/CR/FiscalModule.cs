@@ -356,7 +356,7 @@ namespace brimelio.FiscalPOS.Driver.CR
         }
 
         /// <summary>
-        /// Ensures the device number is known, reading it through Fiscalization SystemInfo when
+        /// Ensures the device number is known, reading it through Fiscalization Read when
         /// empty, then checks the license for that device. If the number is still empty, the check
         /// is skipped.
         /// </summary>

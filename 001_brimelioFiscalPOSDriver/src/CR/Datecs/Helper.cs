@@ -58,7 +58,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
         #region ElectronicJournal
         /// <summary>
-        /// Search-by-date variant: ZReport, JEReceipts and PLUS_SERTARReceipts all share code "2",
+        /// Search-by-date variant: ZReports, FullEJContentPerZReport and CashDrawerIO all share code "2",
         /// unlike the by-number mapping below.
         /// </summary>
         public static string ElectronicJournalDocumentTypeParameterOnSearchByDate(ElectronicJournalReportType reportType)
@@ -73,7 +73,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 case ElectronicJournalReportType.CashDrawerIO: retValue = "2"; break;
                 case ElectronicJournalReportType.InvoiceReceipts: retValue = "3"; break;
                 case ElectronicJournalReportType.NonFiscalReceipts: retValue = "4"; break;
-                // AllReceipts and any unlisted type, including MINUS_SERTARReceipts, send "0".
+                // AllDocuments and any unlisted type send "0".
                 case ElectronicJournalReportType.AllDocuments:
                 default: retValue = "0"; break;
             }
@@ -82,8 +82,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         }
 
         /// <summary>
-        /// By-number variant: ZReport gets its own "2", while PLUS_SERTARReceipts and any unlisted
-        /// type fall to "20".
+        /// By-number variant: ZReports gets its own "2", CashDrawerIO shares "0", and any unlisted
+        /// type falls to "20".
         /// </summary>
         public static string ElectronicJournalDocumentTypeParameter(ElectronicJournalReportType reportType)
         {
@@ -106,7 +106,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         }
 
         /// <summary>
-        /// Unlisted types, such as PLUS_SERTARReceipts, return an empty label.
+        /// Unlisted types, such as EJDetailedReport, return an empty label.
+
         /// </summary>
         public static string ElectronicJournalDocumentExportReportTypeText(ElectronicJournalReportType reportType)
         {

@@ -101,7 +101,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                 managedErrors= new int[] { };
 
             // Connect runs on every call, including each retry. A failed connect is reported as
-            // AgentError and the callback never runs.
+            // CROffline and the callback never runs.
             Connect();
             if(!IsConnected)
             {
@@ -337,7 +337,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
 
         /// <summary>
         /// Reads the device VAT rates and compares them with the configured ones. A mismatch raises
-        /// conflict Error4 only for VAT-registered organisations; otherwise any existing Error4 is
+        /// conflict CRVATFault only for VAT-registered organisations; otherwise any existing CRVATFault is
         /// cleared.
         /// </summary>
         public OneValue<VATCategory[]> InfoGetVatValues(Boolean isVATRegisteredOrganisation)
@@ -352,7 +352,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                         var vatResult = InfoGetVatValue(cmd, (vatECR.Index- 1).ToString());
                         vatECR.Rate = vatResult.Rate;
                         vatECR.State = vatResult.State;
-                        // Exonerated and ByNorm slots carry no real rate, so they are never
+                        // Exempt and NonTaxable slots carry no real rate, so they are never
                         // compared. After the first mismatch, later slots are still read but no
                         // longer compared.
                         if(!isConflict && vatECR.State != VATCategoryState.Exempt && vatECR.State!= VATCategoryState.NonTaxable)
@@ -365,7 +365,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                         } 
                     }
                     res.Value = vatData.ToArray();
-                    // The old Error4 is removed first so that a fresh read that matches clears the
+                    // The old CRVATFault is removed first so that a fresh read that matches clears the
                     // conflict.
                     _fiscalModule.Conflicts.RemoveAll(P=>P.Code== ResponseCodeType.CRVATFault);
                     // Non-short-circuit &; both operands are plain bools, so the result equals &&.
@@ -386,7 +386,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
         /// <summary>
         /// The device reports the rate times 100, and values at or above 100 act as markers. For
         /// example, a raw value worth 1900 gives a rate of 19. The marker values are 100.02 for
-        /// DoNotStore, 100.01 for Exonerated and 100 for ByNorm.
+        /// Disabled, 100.01 for Exempt and 100 for NonTaxable.
         /// </summary>
         private VATCategory InfoGetVatValue(string commandName, string index, VATCategory model = null)
         {
@@ -411,7 +411,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
             }
 
             // When a model is given, for writing, its wanted rate replaces the device rate unless
-            // the device slot is ByNorm or Exonerated. A DoNotStore model sets the marker again,
+            // the device slot is NonTaxable or Exempt. A Disabled model sets the marker again,
             // and a rate of 100 or more is ignored.
             if(vatResponse.State!= VATCategoryState.NonTaxable && vatResponse.State!= VATCategoryState.Exempt && model != null)
             {
@@ -439,7 +439,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
 
         /// <summary>
         /// Returns the device clock minus the PC clock in seconds; a positive value means the
-        /// device is ahead. A drift over 3900 s, about 65 minutes, raises conflict Error5, and
+        /// device is ahead. A drift over 3900 s, about 65 minutes, raises conflict CRDateTimeFault, and
         /// anything smaller clears it.
         /// </summary>
         public OneValue<double> InfoGetDateTime()
