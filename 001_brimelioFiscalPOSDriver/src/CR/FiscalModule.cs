@@ -209,8 +209,8 @@ namespace brimelio.FiscalPOS.Driver.CR
                     Task.Run(() => this.PeersCall(ClientCommandType.Notification, notification));
                 }
 
-
                 return output;
+
             }
             finally
             {
@@ -399,7 +399,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                         message = $"Aplicatia nu poate functiona cu seria de aparat fiscal {this.ActiveFiscalDeviceNumber}";
                     }
 
-                    throw new CRErrorException(ResponseCodeType.ServiceInternalError, 0, message);
+                    throw new CRErrorException(ResponseCodeType.InvalidOperation, 0, message);
                 }
             }
         }
