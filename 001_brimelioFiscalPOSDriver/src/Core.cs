@@ -51,6 +51,10 @@ namespace brimelio.FiscalPOS.Driver
         {
             lock (_locker)
             {
+                // Under Mono the socket callbacks that carry the device's reply run on the same
+                // worker pool as the WCF calls waiting for it; with the default minimum of one
+                // worker per core they wait out the reply timeout.
+                ThreadPool.SetMinThreads(16, 16);
                 QueueEnabled = true;
                 Directory.CreateDirectory(QueueFolder());
 

@@ -58,7 +58,7 @@ namespace DatecsPrinter
         // State: the device's clock is this machine's plus ClockOffset; VatRates are slots A..G (100 = by norm,
         // 100.01 = exempt, 100.02 = not stored), the first five as the service's shipped config has them.
         public TimeSpan ClockOffset;
-        public decimal[] VatRates = { 0m, 7m, 11m, 17m, 21m, 0m, 100.01m };
+        public decimal[] VatRates = { 19m, 9m, 5m, 0m, 0m, 0m, 100.01m };
         public int VatChangesLeft = 30, HeaderChanges;
         public bool Fiscalized = true;
         public string SerialNumber = "DT700001", FiscalNumber = "4400000001", TaxNumber = "RO1234567";

@@ -160,16 +160,15 @@ namespace brimelio.FiscalPOS.Driver.CR
         }
 
         /// <summary>
-        /// Alternates a leading and a trailing space until the length exceeds lineLength, so the
-        /// result is lineLength+1 long. "ab" with lineLength 4 becomes " ab  ". Longer text is
-        /// returned unchanged, and null text throws.
+        /// Alternates a leading and a trailing space until the length reaches lineLength. "ab" with
+        /// lineLength 4 becomes " ab ". Longer text is returned unchanged, and null text throws.
         /// </summary>
         public static string FreeTextCentered(string text, ushort lineLength)
         {
             string output = text;
             bool ind = true;
 
-            while (output.Length <= lineLength)
+            while (output.Length < lineLength)
             {
                 output = (ind ? " " : "") + output + (!ind ? " " : "");
                 ind = !ind;

@@ -160,7 +160,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             FiscalReceiptResponse response = new FiscalReceiptResponse();
             response.ZNumber = lastOrCurrentFiscalReceiptInfo.ZNumber;
-            response.ZFiscalReceiptsCount = lastOrCurrentFiscalReceiptInfo.ReceiptNumber;
+            response.SlipNumber = lastOrCurrentFiscalReceiptInfo.ReceiptNumber;
             UntrackReceipt(systemArgument.Key);
             return response;
         }

@@ -273,11 +273,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             m = int.Parse(date.Substring(3, 2));
             y = 2000 + int.Parse(date.Substring(6, 2));
 
-            // Each time field is read only when the text reaches past it, so "05-03-24" gives
+            // Each time field is read only when the text holds it, so "05-03-24" gives
             // midnight. Invalid digits or dates throw.
-            h = date.Length > 11 ? int.Parse(date.Substring(9, 2)) : 0;
-            min = date.Length > 14 ? int.Parse(date.Substring(12, 2)) : 0;
-            s = date.Length > 17 ? int.Parse(date.Substring(15, 2)) : 0;
+            h = date.Length >= 11 ? int.Parse(date.Substring(9, 2)) : 0;
+            min = date.Length >= 14 ? int.Parse(date.Substring(12, 2)) : 0;
+            s = date.Length >= 17 ? int.Parse(date.Substring(15, 2)) : 0;
             var iret = new DateTime(y, m, d, h, min, s);
 
 

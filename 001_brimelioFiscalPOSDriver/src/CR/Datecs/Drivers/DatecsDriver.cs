@@ -293,15 +293,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
                                 vat.Add(vatCategory);
                             };
 
-                            RegisterVAT(0, totA);
-                            RegisterVAT(1, totB);
-                            RegisterVAT(2, totC);
-                            RegisterVAT(3, totD);
-                            RegisterVAT(4, totE);
-                            RegisterVAT(5, totF);
-                            // Index 6 is filled from totA again, so it carries the same amount as
-                            // index 0.
-                            RegisterVAT(6, totA);
+                            RegisterVAT(1, totA);
+                            RegisterVAT(2, totB);
+                            RegisterVAT(3, totC);
+                            RegisterVAT(4, totD);
+                            RegisterVAT(5, totE);
+                            RegisterVAT(6, totF);
                             RegisterVAT(7, totEXEPTAT);
 
                             res.DailyClosureNumber = Tools.Convert<uint>(nRep);
