@@ -89,9 +89,9 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             flagValid(DeviceStatusCodeType.DFError, 1, 1);
             flagValid(DeviceStatusCodeType.DFOverflow, 1, 0);
 
-            flagValid(DeviceStatusCodeType.CommandIsNotPermitted, 2, 5);
+            flagValid(DeviceStatusCodeType.NonFiscalReceiptIsOpen, 2, 5);
             flagValid(DeviceStatusCodeType.DFClosed, 2, 4);
-            flagValid(DeviceStatusCodeType.DFSoldOut, 2, 3);
+            flagValid(DeviceStatusCodeType.FiscalReceiptIsOpen, 2, 3);
 
             flagValid(DeviceStatusCodeType.MoreThan24HoursAfterDayOpening, 2, 2);
             flagValid(DeviceStatusCodeType.MonthlyReportError, 2, 1);
@@ -106,7 +106,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             flagValid(DeviceStatusCodeType.SyntaxError, 4, 0);
 
             flagValid(DeviceStatusCodeType.FMClosed, 5, 4);
-            flagValid(DeviceStatusCodeType.FiscalMemoryIsFull, 5, 3);
+            flagValid(DeviceStatusCodeType.DeviceIsFiscalized, 5, 3);
             flagValid(DeviceStatusCodeType.BuildingDateError, 5, 1);
 
 

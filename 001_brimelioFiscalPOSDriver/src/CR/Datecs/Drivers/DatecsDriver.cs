@@ -116,6 +116,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers
             }
 
             int commandResult = 0;
+            // A callback that sends no command must not report the code left by an earlier one.
+            LastErrorCode = 0;
             try
             {
                 callback.Invoke(serviceResponse, commandName);
