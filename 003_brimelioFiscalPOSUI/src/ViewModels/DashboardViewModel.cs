@@ -42,10 +42,17 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             private set { SetProperty(ref clockValues, value); }
         }
 
+        /// <summary>
+        /// Raised on every reading, so the footer shows the state read last.
+        /// </summary>
         public bool ServiceQueueEnabled
         {
             get { return serviceQueueEnabled; }
-            private set { SetProperty(ref serviceQueueEnabled, value); }
+            private set
+            {
+                serviceQueueEnabled = value;
+                NotifyPropertyChanged("ServiceQueueEnabled");
+            }
         }
 
         public FiscalizationInfoModel FiscalizationInfo
