@@ -13,7 +13,7 @@ namespace brimelio.FiscalPOS.UI
         /// <summary>
         /// Set by BaseView as soon as the main window exists, before its constructor calls the service.
         /// </summary>
-        public static MainView MainPage { get; internal set; }
+        public static MainView MainPage { get; set; }
 
         /// <summary>
         /// The dialog on top while one is open (null otherwise); XMessage owns its boxes to it.

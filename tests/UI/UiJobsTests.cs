@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using brimelio.FiscalPOS.Driver;
+using brimelio.FiscalPOS.Model.Contract;
+using brimelio.FiscalPOS.Model.Request;
+
+using brimelio.FiscalPOS.UI.Helpers;
+using brimelio.FiscalPOS.UI.Services;
+using brimelio.FiscalPOS.UI.ViewModels;
+using brimelio.FiscalPOS.UI.Views;
+using Xunit;
+
+namespace brimelio.FiscalPOS.Tests.UI
+{
+    /// <summary>
+    /// The dashboard's and the login's jobs through their view models, against the service and the
+    /// printer stand-in; the notifications through MainView's local service.
+    /// </summary>
+    [Collection("UI")]
+    public class UiJobsTests
+    {
+        private readonly RunningUi ui;
+
+        public UiJobsTests(RunningUi ui)
+        {
+            this.ui = ui;
+            ui.Printer.ClockOffset = TimeSpan.FromMinutes(30);
+        }
+
+        private static DashboardViewModel LoadedDashboard()
+        {
+            var dashboard = new DashboardViewModel();
+            bool? loaded = null;
+            dashboard.LoadData(ok => loaded = ok);
+            RunningUi.WaitFor(() => loaded != null);
+            Assert.True(loaded);
+            return dashboard;
+        }
+
+        [Fact]
+        public void DashboardLoadReadsTheModelTheClocksAndTheFiscalData()
+        {
+            var dashboard = LoadedDashboard();
+
+            Assert.False(string.IsNullOrEmpty(Static.ECRModel));
+            Assert.Equal(30, (dashboard.ClockValues.PrinterClock - dashboard.ClockValues.SystemClock).TotalMinutes, 0);
+            Assert.Contains(ui.Printer.FiscalNumber, dashboard.FiscalizationInfo.Formatted());
+            Assert.NotNull(dashboard.Profile);
+            Assert.True(dashboard.ServiceQueueEnabled);
+        }
+
+        [Fact]
+        public void ReadClocksShowsThePrinterClock()
+        {
+            var dashboard = new DashboardViewModel();
+            var before = dashboard.ClockValues;
+
+            dashboard.GetSystemInfoCommand.Execute();
+
+            RunningUi.WaitFor(() => dashboard.ClockValues != before);
+            Assert.Equal(30, (dashboard.ClockValues.PrinterClock - dashboard.ClockValues.SystemClock).TotalMinutes, 0);
+            Assert.Contains(dashboard.ClockValues.PrinterClock.ToString("HH:mm"), dashboard.ClockValues.PrinterClockString);
+        }
+
+        [Fact]
+        public void SetPrinterClockSetsItToTheSystemClock()
+        {
+            var dashboard = LoadedDashboard();
+
+            dashboard.SetClockValuesCommand.Execute();
+
+            RunningUi.WaitFor(() => Math.Abs(ui.Printer.ClockOffset.TotalSeconds) < 5);
+        }
+
+        [Fact]
+        public void DailyReportsPrintXThenCloseTheDayWithZ()
+        {
+            var dashboard = new DashboardViewModel();
+            int z = ui.Printer.ZNumber;
+
+            dashboard.DailyReportCommand.Execute(CurrentBusinessDayReportType.X);
+            RunningUi.WaitFor(() => ui.Printer.Paper.Contains("RAPORT X"));
+            Assert.Equal(z, ui.Printer.ZNumber);
+
+            dashboard.DailyReportCommand.Execute(CurrentBusinessDayReportType.Z);
+            RunningUi.WaitFor(() => ui.Printer.ZNumber == z + 1);
+        }
+
+        [Fact]
+        public void TechnicalReportIsPrinted()
+        {
+            int lines = ui.Printer.Paper.Count;
+
+            new DashboardViewModel().FiscalDiagnosticCommand.Execute();
+
+            RunningUi.WaitFor(() => ui.Printer.Paper.Skip(lines).Any(line => line.StartsWith("DIAGNOSTIC")));
+        }
+
+        [Fact]
+        public void EnableQueueEnablesTheServiceQueue()
+        {
+            Core.Instance.QueueEnabled = false;
+            var dashboard = new DashboardViewModel();
+
+            dashboard.EnableQueueCommand.Execute();
+
+            RunningUi.WaitFor(() => dashboard.ServiceQueueEnabled);
+            Assert.True(Core.Instance.QueueEnabled);
+        }
+
+        [Fact]
+        public void LoginAcceptsTheOperatorsPasswordOnly()
+        {
+            var login = new UserLoginViewModel();
+            bool loaded = false;
+            login.PropertyChanged += (s, e) => loaded |= e.PropertyName == "OnLoad";
+
+            login.OnLoad();
+            RunningUi.WaitFor(() => loaded);
+            var user = login.Users[0];
+
+            Assert.Null(login.ValidateUser(user.ID, "1234"));
+            Assert.Equal(user.ID, login.ValidateUser(user.ID, "0000").ID);
+        }
+
+        [Fact]
+        public void ServiceErrorReachesTheNotificationLogThroughLocalService()
+        {
+            var main = new MainView();
+            try
+            {
+                var registered = RemoteService.Instance.Register();
+                RunningUi.WaitFor(() => registered.IsCompleted);
+                int count = Static.NotificationLog.Count;
+
+                Task.Run(() => ui.Service.CommandExec(DriverCommandType.SystemConfig, ""));
+
+                RunningUi.WaitFor(() => Static.NotificationLog.Skip(count).Any(n => n.Message == "metoda apelata fara argument"));
+            }
+            finally
+            {
+                main.Dispose();
+                FiscalPOS.UI.Program.MainPage = null;
+            }
+        }
+
+        [Fact]
+        public void SettingsAreReadFromTheFileBesideTheProgram()
+        {
+            Assert.Equal(ui.Service.WCFPort, Settings.ServiceCommunicationPort);
+            Assert.Equal(ui.LocalPort, Settings.LocalCommunicationPort);
+            Assert.Equal("Bine ati venit", Settings.CustomerDisplayBeginTransactionLine1);
+            Assert.Contains("FP-700", Settings.ExcludedFiscalDevices);
+        }
+    }
+}
