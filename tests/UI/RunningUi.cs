@@ -17,15 +17,13 @@ namespace brimelio.FiscalPOS.Tests.UI
     /// </summary>
     public class RunningUi : IDisposable
     {
-        public Printer Printer { get; private set; }
-        public RunningService Service { get; private set; }
+        public ServiceWithPrinter Service { get; private set; }
+        public Printer Printer { get { return Service.Printer; } }
         public int LocalPort { get; private set; }
 
         public RunningUi()
         {
-            Printer = new Printer();
-            Printer.Start(0);
-            Service = new RunningService(Printer.Port);
+            Service = new ServiceWithPrinter();
             LocalPort = RunningService.FreePort();
 
             string file = Path.Combine(Static.ApplicationPath, "brimelio.FiscalPOS.UI.Config.xml");
@@ -56,7 +54,6 @@ namespace brimelio.FiscalPOS.Tests.UI
         {
             LocalService.Instance.OnStop();
             Service.Dispose();
-            Printer.Stop();
         }
     }
 
