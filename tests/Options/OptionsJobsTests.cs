@@ -1,0 +1,238 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using brimelio.FiscalPOS.Driver;
+using brimelio.FiscalPOS.Model;
+using brimelio.FiscalPOS.Model.Request;
+using brimelio.FiscalPOS.Tests.UI;
+using brimelio.FiscalPOS.UI.Helpers;
+using brimelio.FiscalPOS.UI.ViewModels;
+using brimelio.FiscalPOS.UI.Views;
+using Xunit;
+
+namespace brimelio.FiscalPOS.Tests.Options
+{
+    /// <summary>
+    /// The options pages' jobs through the view models OptionsView gives its pages, against the service
+    /// and the printer stand-in.
+    /// </summary>
+    [Collection("UI")]
+    public class OptionsJobsTests
+    {
+        private readonly RunningUi ui;
+
+        public OptionsJobsTests(RunningUi ui)
+        {
+            this.ui = ui;
+        }
+
+        private static T Run<T>(Task<T> task)
+        {
+            RunningUi.WaitFor(() => task.IsCompleted);
+            return task.Result;
+        }
+
+        private static void Run(Task task)
+        {
+            RunningUi.WaitFor(() => task.IsCompleted);
+            task.Wait();
+        }
+
+        /// <summary>
+        /// With the main window, as the program has it (the busy flag, the owner of the messages, which
+        /// are answered as they open).
+        /// </summary>
+        private static void WithMainView(Action action)
+        {
+            var main = new MainView();
+            var closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+            closer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                closer.Dispose();
+                main.Dispose();
+                FiscalPOS.UI.Program.MainPage = null;
+            }
+        }
+
+        [Fact]
+        public void PrinterVatRateChangeReachesThePrinter()
+        {
+            WithMainView(() =>
+            {
+                var options = new OptionsViewModel();
+                Run(options.LoadVAT());
+                decimal rate = options.CRVATCategories[1].Rate;
+                try
+                {
+                    options.CRVATCategories[1].Rate = rate + 1;
+
+                    Assert.NotNull(Run(options.SaveVAT(false)));
+                    Assert.Equal(rate + 1, ui.Printer.VatRates[1]);
+                    Assert.Equal(rate + 1, options.CRVATCategories[1].Rate);
+                }
+                finally
+                {
+                    // The printer's rates differ from the system's now: back as they were.
+                    options.CRVATCategories[1].Rate = rate;
+                    Run(options.SaveVAT(false));
+                }
+            });
+        }
+
+        [Fact]
+        public void DeviceOptionSavedIsReadBack()
+        {
+            var options = new OptionsViewModel();
+            Run(options.LoadOptions());
+            bool printBarCode = !options.Options.PrintBarCode.GetValueOrDefault();
+
+            options.Options.PrintBarCode = printBarCode;
+            Assert.NotNull(Run(options.SaveOptions()));
+
+            var reread = new OptionsViewModel();
+            Run(reread.LoadOptions());
+            Assert.Equal(printBarCode, reread.Options.PrintBarCode);
+        }
+
+        [Fact]
+        public void CommunicationSavedReachesTheServiceConfigFile()
+        {
+            var options = new OptionsViewModel();
+            Run(options.LoadCommunication());
+            string configFile = Path.Combine(Core.ApplicationPath(), Definition.CashRegisterServiceConfigFileName);
+            string logFile = Path.Combine(Core.ApplicationPath(), "Logs", "brimelio.FiscalPOS.Service", "brimelio.FiscalPOS.Service.log");
+            Func<int> reloads = () => File.ReadAllLines(logFile).Count(line => line.Contains("Config file changed, reloading"));
+            int reloaded = reloads();
+            try
+            {
+                options.CommunicationRS232.Port = 3;
+                options.CommunicationRS232.BaudRate = 115200;
+                Assert.NotNull(Run(options.SaveCommunication(true)));
+
+                var connection = XElement.Load(configFile).Element("CR").Element("Connection");
+                Assert.Equal("0", (string)connection.Attribute("Type"));
+                Assert.Equal("3", (string)connection.Attribute("Port"));
+                Assert.Equal("115200", (string)connection.Attribute("BaudRate"));
+            }
+            finally
+            {
+                // Back to the printer stand-in, once the service has taken the file again.
+                Run(options.SaveCommunication(false));
+                RunningUi.WaitFor(() => reloads() > reloaded);
+                var reconnect = Stopwatch.StartNew();
+                RunningUi.WaitFor(() => reconnect.ElapsedMilliseconds > 3000);
+                Run(options.LoadVAT());
+                Assert.NotNull(options.CRVATCategories);
+            }
+        }
+
+        [Fact]
+        public void OperatorRenamedAndItsPasswordChanged()
+        {
+            var options = new OptionsViewModel();
+            Run(options.LoadUsers());
+            var user = options.Users[1];
+
+            user.Name = "Casier Doi";
+            Assert.NotNull(Run(options.SaveUserNames()));
+            Assert.Equal("Casier Doi", ui.Printer.Params["OperName|1"].Trim());
+
+            user.OldPassword = "0000";
+            user.NewPassword = "4321";
+            Assert.True(Run(options.SaveUserPassword(user)));
+            Assert.Equal("4321", ui.Printer.Params["OperPasw|1"]);
+        }
+
+        [Fact]
+        public void NetworkValuesSaved()
+        {
+            WithMainView(() =>
+            {
+                Static.ECRModel = Settings.ExcludedFiscalDevices.First();
+                var network = new NetworkViewModel();
+                RunningUi.WaitFor(() => network.NetworkItem != null);
+
+                network.NetworkItem.LANIP = "192.168.0.150";
+                Run(network.OnSave());
+
+                Assert.Equal("192.168.0.150", ui.Printer.Params["LAN_IP|0"]);
+            });
+        }
+
+        [Fact]
+        public void ServiceDateWritten()
+        {
+            WithMainView(() =>
+            {
+                var service = new ServiceSettingsViewModel();
+                RunningUi.WaitFor(() => service.ServiceSettings != null && !FiscalPOS.UI.Program.MainPage.IsBusy);
+
+                service.SetServiceDate(new DateTime(2027, 3, 15), "Revizie");
+                RunningUi.WaitFor(() => ui.Printer.Params["ServMessage|0"].Trim() == "Revizie" && !FiscalPOS.UI.Program.MainPage.IsBusy);
+
+                var reread = new ServiceSettingsViewModel();
+                RunningUi.WaitFor(() => reread.ServiceSettings != null);
+                Assert.Equal(new DateTime(2027, 3, 15), reread.ServiceSettings.ServiceDate.Value.Date);
+            });
+        }
+
+        private OptionsViewModel UnfiscalizedPrinter()
+        {
+            ui.Printer.Fiscalized = false;
+            var options = new OptionsViewModel();
+            Run(options.LoadFiscalization());
+            var info = options.FiscalizationInfo;
+            info.CompanyName = "SC EXEMPLU SRL";
+            info.CompanyAddress1 = "STR. NOUA NR. 2";
+            info.VatRegistered = true;
+            info.TaxNumber = "C.I.F.:RO7654321";
+            info.FiscalNumber = "4400000002";
+            return options;
+        }
+
+        [Fact]
+        public void FiscalizationWriteFiscalizesThePrinter()
+        {
+            var options = UnfiscalizedPrinter();
+            try
+            {
+                Assert.Null(Run(options.Fiscalization(FiscalizationArgumentType.Write)));
+
+                Assert.True(ui.Printer.Fiscalized);
+                Assert.Equal("4400000002", ui.Printer.FiscalNumber);
+                Assert.True(options.FiscalizationInfo.IsFiscalized);
+            }
+            finally
+            {
+                ui.Printer.Fiscalized = true;
+            }
+        }
+
+        [Fact]
+        public void FiscalSeriesOfWrongLengthStopsTheFiscalizationWithItsMessage()
+        {
+            var options = UnfiscalizedPrinter();
+            try
+            {
+                options.FiscalizationInfo.FiscalNumber = "440000000";
+
+                Assert.Equal("Seria fiscala trebuie sa contina 10 cifre", Run(options.Fiscalization(FiscalizationArgumentType.Write)));
+                Assert.False(ui.Printer.Fiscalized);
+            }
+            finally
+            {
+                ui.Printer.Fiscalized = true;
+            }
+        }
+    }
+}
