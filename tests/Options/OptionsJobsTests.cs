@@ -24,6 +24,7 @@ namespace brimelio.FiscalPOS.Tests.Options
     public class OptionsJobsTests
     {
         private readonly RunningUi ui;
+        private int messages;
 
         public OptionsJobsTests(RunningUi ui)
         {
@@ -46,11 +47,11 @@ namespace brimelio.FiscalPOS.Tests.Options
         /// With the main window, as the program has it (the busy flag, the owner of the messages, which
         /// are answered as they open).
         /// </summary>
-        private static void WithMainView(Action action)
+        private void WithMainView(Action action)
         {
             var main = new MainView();
             var closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { f.DialogResult = DialogResult.Yes; messages++; });
             closer.Start();
             try
             {
@@ -85,6 +86,36 @@ namespace brimelio.FiscalPOS.Tests.Options
                     // The printer's rates differ from the system's now: back as they were.
                     options.CRVATCategories[1].Rate = rate;
                     Run(options.SaveVAT(false));
+                }
+            });
+        }
+
+        [Fact]
+        public void VatConflictOpensTheVatRatesWithoutShowingItsMessageAgain()
+        {
+            WithMainView(() =>
+            {
+                ui.Printer.VatRates[1] += 1;
+                try
+                {
+                    // As MainView.ShowOption opens it on a VAT conflict.
+                    var options = new OptionsView();
+                    options.SelectVatOnError(ResponseCodeType.CRVATFault);
+                    using (var form = new Form())
+                    {
+                        form.Controls.Add(options);
+                        form.Show();
+
+                        RunningUi.WaitFor(() => options.ViewModel.CRVATCategories != null);
+                        Assert.Equal(ui.Printer.VatRates[1], options.ViewModel.CRVATCategories[1].Rate);
+                        Assert.Single(options.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<VatRatesView>());
+                        Assert.Equal(0, messages);
+                    }
+                }
+                finally
+                {
+                    ui.Printer.VatRates[1] -= 1;
+                    Run(new OptionsViewModel().LoadVAT());
                 }
             });
         }

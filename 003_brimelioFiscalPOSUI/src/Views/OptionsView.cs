@@ -23,17 +23,16 @@ namespace brimelio.FiscalPOS.UI.Views
         private TreeView trvMenu;
         private Panel pnlPage;
         private OptionsViewModel.OptionEnum firstPage = OptionsViewModel.OptionEnum.Options;
+        private Control page;
 
         public Action OnCloseAction { get; set; }
         public OptionsViewModel ViewModel { get; private set; }
-        public OptionItem[] Items { get; private set; }
-        public Control Page { get; private set; }
 
         public OptionsView()
         {
             ViewModel = new OptionsViewModel();
             InitializeComponent();
-            Items = new[]
+            var items = new[]
             {
                 new OptionItem("Optiuni imprimanta", () => ShowPage(new DeviceOptionsView(ViewModel)), OptionsViewModel.OptionEnum.Options),
                 new OptionItem("Cote TVA", () => ShowPage(new VatRatesView(ViewModel)), OptionsViewModel.OptionEnum.VAT),
@@ -43,7 +42,7 @@ namespace brimelio.FiscalPOS.UI.Views
                 new OptionItem("Service", () => ShowPage(new ServiceSettingsView(ViewModel))),
                 new OptionItem("Fiscalizare", () => ShowPage(new FiscalizationView(ViewModel)))
             };
-            trvMenu.Nodes.AddRange(Items.Select(ToNode).ToArray());
+            trvMenu.Nodes.AddRange(items.Select(ToNode).ToArray());
         }
 
         private static TreeNode ToNode(OptionItem item)
@@ -74,11 +73,11 @@ namespace brimelio.FiscalPOS.UI.Views
                 item.Select();
         }
 
-        private void ShowPage(Control page)
+        private void ShowPage(Control newPage)
         {
-            if (Page != null)
-                Page.Dispose();
-            Page = page;
+            if (page != null)
+                page.Dispose();
+            page = newPage;
             page.Dock = DockStyle.Fill;
             pnlPage.Controls.Add(page);
         }
