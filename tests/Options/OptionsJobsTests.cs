@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -45,12 +46,17 @@ namespace brimelio.FiscalPOS.Tests.Options
 
         /// <summary>
         /// With the main window, as the program has it (the busy flag, the owner of the messages, which
-        /// are answered as they open).
+        /// are answered as they open). The views' continuations come back to this thread through the
+        /// main window: Mono's WinForms context sends them to the first thread that made a control,
+        /// which may be another test's.
         /// </summary>
         private void WithMainView(Action action)
         {
             var main = new MainView();
-            var closer = new Timer { Interval = 100 };
+            var context = SynchronizationContext.Current;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new MainViewContext());
+            var closer = new System.Windows.Forms.Timer { Interval = 100 };
             closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { f.DialogResult = DialogResult.Yes; messages++; });
             closer.Start();
             try
@@ -62,6 +68,16 @@ namespace brimelio.FiscalPOS.Tests.Options
                 closer.Dispose();
                 main.Dispose();
                 FiscalPOS.UI.Program.MainPage = null;
+                SynchronizationContext.SetSynchronizationContext(context);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+            }
+        }
+
+        private class MainViewContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                FiscalPOS.UI.Program.MainPage.BeginInvoke(d, state);
             }
         }
 
