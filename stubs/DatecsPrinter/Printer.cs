@@ -715,15 +715,18 @@ namespace DatecsPrinter
                 case "0":
                 case "3":
                     {
-                        var doc = FindDoc(int.Parse(Arg(f, 1)), Arg(f, 2));
-                        if (doc == null) throw new DeviceError(NoData);
+                        // Type 20 is the whole journal of Z number N; the other types select one document.
+                        int number = int.Parse(Arg(f, 1));
+                        var docs = Arg(f, 2) == "20" ? Docs.Where(d => d.Z == number).ToList() : new[] { FindDoc(number, Arg(f, 2)) }.Where(d => d != null).ToList();
+                        if (docs.Count == 0) throw new DeviceError(NoData);
+                        var lines = docs.SelectMany(d => d.Lines).ToList();
                         if (Arg(f, 0) == "3")
                         {
-                            Paper.AddRange(doc.Lines);
+                            Paper.AddRange(lines);
                             return Ok();
                         }
-                        Read(doc.Lines);
-                        return Ok(Arg(f, 1), doc.Lines.Count, doc.Date.ToString("dd-MM-yy HH:mm:ss", Inv), doc.Z, doc.Type);
+                        Read(lines);
+                        return Ok(Arg(f, 1), lines.Count, docs[0].Date.ToString("dd-MM-yy HH:mm:ss", Inv), docs[0].Z, docs.Count == 1 ? docs[0].Type : 0);
                     }
                 case "10":
                     {

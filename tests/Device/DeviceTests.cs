@@ -216,6 +216,8 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void ProfileAndBusinessDayBlockAreReadFromTheDevice()
         {
+            _printer.Params["Block24h|0"] = "";
+            Assert.Null(Config(SystemConfigArgumentType.GetBusinessDayBlockOn).BusinessDayBlockOn);
             _printer.Params["ProfileType|0"] = "2";
             _printer.Params["Profile_startDate|0"] = "01-02-27 08:00:00";
             _printer.Params["Block24h|0"] = "15-12-26 07:45:30";
@@ -412,15 +414,46 @@ namespace brimelio.FiscalPOS.Tests.Device
         }
 
         [Fact]
-        public void ZReportFromTheElectronicJournalIsValid()
+        public void ElectronicJournalReturnsEachDocumentTypeByNumber()
+        {
+            FiscalReceiptArgument invoice = Sale("Factura", 3m, 1);
+            invoice.ClientTAXNumber = "RO111";
+            Core.Instance.FiscalModule.FiscalReceiptBulk(invoice);
+            int invoiceSlip = _printer.Slip;
+            int nonFiscal = Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Nota 5" }) } }).SlipNumber;
+            Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 2m });
+            int cash = _printer.Slip;
+            int z = (int)Report(CurrentBusinessDayReportType.Z).DailyClosureNumber;
+
+            foreach (var expected in new[] { Tuple.Create(ElectronicJournalReportType.InvoiceReceipts, invoiceSlip, "CIF CLIENT: RO111"), Tuple.Create(ElectronicJournalReportType.NonFiscalReceipts, nonFiscal, "Nota 5"), Tuple.Create(ElectronicJournalReportType.CashDrawerIO, cash, "INTRODUS NUMERAR 2.00"), Tuple.Create(ElectronicJournalReportType.ZReports, z, "RAPORT Z"), Tuple.Create(ElectronicJournalReportType.FullEJContentPerZReport, z, "Factura 3.00 A") })
+            {
+                ElectronicJournalReportResponse report = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = expected.Item1, PeriodType = ElectronicJournalPeriodType.DocumentNo, OutputType = ElectronicJournalOutputType.Text, DocumentStartNumber = expected.Item2, DocumentEndNumber = expected.Item2 });
+                Assert.Contains(expected.Item3, report.OutputText);
+            }
+        }
+
+        [Fact]
+        public void ZReportFromTheElectronicJournalIsValidAndSoIsItsFile()
         {
             Receipt("Paine", 4m);
             Report(CurrentBusinessDayReportType.Z);
 
             ElectronicJournalReportResponse z = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportECRValidation, OutputType = ElectronicJournalOutputType.Text, StartZ = _printer.ZNumber });
+            string file = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportECRValidation, OutputType = ElectronicJournalOutputType.File, StartZ = _printer.ZNumber, DestinationFolder = TempFolder() }).OutputFile;
+            ElectronicJournalReportResponse fromFile = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportFileValidation, OutputType = ElectronicJournalOutputType.Text, SourceFile = file });
 
             Assert.True(z.IsValid);
             Assert.Contains("Paine 4.00 A", z.OutputText);
+            Assert.True(fromFile.IsValid);
+        }
+
+        [Fact]
+        public void QueueCommunicationAndAuditModeAreAnsweredByTheService()
+        {
+            Assert.False(Config(SystemConfigArgumentType.SetEnableQueue, a => a.QueueEnabled = false).QueueEnabled);
+            Assert.True(Config(SystemConfigArgumentType.SetEnableQueue, a => a.QueueEnabled = true).QueueEnabled);
+            Assert.Equal(_printer.Port, Config(SystemConfigArgumentType.GetCommunication).CommunicationRJ45.Port);
+            Assert.Equal(Driver.Common.Config.AuditMode, Config(SystemConfigArgumentType.GetAuditMode).AuditMode);
         }
 
         [Fact]

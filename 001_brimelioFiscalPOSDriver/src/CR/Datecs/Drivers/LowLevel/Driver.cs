@@ -2930,7 +2930,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
 
         public override DateTime? ConfigGetBusinessDayBlockOn()
         {
-            return DatecsCommand<OneValue<DateTime>>("255_config_Get_Block24h", (res, cmd) =>
+            return DatecsCommand<OneValue<DateTime?>>("255_config_Get_Block24h", (res, cmd) =>
             {
                 DateTime? blockDate;
                 var result = CommandExec(255, "Block24h", "", "");
