@@ -60,9 +60,9 @@ namespace brimelio.FiscalPOS.UI.Views
             firstPage = OptionsViewModel.OptionEnum.VAT;
         }
 
-        protected override void OnHandleCreated(EventArgs e)
+        protected override void OnLoad(EventArgs e)
         {
-            base.OnHandleCreated(e);
+            base.OnLoad(e);
             trvMenu.SelectedNode = trvMenu.Nodes.Cast<TreeNode>().First(node => ((OptionItem)node.Tag).OptionType == firstPage);
         }
 
