@@ -52,8 +52,16 @@ namespace brimelio.FiscalPOS.UI.Views
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// The preview is bound again on each new text, as the dashboard binds its clocks (the binding
+        /// reads the value when it is made).
+        /// </summary>
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == "CurrentReportText")
+            {
+                BindingHelper.Bind(txtPreview, "Text", ViewModel, "CurrentReportText");
+            }
             if (e.PropertyName == "ElectonicJurnalIsValidZ")
             {
                 lblEJValidZ.InvokeSafe(lbl => lbl.Text = ViewModel.ElectonicJurnalIsValidZ == null ? "" :
