@@ -61,6 +61,8 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             User = user;
             this.receipt = receipt;
             Items = new BindingList<OrderItem>();
+            // A continued receipt starts from what the printer already holds.
+            totalAmount = receipt.IsOpen ? receipt.SaleAmount : 0;
         }
 
         /// <summary>
@@ -132,7 +134,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
 
             item.StatysType = OrderItemStatusType.Processed;
             Items.Add(item);
-            TotalAmount = Items.Sum(i => i.TotalAmount);
+            TotalAmount += item.TotalAmount;
             IOrderCustomeDisplayData line = item;
             await CustomerDisplay(line.Name, string.Format("{0:0.###} {1} x {2:n2} = {3:n2}",
                 line.Quantity, line.UM == null ? "" : line.UM.Name, line.SalePrice, line.SaleAmount));
