@@ -18,7 +18,7 @@ namespace brimelio.FiscalPOS.UI
         /// <summary>
         /// The dialog on top while one is open (null otherwise); XMessage owns its boxes to it.
         /// </summary>
-        public static Form ActiveView { get; internal set; }
+        public static Form ActiveView { get; set; }
 
         [STAThread]
         public static void Main()

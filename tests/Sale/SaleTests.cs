@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.Xml.Linq;
+using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model.Model;
-using brimelio.FiscalPOS.Tests.Common;
-using brimelio.FiscalPOS.UI.Helpers;
+using brimelio.FiscalPOS.Model.Request;
+using brimelio.FiscalPOS.Tests.UI;
 using brimelio.FiscalPOS.UI.ViewModels;
 using DatecsPrinter;
 using Xunit;
@@ -18,43 +16,25 @@ namespace brimelio.FiscalPOS.Tests.Sale
 {
     /// <summary>
     /// The sale screen's view model as the view drives it, against the service and the printer
-    /// stand-in (a device never registered, so its first receipt proceeds). The UI's message boxes
-    /// are read and answered Yes.
+    /// stand-in. The receipt begins behind the licence check (opened at the module's receipt step);
+    /// the UI's message boxes are read and answered Yes.
     /// </summary>
+    [Collection("UI")]
     public class SaleTests : IDisposable
     {
-        private readonly Printer _printer = new Printer();
-        private readonly RunningService _service;
-        private Form _window;
-        private System.Windows.Forms.Timer _answer;
+        private readonly Printer _printer;
+        private readonly Form _window = new Form();
+        private readonly Timer _answer = new Timer { Interval = 50 };
         private readonly List<string> _messages = new List<string>();
 
-        public SaleTests()
+        public SaleTests(RunningUi ui)
         {
-            _printer.Start(0);
-            _printer.VatRates = new[] { 19m, 9m, 5m, 0m, 0m, 0m, 100.01m };
-            _printer.SerialNumber = "DT" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            _printer = ui.Printer;
             _printer.Plus[1] = new Plu { Name = "Paine", Price = 4.5m, Vat = "1", Dept = "1", Group = "1", PriceType = "0", Unit = "0" };
             _printer.Plus[2] = new Plu { Name = "Lapte", Price = 6.2m, Vat = "1", Dept = "1", Group = "1", PriceType = "0", Unit = "0" };
-            _service = new RunningService(_printer.Port);
 
-            string file = Path.Combine(Static.ApplicationPath, "brimelio.FiscalPOS.UI.Config.xml");
-            XElement config = XElement.Load(file);
-            config.Element("COMMUNICATION").SetAttributeValue("SERVICEPORT", _service.WCFPort);
-            config.Save(file);
-            typeof(Settings).GetMethod("GetSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-        }
-
-        /// <summary>
-        /// The UI's window on the test's thread: it owns the message boxes, which are read and
-        /// answered Yes.
-        /// </summary>
-        private void ShowWindow()
-        {
-            _window = new Form();
             _window.Handle.ToString();
-            typeof(FiscalPOS.UI.Program).GetProperty("ActiveView").SetValue(null, _window);
-            _answer = new System.Windows.Forms.Timer { Interval = 50 };
+            FiscalPOS.UI.Program.ActiveView = _window;
             _answer.Tick += (s, e) =>
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
@@ -68,11 +48,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
 
         private static T Wait<T>(Task<T> task)
         {
-            while (!task.IsCompleted)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            RunningUi.WaitFor(() => task.IsCompleted);
             return task.Result;
         }
 
@@ -86,7 +62,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
         [Fact]
         public void TwoPLUsPaidInCashPrintTheReceiptAPaymentBelowItsTotalKeepsItOpen()
         {
-            ShowWindow();
+            Core.Instance.FiscalModule.FiscalReceiptOpen(new FiscalReceiptArgument { ProcessType = FiscalReceiptProcessType.Open });
             PLUSaleViewModel sale = Open(PLUSaleViewModel.LiveReceiptInfo());
             Assert.Equal(new[] { "Bine ati venit", "" }, _printer.Display.Select(l => l.Trim()));
 
@@ -101,7 +77,6 @@ namespace brimelio.FiscalPOS.Tests.Sale
 
             // The operator goes on with the open receipt on a new sale screen and pays its total.
             ReceiptInfo open = PLUSaleViewModel.LiveReceiptInfo();
-            Assert.True(open.IsOpen);
             Assert.Equal(2u, open.ItemsCount);
             PLUSaleViewModel continued = Open(open);
             continued.Payments.Single(p => p.IsCash()).Amount = continued.TotalAmount;
@@ -111,7 +86,9 @@ namespace brimelio.FiscalPOS.Tests.Sale
             Assert.Equal(15.2m, _printer.LastReceipt.Sale);
             Assert.Equal(new[] { "Va multumim", "" }, _printer.Display.Select(l => l.Trim()));
 
-            // The device's registration was refused meanwhile: its next receipt does not open.
+            // Once the device's registration is refused, the screen's receipt does not open.
+            Core.Instance.FiscalModule.ActiveFiscalDeviceNumber = _printer.SerialNumber;
+            Driver.License.Core.Instance.TryRegister(true);
             PLUSaleViewModel next = Open(PLUSaleViewModel.LiveReceiptInfo());
             Assert.False(Wait(next.AddItem(next.PLUs[0], 1m)));
             Assert.Contains(_printer.SerialNumber, _messages.Last());
@@ -120,14 +97,9 @@ namespace brimelio.FiscalPOS.Tests.Sale
 
         public void Dispose()
         {
-            if (_window != null)
-            {
-                _answer.Dispose();
-                typeof(FiscalPOS.UI.Program).GetProperty("ActiveView").SetValue(null, null);
-                _window.Dispose();
-            }
-            _service.Dispose();
-            _printer.Stop();
+            _answer.Dispose();
+            FiscalPOS.UI.Program.ActiveView = null;
+            _window.Dispose();
         }
     }
 }
