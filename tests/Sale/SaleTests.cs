@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.Driver;
@@ -20,11 +21,9 @@ namespace brimelio.FiscalPOS.Tests.Sale
     /// the UI's message boxes are read and answered Yes.
     /// </summary>
     [Collection("UI")]
-    public class SaleTests : IDisposable
+    public class SaleTests
     {
         private readonly Printer _printer;
-        private readonly Form _window = new Form();
-        private readonly Timer _answer = new Timer { Interval = 50 };
         private readonly List<string> _messages = new List<string>();
 
         public SaleTests(RunningUi ui)
@@ -32,10 +31,23 @@ namespace brimelio.FiscalPOS.Tests.Sale
             _printer = ui.Printer;
             _printer.Plus[1] = new Plu { Name = "Paine", Price = 4.5m, Vat = "1", Dept = "1", Group = "1", PriceType = "0", Unit = "0" };
             _printer.Plus[2] = new Plu { Name = "Lapte", Price = 6.2m, Vat = "1", Dept = "1", Group = "1", PriceType = "0", Unit = "0" };
+        }
 
-            _window.Handle.ToString();
-            FiscalPOS.UI.Program.ActiveView = _window;
-            _answer.Tick += (s, e) =>
+        /// <summary>
+        /// The UI's window on this thread owns the messages (read and answered Yes as they open) and
+        /// takes the view model's continuations: Mono's WinForms context would send them to the first
+        /// thread that made a control, which may be another test's.
+        /// </summary>
+        private void WithWindow(Action test)
+        {
+            var context = SynchronizationContext.Current;
+            var window = new Form();
+            var answer = new System.Windows.Forms.Timer { Interval = 50 };
+            window.Handle.ToString();
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new WindowContext(window));
+            FiscalPOS.UI.Program.ActiveView = window;
+            answer.Tick += (s, e) =>
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                 {
@@ -43,7 +55,34 @@ namespace brimelio.FiscalPOS.Tests.Sale
                     box.DialogResult = DialogResult.Yes;
                 }
             };
-            _answer.Start();
+            answer.Start();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                answer.Dispose();
+                FiscalPOS.UI.Program.ActiveView = null;
+                SynchronizationContext.SetSynchronizationContext(context);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                window.Dispose();
+            }
+        }
+
+        private class WindowContext : SynchronizationContext
+        {
+            private readonly Control _window;
+
+            public WindowContext(Control window)
+            {
+                _window = window;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                _window.BeginInvoke(d, state);
+            }
         }
 
         private static T Wait<T>(Task<T> task)
@@ -62,44 +101,40 @@ namespace brimelio.FiscalPOS.Tests.Sale
         [Fact]
         public void TwoPLUsPaidInCashPrintTheReceiptAPaymentBelowItsTotalKeepsItOpen()
         {
-            Core.Instance.FiscalModule.FiscalReceiptOpen(new FiscalReceiptArgument { ProcessType = FiscalReceiptProcessType.Open });
-            PLUSaleViewModel sale = Open(PLUSaleViewModel.LiveReceiptInfo());
-            Assert.Equal(new[] { "Bine ati venit", "" }, _printer.Display.Select(l => l.Trim()));
+            WithWindow(() =>
+            {
+                Core.Instance.FiscalModule.FiscalReceiptOpen(new FiscalReceiptArgument { ProcessType = FiscalReceiptProcessType.Open });
+                PLUSaleViewModel sale = Open(PLUSaleViewModel.LiveReceiptInfo());
+                Assert.Equal(new[] { "Bine ati venit", "" }, _printer.Display.Select(l => l.Trim()));
 
-            Assert.True(Wait(sale.AddItem(sale.PLUs[0], 2m)));
-            Assert.True(Wait(sale.AddItem(sale.PLUs[1], 1m)));
-            Assert.Equal("Lapte", _printer.Display[0].Trim());
-            Assert.Equal(15.2m, sale.TotalAmount);
+                Assert.True(Wait(sale.AddItem(sale.PLUs[0], 2m)));
+                Assert.True(Wait(sale.AddItem(sale.PLUs[1], 1m)));
+                Assert.Equal("Lapte", _printer.Display[0].Trim());
+                Assert.Equal(15.2m, sale.TotalAmount);
 
-            sale.Payments.Single(p => p.IsCash()).Amount = 10m;
-            Assert.False(Wait(sale.Pay()));
-            Assert.Contains("mai mica decat valoarea bonului", _messages.Last());
+                sale.Payments.Single(p => p.IsCash()).Amount = 10m;
+                Assert.False(Wait(sale.Pay()));
+                Assert.Contains("mai mica decat valoarea bonului", _messages.Last());
 
-            // The operator goes on with the open receipt on a new sale screen and pays its total.
-            ReceiptInfo open = PLUSaleViewModel.LiveReceiptInfo();
-            Assert.Equal(2u, open.ItemsCount);
-            PLUSaleViewModel continued = Open(open);
-            continued.Payments.Single(p => p.IsCash()).Amount = continued.TotalAmount;
-            Assert.True(Wait(continued.Pay()));
+                // The operator goes on with the open receipt on a new sale screen and pays its total.
+                ReceiptInfo open = PLUSaleViewModel.LiveReceiptInfo();
+                Assert.Equal(2u, open.ItemsCount);
+                PLUSaleViewModel continued = Open(open);
+                continued.Payments.Single(p => p.IsCash()).Amount = continued.TotalAmount;
+                Assert.True(Wait(continued.Pay()));
 
-            Assert.Equal((uint)_printer.LastReceipt.Slip, continued.SlipNumber);
-            Assert.Equal(15.2m, _printer.LastReceipt.Sale);
-            Assert.Equal(new[] { "Va multumim", "" }, _printer.Display.Select(l => l.Trim()));
+                Assert.Equal((uint)_printer.LastReceipt.Slip, continued.SlipNumber);
+                Assert.Equal(15.2m, _printer.LastReceipt.Sale);
+                Assert.Equal(new[] { "Va multumim", "" }, _printer.Display.Select(l => l.Trim()));
 
-            // Once the device's registration is refused, the screen's receipt does not open.
-            Core.Instance.FiscalModule.ActiveFiscalDeviceNumber = _printer.SerialNumber;
-            Driver.License.Core.Instance.TryRegister(true);
-            PLUSaleViewModel next = Open(PLUSaleViewModel.LiveReceiptInfo());
-            Assert.False(Wait(next.AddItem(next.PLUs[0], 1m)));
-            Assert.Contains(_printer.SerialNumber, _messages.Last());
-            Assert.Null(_printer.Receipt);
-        }
-
-        public void Dispose()
-        {
-            _answer.Dispose();
-            FiscalPOS.UI.Program.ActiveView = null;
-            _window.Dispose();
+                // Once the device's registration is refused, the screen's receipt does not open.
+                Core.Instance.FiscalModule.ActiveFiscalDeviceNumber = _printer.SerialNumber;
+                Driver.License.Core.Instance.TryRegister(true);
+                PLUSaleViewModel next = Open(PLUSaleViewModel.LiveReceiptInfo());
+                Assert.False(Wait(next.AddItem(next.PLUs[0], 1m)));
+                Assert.Contains(_printer.SerialNumber, _messages.Last());
+                Assert.Null(_printer.Receipt);
+            });
         }
     }
 }
