@@ -84,11 +84,11 @@ namespace brimelio.FiscalPOS.UI.Controls
                 return;
             }
 
-            // Braces make SendKeys treat "." and "-" as literal keys; buttons with no text send
-            // nothing.
+            // Digits, "." and "-" are plain keys to SendKeys (Mono refuses them in braces); buttons
+            // with no text send nothing.
             if (!string.IsNullOrEmpty(button.Text))
             {
-                SendKeys.Send("{" + button.Text + "}");
+                SendKeys.Send(button.Text);
             }
         }
 
@@ -454,7 +454,9 @@ namespace brimelio.FiscalPOS.UI.Controls
             // NumPadX
             //
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            // Not scaled: under Mono the panel shrinks with the font but not the buttons' margins,
+            // and the third column wraps out of sight.
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.Color.White;
             this.Controls.Add(this.flowPanel);
             this.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);

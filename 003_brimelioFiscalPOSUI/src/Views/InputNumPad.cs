@@ -147,7 +147,7 @@ namespace brimelio.FiscalPOS.UI.Views
             numPadX.TabIndex = 0;
 
             AutoScaleDimensions = new SizeF(8F, 16F);
-            AutoScaleMode = AutoScaleMode.Font;
+            AutoScaleMode = AutoScaleMode.None;
             BackColor = Color.White;
             Controls.Add(txtInput);
             Controls.Add(numPadX);

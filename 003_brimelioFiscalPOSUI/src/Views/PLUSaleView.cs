@@ -65,7 +65,7 @@ namespace brimelio.FiscalPOS.UI.Views
                 case "SlipNumber":
                     this.InvokeSafe(f =>
                     {
-                        XMessage.Show(string.Format("Bonul fiscal nr. {0} a fost emis.", ViewModel.SlipNumber), Text);
+                        XMessage.Show(string.Format("Bonul fiscal nr. {0} a fost emis.", ViewModel.SlipNumber), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         f.DialogResult = DialogResult.OK;
                     });
                     break;
@@ -157,6 +157,7 @@ namespace brimelio.FiscalPOS.UI.Views
             grdItems.Size = new Size(640, 420);
             foreach (var column in new[] { "Name:Denumire", "Quantity:Cantitate", "SalePrice:Pret", "TotalAmount:Valoare" })
                 grdItems.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = column.Split(':')[0], HeaderText = column.Split(':')[1] });
+            grdItems.Columns[2].DefaultCellStyle.Format = grdItems.Columns[3].DefaultCellStyle.Format = "n2";
 
             lblTotal.Font = new Font("Microsoft Sans Serif", 16F, FontStyle.Bold);
             lblTotal.Location = new Point(340, 450);
