@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Models;
@@ -46,6 +47,29 @@ namespace brimelio.FiscalPOS.Tests.UI
                 BindingHelper.ClassicBinding(text, "Text", second, "PrinterClockString");
                 text.Text = "edited";
                 Assert.Equal("edited", second.PrinterClockString);
+            }
+        }
+
+        [Fact]
+        public void InvokeSafe_returns_a_value_computed_on_the_controls_thread_for_a_worker()
+        {
+            using (var form = new Form())
+            {
+                form.Show();
+                var worker = Task.Run(() => form.InvokeSafe<Form, int>(() => form.Controls.Count + 5));
+
+                RunningUi.WaitFor(() => worker.IsCompleted);
+                Assert.Equal(5, worker.Result);
+            }
+        }
+
+        [Fact]
+        public void TitleBarMouseDown_does_not_fail_where_user32_ReleaseCapture_is_missing()
+        {
+            using (var form = new Form())
+            {
+                form.Show();
+                Static.TitleBarMouseDown(form);
             }
         }
     }
