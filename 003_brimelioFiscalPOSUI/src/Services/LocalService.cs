@@ -51,7 +51,7 @@ namespace brimelio.FiscalPOS.UI.Services
     }
 
     /// <summary>
-    /// The calls of the driver service. They arrive on WCF threads, never through the UI thread, which
+    /// The calls of the driver service. They arrive on WCF threads, not through the UI thread, which
     /// may itself be waiting on the service.
     /// </summary>
     [ServiceBehavior(UseSynchronizationContext = false)]
@@ -87,10 +87,16 @@ namespace brimelio.FiscalPOS.UI.Services
             return response;
         }
 
+        /// <summary>
+        /// Posted to the UI thread without waiting for it, so the service's call never waits on a busy
+        /// (or closed) window.
+        /// </summary>
         private static void Show(bool isError, ResponseCode responseCode)
         {
             var message = Static.GetServiceReponseMessage(responseCode);
-            Program.MainPage.InvokeSafe(mainPage => mainPage.ShowNotification(isError, message));
+            var mainPage = Program.MainPage;
+            if (mainPage != null)
+                mainPage.BeginInvoke(new Action(() => mainPage.ShowNotification(isError, message)));
         }
     }
 }

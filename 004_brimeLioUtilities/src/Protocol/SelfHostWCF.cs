@@ -238,6 +238,9 @@ namespace brimeLio.Utilities.Protocol
                 var endpointAddress = new EndpointAddress(urlAddress);
 
                 result = new ChannelFactory<T>(basicHttpBinding, endpointAddress);
+                // Opened before it is shared: threads creating channels on a factory that is still
+                // opening fail (under Mono, "not at created state but at Opening state").
+                result.Open();
                 // If another thread added the key first, TryAdd fails and the factory built here
                 // is used for this call only, without being cached.
                 _channelFactories.TryAdd(hashKey, result);
