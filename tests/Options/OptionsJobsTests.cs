@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -24,6 +25,7 @@ namespace brimelio.FiscalPOS.Tests.Options
     public class OptionsJobsTests
     {
         private readonly RunningUi ui;
+        private int messages;
 
         public OptionsJobsTests(RunningUi ui)
         {
@@ -44,13 +46,18 @@ namespace brimelio.FiscalPOS.Tests.Options
 
         /// <summary>
         /// With the main window, as the program has it (the busy flag, the owner of the messages, which
-        /// are answered as they open).
+        /// are answered as they open). The views' continuations come back to this thread through the
+        /// main window: Mono's WinForms context sends them to the first thread that made a control,
+        /// which may be another test's.
         /// </summary>
-        private static void WithMainView(Action action)
+        private void WithMainView(Action action)
         {
             var main = new MainView();
-            var closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+            var context = SynchronizationContext.Current;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new MainViewContext());
+            var closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { f.DialogResult = DialogResult.Yes; messages++; });
             closer.Start();
             try
             {
@@ -61,6 +68,16 @@ namespace brimelio.FiscalPOS.Tests.Options
                 closer.Dispose();
                 main.Dispose();
                 FiscalPOS.UI.Program.MainPage = null;
+                SynchronizationContext.SetSynchronizationContext(context);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+            }
+        }
+
+        private class MainViewContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                FiscalPOS.UI.Program.MainPage.BeginInvoke(d, state);
             }
         }
 
@@ -85,6 +102,36 @@ namespace brimelio.FiscalPOS.Tests.Options
                     // The printer's rates differ from the system's now: back as they were.
                     options.CRVATCategories[1].Rate = rate;
                     Run(options.SaveVAT(false));
+                }
+            });
+        }
+
+        [Fact]
+        public void VatConflictOpensTheVatRatesWithoutShowingItsMessageAgain()
+        {
+            WithMainView(() =>
+            {
+                ui.Printer.VatRates[1] += 1;
+                try
+                {
+                    // As MainView.ShowOption opens it on a VAT conflict.
+                    var options = new OptionsView();
+                    options.SelectVatOnError(ResponseCodeType.CRVATFault);
+                    using (var form = new Form())
+                    {
+                        form.Controls.Add(options);
+                        form.Show();
+
+                        RunningUi.WaitFor(() => options.ViewModel.CRVATCategories != null);
+                        Assert.Equal(ui.Printer.VatRates[1], options.ViewModel.CRVATCategories[1].Rate);
+                        Assert.Single(options.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<VatRatesView>());
+                        Assert.Equal(0, messages);
+                    }
+                }
+                finally
+                {
+                    ui.Printer.VatRates[1] -= 1;
+                    Run(new OptionsViewModel().LoadVAT());
                 }
             });
         }
