@@ -130,7 +130,9 @@ namespace brimelio.FiscalPOS.Tests.UI
             var main = new MainView();
             try
             {
-                var registered = RemoteService.Instance.Register();
+                // Registered again off the test thread: under Mono an await on a thread that made a
+                // control resumes on the first such thread, which may be another test's.
+                var registered = Task.Run(() => RemoteService.Instance.Register());
                 RunningUi.WaitFor(() => registered.IsCompleted);
                 int count = Static.NotificationLog.Count;
 
