@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model.Contract;
@@ -26,6 +27,9 @@ namespace brimelio.FiscalPOS.Tests.UI
         {
             this.ui = ui;
             ui.Printer.ClockOffset = TimeSpan.FromMinutes(30);
+            // The view models' awaits resume on the thread pool, not on a WinForms context that
+            // Mono would send to the first thread that made a control (another test's).
+            SynchronizationContext.SetSynchronizationContext(null);
         }
 
         private static DashboardViewModel LoadedDashboard()
