@@ -270,7 +270,7 @@ namespace brimelio.FiscalPOS.UI.Views
             Controls.Add(tabReports);
             Controls.Add(pnlTop);
             Name = "ReportsView";
-            Size = new Size(1280, 800);
+            Size = new Size(1000, 720);
             ResumeLayout(false);
         }
 
