@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Model;
 using brimelio.FiscalPOS.Model.Request;
@@ -26,7 +25,6 @@ namespace brimelio.FiscalPOS.Tests.Reports
     [Collection("UI")]
     public class ReportsTests : IDisposable
     {
-        private readonly RunningUi _ui;
         private readonly Printer _printer;
         private readonly List<string> _messages = new List<string>();
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "reports-" + Guid.NewGuid().ToString("N"));
@@ -34,7 +32,6 @@ namespace brimelio.FiscalPOS.Tests.Reports
 
         public ReportsTests(RunningUi ui)
         {
-            _ui = ui;
             _printer = ui.Printer;
             while (_printer.ZNumber < 2)
                 Assert.Empty(ui.Service.CommandExec(DriverCommandType.CurrentBusinessDayReport, new CurrentBusinessDayReportArgument { ReportType = CurrentBusinessDayReportType.Z }).Errors);
