@@ -13,9 +13,7 @@ namespace brimelio.FiscalPOS.UI.Views
     /// </summary>
     public class NotificationView : UserControl
     {
-        private Panel pnlTop;
-        private Label lblTitle;
-        private ButtonX btnClose;
+        private TitleBarX pnlTop;
         private TextBox txtLog;
 
         public Action OnCloseAction { get; set; }
@@ -54,34 +52,9 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void InitializeComponent()
         {
-            pnlTop = new Panel();
-            lblTitle = new Label();
-            btnClose = new ButtonX();
+            pnlTop = new TitleBarX("Notificari", BtnClose_Click);
             txtLog = new TextBox();
             SuspendLayout();
-
-            pnlTop.BackColor = ProjectColors.MainColor;
-            pnlTop.Dock = DockStyle.Top;
-            pnlTop.Height = 60;
-            pnlTop.Controls.Add(lblTitle);
-            pnlTop.Controls.Add(btnClose);
-
-            lblTitle.Dock = DockStyle.Fill;
-            lblTitle.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
-            lblTitle.ForeColor = Color.White;
-            lblTitle.Text = "Notificari";
-            lblTitle.TextAlign = ContentAlignment.MiddleLeft;
-
-            btnClose.Dock = DockStyle.Right;
-            btnClose.FlatStyle = FlatStyle.Flat;
-            btnClose.FlatAppearance.BorderSize = 0;
-            btnClose.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
-            btnClose.ForeColor = Color.White;
-            btnClose.BackColor = ProjectColors.MainColor;
-            btnClose.OriginalBackColor = ProjectColors.MainColor;
-            btnClose.Text = "X";
-            btnClose.Width = 60;
-            btnClose.Click += BtnClose_Click;
 
             txtLog.Dock = DockStyle.Fill;
             txtLog.Font = new Font("Microsoft Sans Serif", 11F);

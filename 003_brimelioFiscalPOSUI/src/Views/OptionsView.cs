@@ -17,9 +17,7 @@ namespace brimelio.FiscalPOS.UI.Views
     /// </summary>
     public class OptionsView : UserControl
     {
-        private Panel pnlTop;
-        private Label lblTitle;
-        private ButtonX btnClose;
+        private TitleBarX pnlTop;
         private TreeView trvMenu;
         private Panel pnlPage;
         private OptionsViewModel.OptionEnum firstPage = OptionsViewModel.OptionEnum.Options;
@@ -97,33 +95,10 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void InitializeComponent()
         {
-            pnlTop = new Panel();
-            lblTitle = new Label();
-            btnClose = new ButtonX();
+            pnlTop = new TitleBarX("Optiuni", BtnClose_Click);
             trvMenu = new TreeView();
             pnlPage = new Panel();
             SuspendLayout();
-
-            pnlTop.BackColor = ProjectColors.MainColor;
-            pnlTop.Dock = DockStyle.Top;
-            pnlTop.Height = 60;
-            pnlTop.Controls.Add(lblTitle);
-            pnlTop.Controls.Add(btnClose);
-
-            lblTitle.Dock = DockStyle.Fill;
-            lblTitle.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
-            lblTitle.ForeColor = Color.White;
-            lblTitle.Text = "Optiuni";
-            lblTitle.TextAlign = ContentAlignment.MiddleLeft;
-
-            btnClose.Dock = DockStyle.Right;
-            btnClose.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
-            btnClose.ForeColor = Color.White;
-            btnClose.BackColor = ProjectColors.MainColor;
-            btnClose.OriginalBackColor = ProjectColors.MainColor;
-            btnClose.Text = "X";
-            btnClose.Width = 60;
-            btnClose.Click += BtnClose_Click;
 
             trvMenu.Dock = DockStyle.Left;
             trvMenu.Width = 260;

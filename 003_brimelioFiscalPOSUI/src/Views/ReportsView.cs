@@ -16,9 +16,7 @@ namespace brimelio.FiscalPOS.UI.Views
     /// </summary>
     public class ReportsView : UserControl
     {
-        private Panel pnlTop;
-        private Label lblTitle;
-        private ButtonX btnClose;
+        private TitleBarX pnlTop;
         private TabControl tabReports;
         private TextBox txtPreview;
         private ComboBox cmbFMDetail, cmbFMPeriod, cmbFMOutput, cmbEJType, cmbEJPeriod, cmbEJOutput, cmbANAFPeriod, cmbPLUType;
@@ -167,33 +165,10 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void InitializeComponent()
         {
-            pnlTop = new Panel();
-            lblTitle = new Label();
-            btnClose = new ButtonX();
+            pnlTop = new TitleBarX("Rapoarte", BtnClose_Click);
             tabReports = new TabControl();
             txtPreview = new TextBox();
             SuspendLayout();
-
-            pnlTop.BackColor = ProjectColors.MainColor;
-            pnlTop.Dock = DockStyle.Top;
-            pnlTop.Height = 60;
-            pnlTop.Controls.Add(lblTitle);
-            pnlTop.Controls.Add(btnClose);
-
-            lblTitle.Dock = DockStyle.Fill;
-            lblTitle.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
-            lblTitle.ForeColor = Color.White;
-            lblTitle.Text = "Rapoarte";
-            lblTitle.TextAlign = ContentAlignment.MiddleLeft;
-
-            btnClose.Dock = DockStyle.Right;
-            btnClose.Font = new Font("Microsoft Sans Serif", 14F, FontStyle.Bold);
-            btnClose.ForeColor = Color.White;
-            btnClose.BackColor = ProjectColors.MainColor;
-            btnClose.OriginalBackColor = ProjectColors.MainColor;
-            btnClose.Text = "X";
-            btnClose.Width = 60;
-            btnClose.Click += BtnClose_Click;
 
             tabReports.Dock = DockStyle.Left;
             tabReports.Width = 580;
