@@ -48,7 +48,7 @@ namespace DatecsPrinter
         const int EndOfData = -100003, NoData = -105000, ZRequired = -104000, PluNotFound = -111004, ReceiptOpen = -111015,
             ReceiptClosed = -111016, NoCash = -111017, PaymentStarted = -111018, NotPaid = -111050, Forbidden = -111061,
             WrongPassword = -102002, ServicePassword = -104002, Fiscalized_ = -110105, NotPermitted = -112002,
-            Syntax = -112001, UnknownCommand = -112000, NotFound = -100004;
+            Syntax = -112001, UnknownCommand = -112000, NotFound = -100004, WrongRange = -100109;
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
         TcpListener _listener;
@@ -554,6 +554,7 @@ namespace DatecsPrinter
                 case 95:
                     {
                         if (Arg(f, 0) == "3") return Next();
+                        if (command == 95 ? int.Parse(Arg(f, 1)) > int.Parse(Arg(f, 2)) : ParseDate(Arg(f, 1)) > ParseDate(Arg(f, 2))) throw new DeviceError(WrongRange);
                         var zs = Docs.Where(d => d.Type == 2 && (command == 95
                             ? d.Z >= int.Parse(Arg(f, 1)) && d.Z <= int.Parse(Arg(f, 2))
                             : d.Date.Date >= ParseDate(Arg(f, 1)) && d.Date.Date <= ParseDate(Arg(f, 2)))).ToList();

@@ -214,7 +214,7 @@ namespace brimelio.FiscalPOS.Tests.Reports
         }
 
         [Fact]
-        public void OperatorIntervalEndingBeforeItsStartIsRefusedWithTheServicesMessage()
+        public void PeriodsEndingBeforeTheirStartAreRefusedWithTheServicesMessage()
         {
             OnScreen(() =>
             {
@@ -226,6 +226,16 @@ namespace brimelio.FiscalPOS.Tests.Reports
 
                 Assert.StartsWith("Conflict interval ID utilizator; intervalul posibil: 1 - 30", _messages.Single());
                 Assert.DoesNotContain(_printer.Docs.ToArray().Skip(docs), d => d.Lines.Any(l => l.StartsWith("OPERATOR")));
+
+                // A fiscal memory period from Z 2 back to Z 1: the device refuses the range.
+                _messages.Clear();
+                Field<NumericUpDown>("nudFMStartZ").Value = 2;
+                Field<NumericUpDown>("nudFMEndZ").Value = 1;
+                Field<ComboBox>("cmbFMOutput").SelectedIndex = (int)FiscalMemoryReportOutputType.Text;
+
+                Run("Memorie fiscala", "Executa", () => _messages.Any());
+
+                Assert.StartsWith("Eroare memorie fiscala: Zona de memorie gresita in MF", _messages.Single());
             });
         }
 
