@@ -1,15 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Request;
 using brimelio.FiscalPOS.Tests.UI;
+using static brimelio.FiscalPOS.Tests.UI.RunningUi;
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.ViewModels;
 using brimelio.FiscalPOS.UI.Views;
@@ -25,66 +25,17 @@ namespace brimelio.FiscalPOS.Tests.Options
     public class OptionsJobsTests
     {
         private readonly RunningUi ui;
-        private int messages;
+        private readonly List<string> messages = new List<string>();
 
         public OptionsJobsTests(RunningUi ui)
         {
             this.ui = ui;
         }
 
-        private static T Run<T>(Task<T> task)
-        {
-            RunningUi.WaitFor(() => task.IsCompleted);
-            return task.Result;
-        }
-
-        private static void Run(Task task)
-        {
-            RunningUi.WaitFor(() => task.IsCompleted);
-            task.Wait();
-        }
-
-        /// <summary>
-        /// With the main window, as the program has it (the busy flag, the owner of the messages, which
-        /// are answered as they open). The views' continuations come back to this thread through the
-        /// main window: Mono's WinForms context sends them to the first thread that made a control,
-        /// which may be another test's.
-        /// </summary>
-        private void WithMainView(Action action)
-        {
-            var main = new MainView();
-            var context = SynchronizationContext.Current;
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new MainViewContext());
-            var closer = new System.Windows.Forms.Timer { Interval = 100 };
-            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => { f.DialogResult = DialogResult.Yes; messages++; });
-            closer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                closer.Dispose();
-                main.Dispose();
-                FiscalPOS.UI.Program.MainPage = null;
-                SynchronizationContext.SetSynchronizationContext(context);
-                WindowsFormsSynchronizationContext.AutoInstall = true;
-            }
-        }
-
-        private class MainViewContext : SynchronizationContext
-        {
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                FiscalPOS.UI.Program.MainPage.BeginInvoke(d, state);
-            }
-        }
-
         [Fact]
         public void PrinterVatRateChangeReachesThePrinter()
         {
-            WithMainView(() =>
+            WithMainView(messages, () =>
             {
                 var options = new OptionsViewModel();
                 Run(options.LoadVAT());
@@ -109,7 +60,7 @@ namespace brimelio.FiscalPOS.Tests.Options
         [Fact]
         public void VatConflictOpensTheVatRatesWithoutShowingItsMessageAgain()
         {
-            WithMainView(() =>
+            WithMainView(messages, () =>
             {
                 ui.Printer.VatRates[1] += 1;
                 try
@@ -125,7 +76,7 @@ namespace brimelio.FiscalPOS.Tests.Options
                         RunningUi.WaitFor(() => options.ViewModel.CRVATCategories != null);
                         Assert.Equal(ui.Printer.VatRates[1], options.ViewModel.CRVATCategories[1].Rate);
                         Assert.Single(options.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<VatRatesView>());
-                        Assert.Equal(0, messages);
+                        Assert.Empty(messages);
                     }
                 }
                 finally
@@ -203,7 +154,7 @@ namespace brimelio.FiscalPOS.Tests.Options
         [Fact]
         public void NetworkValuesSaved()
         {
-            WithMainView(() =>
+            WithMainView(messages, () =>
             {
                 Static.ECRModel = Settings.ExcludedFiscalDevices.First();
                 var network = new NetworkViewModel();
@@ -219,7 +170,7 @@ namespace brimelio.FiscalPOS.Tests.Options
         [Fact]
         public void ServiceDateWritten()
         {
-            WithMainView(() =>
+            WithMainView(messages, () =>
             {
                 var service = new ServiceSettingsViewModel();
                 RunningUi.WaitFor(() => service.ServiceSettings != null && !FiscalPOS.UI.Program.MainPage.IsBusy);

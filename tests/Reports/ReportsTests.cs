@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Model;
@@ -39,65 +38,20 @@ namespace brimelio.FiscalPOS.Tests.Reports
             Settings.FolderDefaultPath = _folder;
         }
 
-        /// <summary>
-        /// The screen in a window, with the main window (the busy flag) taking the continuations:
-        /// Mono's WinForms context would send them to the first thread that made a control.
-        /// </summary>
+        /// <summary>The screen in a window, with the main window (RunningUi.WithMainView).</summary>
         private void OnScreen(Action test)
         {
-            var context = SynchronizationContext.Current;
-            var main = new MainView();
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new MainViewContext(main));
-            var window = new Form();
-            var answer = new System.Windows.Forms.Timer { Interval = 50 };
-            answer.Tick += (s, e) =>
+            RunningUi.WithMainView(_messages, () =>
             {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                using (var window = new Form())
                 {
-                    FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    if (text != null)
-                        _messages.Add((string)text.GetValue(dialog));
-                    dialog.DialogResult = DialogResult.OK;
+                    _view = new ReportsView();
+                    window.Size = _view.Size;
+                    window.Controls.Add(_view);
+                    window.Show();
+                    test();
                 }
-            };
-            try
-            {
-                _view = new ReportsView();
-                window.Size = _view.Size;
-                window.Controls.Add(_view);
-                window.Show();
-                answer.Start();
-                test();
-            }
-            finally
-            {
-                answer.Dispose();
-                window.Dispose();
-                main.Dispose();
-                FiscalPOS.UI.Program.MainPage = null;
-                SynchronizationContext.SetSynchronizationContext(context);
-                WindowsFormsSynchronizationContext.AutoInstall = true;
-            }
-        }
-
-        /// <summary>A call ending after its test (the main window's registration) ends on a pool thread.</summary>
-        private class MainViewContext : SynchronizationContext
-        {
-            private readonly MainView _main;
-
-            public MainViewContext(MainView main)
-            {
-                _main = main;
-            }
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                if (_main.IsDisposed)
-                    ThreadPool.QueueUserWorkItem(_ => d(state));
-                else
-                    _main.BeginInvoke(d, state);
-            }
+            });
         }
 
         private T Field<T>(string name)

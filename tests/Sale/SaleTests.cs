@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
-using System.Threading.Tasks;
-using System.Windows.Forms;
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model.Model;
 using brimelio.FiscalPOS.Model.Request;
 using brimelio.FiscalPOS.Tests.UI;
+using static brimelio.FiscalPOS.Tests.UI.RunningUi;
 using brimelio.FiscalPOS.UI.ViewModels;
 using DatecsPrinter;
 using Xunit;
@@ -18,7 +15,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
     /// <summary>
     /// The sale screen's view model as the view drives it, against the service and the printer
     /// stand-in. The receipt begins behind the licence check (opened at the module's receipt step);
-    /// the UI's message boxes are read and answered Yes.
+    /// the UI's message boxes are read and answered Yes (RunningUi.WithMainView).
     /// </summary>
     [Collection("UI")]
     public class SaleTests
@@ -33,87 +30,29 @@ namespace brimelio.FiscalPOS.Tests.Sale
             _printer.Plus[2] = new Plu { Name = "Lapte", Price = 6.2m, Vat = "1", Dept = "1", Group = "1", PriceType = "0", Unit = "0" };
         }
 
-        /// <summary>
-        /// The UI's window on this thread owns the messages (read and answered Yes as they open) and
-        /// takes the view model's continuations: Mono's WinForms context would send them to the first
-        /// thread that made a control, which may be another test's.
-        /// </summary>
-        private void WithWindow(Action test)
-        {
-            var context = SynchronizationContext.Current;
-            var window = new Form();
-            var answer = new System.Windows.Forms.Timer { Interval = 50 };
-            window.Handle.ToString();
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new WindowContext(window));
-            FiscalPOS.UI.Program.ActiveView = window;
-            answer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    _messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                    box.DialogResult = DialogResult.Yes;
-                }
-            };
-            answer.Start();
-            try
-            {
-                test();
-            }
-            finally
-            {
-                answer.Dispose();
-                FiscalPOS.UI.Program.ActiveView = null;
-                SynchronizationContext.SetSynchronizationContext(context);
-                WindowsFormsSynchronizationContext.AutoInstall = true;
-                window.Dispose();
-            }
-        }
-
-        private class WindowContext : SynchronizationContext
-        {
-            private readonly Control _window;
-
-            public WindowContext(Control window)
-            {
-                _window = window;
-            }
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                _window.BeginInvoke(d, state);
-            }
-        }
-
-        private static T Wait<T>(Task<T> task)
-        {
-            RunningUi.WaitFor(() => task.IsCompleted);
-            return task.Result;
-        }
-
         private static PLUSaleViewModel Open(ReceiptInfo receipt)
         {
             var sale = new PLUSaleViewModel(new User { ID = 1 }, receipt);
-            Wait(sale.LoadData().ContinueWith(t => t.IsCompleted));
+            Run(sale.LoadData().ContinueWith(t => t.IsCompleted));
             return sale;
         }
 
         [Fact]
         public void TwoPLUsPaidInCashPrintTheReceiptAPaymentBelowItsTotalKeepsItOpen()
         {
-            WithWindow(() =>
+            WithMainView(_messages, () =>
             {
                 Core.Instance.FiscalModule.FiscalReceiptOpen(new FiscalReceiptArgument { ProcessType = FiscalReceiptProcessType.Open });
                 PLUSaleViewModel sale = Open(PLUSaleViewModel.LiveReceiptInfo());
                 Assert.Equal(new[] { "Bine ati venit", "" }, _printer.Display.Select(l => l.Trim()));
 
-                Assert.True(Wait(sale.AddItem(sale.PLUs[0], 2m)));
-                Assert.True(Wait(sale.AddItem(sale.PLUs[1], 1m)));
+                Assert.True(Run(sale.AddItem(sale.PLUs[0], 2m)));
+                Assert.True(Run(sale.AddItem(sale.PLUs[1], 1m)));
                 Assert.Equal("Lapte", _printer.Display[0].Trim());
                 Assert.Equal(15.2m, sale.TotalAmount);
 
                 sale.Payments.Single(p => p.IsCash()).Amount = 10m;
-                Assert.False(Wait(sale.Pay()));
+                Assert.False(Run(sale.Pay()));
                 Assert.Contains("mai mica decat valoarea bonului", _messages.Last());
 
                 // The operator goes on with the open receipt on a new sale screen and pays its total.
@@ -121,7 +60,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
                 Assert.Equal(2u, open.ItemsCount);
                 PLUSaleViewModel continued = Open(open);
                 continued.Payments.Single(p => p.IsCash()).Amount = continued.TotalAmount;
-                Assert.True(Wait(continued.Pay()));
+                Assert.True(Run(continued.Pay()));
 
                 Assert.Equal((uint)_printer.LastReceipt.Slip, continued.SlipNumber);
                 Assert.Equal(15.2m, _printer.LastReceipt.Sale);
@@ -131,7 +70,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
                 Core.Instance.FiscalModule.ActiveFiscalDeviceNumber = _printer.SerialNumber;
                 Driver.License.Core.Instance.TryRegister(true);
                 PLUSaleViewModel next = Open(PLUSaleViewModel.LiveReceiptInfo());
-                Assert.False(Wait(next.AddItem(next.PLUs[0], 1m)));
+                Assert.False(Run(next.AddItem(next.PLUs[0], 1m)));
                 Assert.Contains(_printer.SerialNumber, _messages.Last());
                 Assert.Null(_printer.Receipt);
             });

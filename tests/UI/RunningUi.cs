@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using brimelio.FiscalPOS.Tests.Common;
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Services;
+using brimelio.FiscalPOS.UI.Views;
 using DatecsPrinter;
 using Xunit;
 
@@ -48,6 +54,76 @@ namespace brimelio.FiscalPOS.Tests.UI
                 System.Threading.Thread.Sleep(20);
             }
             Assert.True(condition());
+        }
+
+        public static T Run<T>(Task<T> task)
+        {
+            WaitFor(() => task.IsCompleted);
+            return task.Result;
+        }
+
+        public static void Run(Task task)
+        {
+            WaitFor(() => task.IsCompleted);
+            task.Wait();
+        }
+
+        /// <summary>
+        /// Runs the test with the main window, as the program has it (the busy flag, the owner of the
+        /// messages). The modal forms are answered as they open: a message box Yes (its text is added
+        /// to messages), any other dialog OK (null is added), so a folder dialog takes its default
+        /// folder. The views' continuations come back to this thread through the main window: Mono's
+        /// WinForms context would send them to the first thread that made a control, which may be
+        /// another test's.
+        /// </summary>
+        public static void WithMainView(List<string> messages, Action test)
+        {
+            var context = SynchronizationContext.Current;
+            var main = new MainView();
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new MainViewContext(main));
+            var answer = new System.Windows.Forms.Timer { Interval = 50 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    messages.Add(text == null ? null : (string)text.GetValue(dialog));
+                    dialog.DialogResult = text == null ? DialogResult.OK : DialogResult.Yes;
+                }
+            };
+            answer.Start();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                answer.Dispose();
+                main.Dispose();
+                FiscalPOS.UI.Program.MainPage = null;
+                SynchronizationContext.SetSynchronizationContext(context);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+            }
+        }
+
+        /// <summary>A call ending after its test (the main window's registration) ends on a pool thread.</summary>
+        private class MainViewContext : SynchronizationContext
+        {
+            private readonly MainView _main;
+
+            public MainViewContext(MainView main)
+            {
+                _main = main;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                if (_main.IsDisposed)
+                    ThreadPool.QueueUserWorkItem(_ => d(state));
+                else
+                    _main.BeginInvoke(d, state);
+            }
         }
 
         public void Dispose()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -9,7 +10,6 @@ using brimelio.FiscalPOS.Model.Request;
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Services;
 using brimelio.FiscalPOS.UI.ViewModels;
-using brimelio.FiscalPOS.UI.Views;
 using Xunit;
 
 namespace brimelio.FiscalPOS.Tests.UI
@@ -131,8 +131,7 @@ namespace brimelio.FiscalPOS.Tests.UI
         [Fact]
         public void ServiceErrorReachesTheNotificationLogThroughLocalService()
         {
-            var main = new MainView();
-            try
+            RunningUi.WithMainView(new List<string>(), () =>
             {
                 // Registered again off the test thread: under Mono an await on a thread that made a
                 // control resumes on the first such thread, which may be another test's.
@@ -143,12 +142,7 @@ namespace brimelio.FiscalPOS.Tests.UI
                 Task.Run(() => ui.Service.CommandExec(DriverCommandType.SystemConfig, ""));
 
                 RunningUi.WaitFor(() => Static.NotificationLog.Skip(count).Any(n => n.Message == "metoda apelata fara argument"));
-            }
-            finally
-            {
-                main.Dispose();
-                FiscalPOS.UI.Program.MainPage = null;
-            }
+            });
         }
 
         [Fact]
