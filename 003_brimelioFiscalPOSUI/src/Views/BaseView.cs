@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace brimelio.FiscalPOS.UI.Views
@@ -18,6 +19,16 @@ namespace brimelio.FiscalPOS.UI.Views
             {
                 Program.MainPage = mainView;
                 CreateHandle();
+            }
+            else
+            {
+                // A dialog: white, fixed, in the middle of the screen and not in the taskbar.
+                BackColor = Color.White;
+                FormBorderStyle = FormBorderStyle.FixedDialog;
+                MaximizeBox = false;
+                MinimizeBox = false;
+                ShowInTaskbar = false;
+                StartPosition = FormStartPosition.CenterScreen;
             }
         }
 

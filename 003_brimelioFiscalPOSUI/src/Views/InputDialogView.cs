@@ -108,17 +108,11 @@ namespace brimelio.FiscalPOS.UI.Views
             btnCancel.Text = "Renunta";
 
             CancelButton = btnCancel;
-            BackColor = Color.White;
             ClientSize = new Size(440, 190);
             Controls.Add(lblMessage);
             Controls.Add(pnlInput);
             Controls.Add(btnOK);
             Controls.Add(btnCancel);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterScreen;
             ResumeLayout(false);
         }
     }

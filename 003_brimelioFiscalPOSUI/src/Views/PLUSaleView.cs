@@ -183,7 +183,6 @@ namespace brimelio.FiscalPOS.UI.Views
             btnClose.Text = "Inchide";
 
             CancelButton = btnClose;
-            BackColor = Color.White;
             ClientSize = new Size(1000, 730);
             Controls.Add(lstPLU);
             Controls.Add(btnAdd);
@@ -192,11 +191,6 @@ namespace brimelio.FiscalPOS.UI.Views
             Controls.Add(pnlPayments);
             Controls.Add(btnPay);
             Controls.Add(btnClose);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterScreen;
             ResumeLayout(false);
         }
     }

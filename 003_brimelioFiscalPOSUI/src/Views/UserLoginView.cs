@@ -132,7 +132,6 @@ namespace brimelio.FiscalPOS.UI.Views
 
             AcceptButton = btnOK;
             CancelButton = btnCancel;
-            BackColor = Color.White;
             ClientSize = new Size(440, 190);
             Controls.Add(lblUser);
             Controls.Add(cmbUser);
@@ -140,11 +139,6 @@ namespace brimelio.FiscalPOS.UI.Views
             Controls.Add(txtPassword);
             Controls.Add(btnOK);
             Controls.Add(btnCancel);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterScreen;
             Text = "Autentificare";
             ResumeLayout(false);
         }
