@@ -26,8 +26,7 @@ namespace brimelio.FiscalPOS.UI
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            MainPage = new MainView();
-            Application.Run(MainPage);
+            Application.Run(new MainView());
         }
     }
 }

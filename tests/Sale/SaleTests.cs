@@ -32,7 +32,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
 
         private static PLUSaleViewModel Open(ReceiptInfo receipt)
         {
-            var sale = new PLUSaleViewModel(new User { ID = 1 }, receipt);
+            var sale = new PLUSaleViewModel(receipt);
             Run(sale.LoadData().ContinueWith(t => t.IsCompleted));
             return sale;
         }

@@ -26,7 +26,6 @@ namespace brimelio.FiscalPOS.UI.ViewModels
         private decimal totalAmount;
         private uint slipNumber;
 
-        public User User { get; private set; }
         public BindingList<OrderItem> Items { get; private set; }
 
         public PLUItem[] PLUs
@@ -56,9 +55,8 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             private set { SetProperty(ref slipNumber, value); }
         }
 
-        public PLUSaleViewModel(User user, ReceiptInfo receipt)
+        public PLUSaleViewModel(ReceiptInfo receipt)
         {
-            User = user;
             this.receipt = receipt;
             Items = new BindingList<OrderItem>();
             // A continued receipt starts from what the printer already holds.

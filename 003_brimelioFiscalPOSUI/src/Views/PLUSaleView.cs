@@ -29,7 +29,7 @@ namespace brimelio.FiscalPOS.UI.Views
 
         public PLUSaleView(User user, ReceiptInfo receipt)
         {
-            ViewModel = new PLUSaleViewModel(user, receipt);
+            ViewModel = new PLUSaleViewModel(receipt);
             InitializeComponent();
             Text = string.Format("Vanzare - operator {0}", user.ID);
             if (receipt.IsOpen)
