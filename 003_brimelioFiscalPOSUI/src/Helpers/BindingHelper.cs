@@ -11,20 +11,20 @@ namespace brimelio.FiscalPOS.UI.Helpers
         /// <summary>
         /// One way: the control shows the source's value.
         /// </summary>
-        public static Binding Bind(Control target, string targetProperty, object source, string sourceMember)
+        public static void Bind(Control target, string targetProperty, object source, string sourceMember)
         {
-            return Replace(target, new Binding(targetProperty, source, sourceMember, true, DataSourceUpdateMode.Never));
+            Replace(target, new Binding(targetProperty, source, sourceMember, true, DataSourceUpdateMode.Never));
         }
 
         /// <summary>
         /// Two way: an edit in the control is written back to the source.
         /// </summary>
-        public static Binding ClassicBinding(Control target, string targetProperty, object source, string sourceMember)
+        public static void ClassicBinding(Control target, string targetProperty, object source, string sourceMember)
         {
-            return Replace(target, new Binding(targetProperty, source, sourceMember, true, DataSourceUpdateMode.OnPropertyChanged));
+            Replace(target, new Binding(targetProperty, source, sourceMember, true, DataSourceUpdateMode.OnPropertyChanged));
         }
 
-        private static Binding Replace(Control target, Binding binding)
+        private static void Replace(Control target, Binding binding)
         {
             target.InvokeSafe(control =>
             {
@@ -33,7 +33,6 @@ namespace brimelio.FiscalPOS.UI.Helpers
                     control.DataBindings.Remove(existing);
                 control.DataBindings.Add(binding);
             });
-            return binding;
         }
     }
 }

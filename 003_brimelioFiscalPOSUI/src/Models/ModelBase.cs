@@ -29,13 +29,12 @@ namespace brimelio.FiscalPOS.UI.Models
         /// <summary>
         /// Stores the value and, when it changed, raises PropertyChanged with the calling property's name.
         /// </summary>
-        protected bool SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        protected void SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
-                return false;
+                return;
             field = value;
             NotifyPropertyChanged(propertyName);
-            return true;
         }
 
         protected void NotifyPropertyChanged(string propertyName)

@@ -27,7 +27,7 @@ namespace brimelio.FiscalPOS.UI.Views
             txtIPAddress = AddField("Adresa IP:", new TextBox());
             nupPort = AddField("Port:", new NumericUpDown { Maximum = 65535 });
             AddButton("Salveaza", async (s, e) => ShowSaved(await ViewModel.SaveCommunication(rbRS232.Checked)));
-            Load(ViewModel.LoadCommunication, () => ViewModel.CommunicationRS232, BindData);
+            LoadAndBind(ViewModel.LoadCommunication, () => ViewModel.CommunicationRS232, BindData);
         }
 
         private void BindData()

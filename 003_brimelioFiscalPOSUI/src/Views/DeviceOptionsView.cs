@@ -17,7 +17,7 @@ namespace brimelio.FiscalPOS.UI.Views
             AddContent(grdOptions);
             AddButton("Salveaza", async (s, e) => ShowSaved(await ViewModel.SaveOptions()));
             AddButton("Alege logo", (s, e) => BrowseLogo());
-            Load(ViewModel.LoadOptions, () => ViewModel.Options, () => grdOptions.SelectedObject = ViewModel.Options);
+            LoadAndBind(ViewModel.LoadOptions, () => ViewModel.Options, () => grdOptions.SelectedObject = ViewModel.Options);
         }
 
         private void BrowseLogo()

@@ -23,7 +23,7 @@ namespace brimelio.FiscalPOS.UI.Views
             AddContent(grdUsers);
             AddButton("Salveaza numele", async (s, e) => ShowSaved(await ViewModel.SaveUserNames()));
             AddButton("Schimba parola", (s, e) => ChangePassword());
-            Load(ViewModel.LoadUsers, () => ViewModel.Users, BindData);
+            LoadAndBind(ViewModel.LoadUsers, () => ViewModel.Users, BindData);
         }
 
         private void BindData()

@@ -63,7 +63,7 @@ namespace brimelio.FiscalPOS.UI.Views
         /// <summary>
         /// Binds the page once its values are read (on the UI thread); nothing when the reading failed.
         /// </summary>
-        protected async void Load(Func<Task> load, Func<object> loaded, Action bind)
+        protected async void LoadAndBind(Func<Task> load, Func<object> loaded, Action bind)
         {
             await load();
             if (loaded() != null && !IsDisposed)
