@@ -214,7 +214,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
                 var service = new Service();
                 service.CloseCurrentEJ = true;
 
-                // Sent with the FactoryReset argument type; only the CloseCurrentEJ flag on the
+                // Sent with the factory reset's argument type; only the CloseCurrentEJ flag on the
                 // Service tells this request apart from a factory reset.
                 var retval = await RemoteService.Instance.ServiceCallAsync<SystemConfigResponse>(DriverCommandType.SystemConfig, Static.SerializeObject(new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.ServiceActivatePassword, Service = service }));
                 if (retval != null)

@@ -352,7 +352,7 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void BtnCloseDay_Click(object sender, EventArgs e)
         {
-            // A Zero report is the closing-the-day report. The X report below uses the same
+            // A Z report is the closing-the-day report. The X report below uses the same
             // command.
             ViewModel.DailyReportCommand.Execute(CurrentBusinessDayReportType.Z);
         }
