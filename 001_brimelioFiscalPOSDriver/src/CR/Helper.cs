@@ -49,6 +49,7 @@ namespace brimelio.FiscalPOS.Driver.CR
                         item.ToValue<CustomerDisplay>();
                         break;
                     case ItemType.Discount:
+                    case ItemType.SubtotalDiscount:
                         item.ToValue<Discount>();
                         break;
                 }

@@ -381,29 +381,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             foreach (Item item in argument.Header.Concat(argument.Details).Concat(argument.Footer))
             {
-                switch (item.ItemType)
-                {
-                    case ItemType.Order:
-                        item.ToValue<Order>();
-                        break;
-                    case ItemType.BarCode:
-                        item.ToValue<BarCode>();
-                        break;
-                    case ItemType.Delimitator:
-                        item.ToValue<Delimitator>();
-                        break;
-                    case ItemType.FreeText:
-                        item.ToValue<FreeText>();
-                        break;
-                    case ItemType.CustomerDisplay:
-                        item.ToValue<CustomerDisplay>();
-                        break;
-                    case ItemType.Discount:
-                    case ItemType.SubtotalDiscount:
-                        item.ToValue<Discount>();
-                        break;
-                }
-                if (!item.IsValidValue())
+                if (CR.Helper.JsonToObject(new Item[] { item }, item.ItemType).Length == 0)
                 {
                     throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "linie {0} fara valoare", item.ItemType.ToString());
                 }
@@ -460,7 +438,6 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         }
 
         private void PrintItem(Item item, ReceiptInfo receiptInfo, decimal saleAmount)
-
         {
             switch (item.ItemType)
             {
@@ -703,7 +680,6 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     case ElectronicJournalReportType.AllDocuments:
                     case ElectronicJournalReportType.NonFiscalReceipts:
                     case ElectronicJournalReportType.CashDrawerIO:
-
                         throw new Exceptions.CRErrorException(ResponseCodeType.NotSupported, 0, "Comanda nu este suportata");
                 }
             }
