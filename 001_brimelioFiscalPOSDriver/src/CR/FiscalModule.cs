@@ -210,7 +210,6 @@ namespace brimelio.FiscalPOS.Driver.CR
                 }
 
                 return output;
-
             }
             finally
             {

@@ -207,7 +207,6 @@ namespace brimelio.FiscalPOS.Driver.Common
             catch (Exception ex)
             {
                 Core.Instance.ToLog(Model.Request.AuditMode.Error, "Config save exception: {0}", ex.ToString());
-
             }
         }
     }

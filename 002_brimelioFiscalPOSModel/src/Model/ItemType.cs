@@ -45,5 +45,4 @@ namespace brimelio.FiscalPOS.Model.Model
         /// </summary>
         Discount
     }
-
 }

@@ -64,5 +64,4 @@ namespace brimelio.FiscalPOS.Model.Request
         /// </summary>
         VATReport,
     }
-
 }

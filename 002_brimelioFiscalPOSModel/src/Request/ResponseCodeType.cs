@@ -41,5 +41,4 @@ namespace brimelio.FiscalPOS.Model.Request
         [EnumMember]
         NotSupported,           // Comanda nu este suportata
     }
-
 }

@@ -98,7 +98,6 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 case ElectronicJournalReportType.InvoiceReceipts: retValue = "3"; break;
                 case ElectronicJournalReportType.NonFiscalReceipts: retValue = "4"; break;
                 default:
-
                     retValue = "20"; break;
             }
 
@@ -107,7 +106,6 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
         /// <summary>
         /// Unlisted types, such as EJDetailedReport, return an empty label.
-
         /// </summary>
         public static string ElectronicJournalDocumentExportReportTypeText(ElectronicJournalReportType reportType)
         {

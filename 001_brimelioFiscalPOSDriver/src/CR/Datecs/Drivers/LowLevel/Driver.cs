@@ -1277,7 +1277,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 {
                     LastErrorCode = 0;
                     LastErrorMessage = "";
-                    // In Folder mode the files are already written to disk, so Base64Data stays
+                    // In File mode the files are already written to disk, so Base64Data stays
                     // unset.
                     if (argument.OutputType != ANAFDataOutputType.File)
                     {
@@ -1385,7 +1385,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 {
                     CommandExec(61, Helper.SYSDateToCRDate(now, false));
                 }
-                // A WrongDateTime conflict is removed from the module only after one of the two
+                // A CRDateTimeFault conflict is removed from the module only after one of the two
                 // writes succeeds. If both fail, the exception skips this line.
                 _fiscalModule.Conflicts.RemoveAll(p => p.Code == ResponseCodeType.CRDateTimeFault);
             }, false, null);
