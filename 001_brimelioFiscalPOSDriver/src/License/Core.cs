@@ -40,8 +40,7 @@ namespace brimelio.FiscalPOS.Driver.License
                 return false;
             }
 
-            FiscalDeviceCredential credential = _credentials.GetOrAdd(serial,
-                key => new FiscalDeviceCredential { FiscalDeviceSerial = key });
+            FiscalDeviceCredential credential = _credentials.GetOrAdd(serial, key => new FiscalDeviceCredential());
             try
             {
                 LicenseServer.LicenseServerReply reply = _server.Register(serial, newRegistration);

@@ -200,10 +200,6 @@ namespace brimelio.FiscalPOS.Model.Request
         DFClosed,
 
         [EnumMember]
-        [Description("DF epuizat")]
-        DFSoldOut,
-
-        [EnumMember]
         [Description("Eroare raport lunar")]
         MonthlyReportError,
 

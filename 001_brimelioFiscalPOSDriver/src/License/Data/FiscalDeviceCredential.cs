@@ -6,7 +6,6 @@ namespace brimelio.FiscalPOS.Driver.License.Data
     /// </summary>
     public class FiscalDeviceCredential
     {
-        public string FiscalDeviceSerial { get; set; }
         public FiscalDeviceRegistrationStateType RegistrationStateType { get; set; }
         public string LastMessage { get; set; }
     }
