@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml.Linq;
@@ -7,8 +8,10 @@ using brimeLio.Utilities.Protocol;
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Contract;
+using brimelio.FiscalPOS.Model.Model;
 using brimelio.FiscalPOS.Model.Request;
 using Newtonsoft.Json;
+using Xunit;
 
 namespace brimelio.FiscalPOS.Tests.Common
 {
@@ -66,6 +69,23 @@ namespace brimelio.FiscalPOS.Tests.Common
         public ResponseBase CommandExec(DriverCommandType commandType, object argument)
         {
             return CommandExec(commandType, JsonConvert.SerializeObject(argument));
+        }
+
+        /// <summary>The command must end without errors; its response's JSON is returned as T.</summary>
+        public T Run<T>(DriverCommandType commandType, object argument)
+        {
+            ResponseBase response = CommandExec(commandType, argument);
+            Assert.False(response.HaveErros(), string.Join("; ", (response.Errors ?? new ResponseCode[0]).Select(e => e.Code + " " + e.Message)));
+            return JsonConvert.DeserializeObject<T>(response.JsonValue ?? "null");
+        }
+
+        /// <summary>A receipt of one product sold once, paid in cash.</summary>
+        public static FiscalReceiptArgument Sale(string product, decimal price, ushort vatIndex, FiscalReceiptProcessType processType = FiscalReceiptProcessType.Bulk)
+        {
+            var receipt = new FiscalReceiptArgument { ProcessType = processType };
+            receipt.NewDetailItem(Item.NewItem(ItemType.Order, new Order { ProductName = product, SalePriceWithVAT = price, Quantity = 1m, VATCategoryIndex = vatIndex, Department = 1, UnitMeasure = "buc" }));
+            receipt.NewPayment(new Payment { Code = "0", Amount = price });
+            return receipt;
         }
 
         public void Dispose()

@@ -63,7 +63,7 @@ namespace brimelio.FiscalPOS.Tests.Device
 
             ResponseBase info = Config(SystemConfigArgumentType.GetSysInfo);
             ResponseBase refused = CashIn(1m);
-            DeviceTests.Run<CurrentBusinessDayReportResponse>(_service, DriverCommandType.CurrentBusinessDayReport, new CurrentBusinessDayReportArgument { ReportType = CurrentBusinessDayReportType.Z });
+            _service.Run<CurrentBusinessDayReportResponse>(DriverCommandType.CurrentBusinessDayReport, new CurrentBusinessDayReportArgument { ReportType = CurrentBusinessDayReportType.Z });
             ResponseBase written = Config(SystemConfigArgumentType.SetCRVATRates);
             ResponseBase accepted = CashIn(1m);
 
@@ -103,10 +103,10 @@ namespace brimelio.FiscalPOS.Tests.Device
             Core.Instance.FiscalModule.ActiveFiscalDeviceNumber = null;
             int slip = _printer.Slip;
 
-            FiscalReceiptResponse first = DeviceTests.Run<FiscalReceiptResponse>(_service, DriverCommandType.FiscalReceipt, DeviceTests.Sale("Paine", 5m, 1));
+            FiscalReceiptResponse first = _service.Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, RunningService.Sale("Paine", 5m, 1));
             FiscalDeviceCredential credential = Driver.License.Core.Instance.FiscalDeviceCredential(_printer.SerialNumber);
-            ResponseBase second = _service.CommandExec(DriverCommandType.FiscalReceipt, DeviceTests.Sale("Paine", 5m, 1));
-            ResponseBase open = _service.CommandExec(DriverCommandType.FiscalReceipt, DeviceTests.Sale("Paine", 5m, 1, FiscalReceiptProcessType.Open));
+            ResponseBase second = _service.CommandExec(DriverCommandType.FiscalReceipt, RunningService.Sale("Paine", 5m, 1));
+            ResponseBase open = _service.CommandExec(DriverCommandType.FiscalReceipt, RunningService.Sale("Paine", 5m, 1, FiscalReceiptProcessType.Open));
 
             Assert.Equal((uint)slip + 1, first.SlipNumber);
             Assert.Equal(FiscalDeviceRegistrationStateType.Unregistered, credential.RegistrationStateType);

@@ -29,42 +29,22 @@ namespace brimelio.FiscalPOS.Tests.Device
             _printer = service.Printer;
         }
 
-        internal static T Run<T>(RunningService service, DriverCommandType commandType, object argument)
-        {
-            ResponseBase response = service.CommandExec(commandType, argument);
-            Assert.False(response.HaveErros(), string.Join("; ", (response.Errors ?? new ResponseCode[0]).Select(e => e.Code + " " + e.Message)));
-            return JsonConvert.DeserializeObject<T>(response.JsonValue ?? "null");
-        }
-
-        private T Run<T>(DriverCommandType commandType, object argument)
-        {
-            return Run<T>(_service, commandType, argument);
-        }
-
         private SystemConfigResponse Config(SystemConfigArgumentType type, Action<SystemConfigArgument> set = null)
         {
             var argument = new SystemConfigArgument { ArgumentType = type };
             set?.Invoke(argument);
-            return Run<SystemConfigResponse>(DriverCommandType.SystemConfig, argument);
-        }
-
-        internal static FiscalReceiptArgument Sale(string product, decimal price, ushort vatIndex, FiscalReceiptProcessType processType = FiscalReceiptProcessType.Bulk)
-        {
-            var receipt = new FiscalReceiptArgument { ProcessType = processType };
-            receipt.NewDetailItem(Item.NewItem(ItemType.Order, new Order { ProductName = product, SalePriceWithVAT = price, Quantity = 1m, VATCategoryIndex = vatIndex, Department = 1, UnitMeasure = "buc" }));
-            receipt.NewPayment(new Payment { Code = "0", Amount = price });
-            return receipt;
+            return _service.Run<SystemConfigResponse>(DriverCommandType.SystemConfig, argument);
         }
 
         /// <summary>A receipt begun behind the licence check, at the module's receipt step.</summary>
         private static FiscalReceiptResponse Receipt(string product, decimal price, ushort vatIndex = 1)
         {
-            return Core.Instance.FiscalModule.FiscalReceiptBulk(Sale(product, price, vatIndex));
+            return Core.Instance.FiscalModule.FiscalReceiptBulk(RunningService.Sale(product, price, vatIndex));
         }
 
         private CurrentBusinessDayReportResponse Report(CurrentBusinessDayReportType type)
         {
-            return Run<CurrentBusinessDayReportResponse>(DriverCommandType.CurrentBusinessDayReport, new CurrentBusinessDayReportArgument { ReportType = type });
+            return _service.Run<CurrentBusinessDayReportResponse>(DriverCommandType.CurrentBusinessDayReport, new CurrentBusinessDayReportArgument { ReportType = type });
         }
 
         private static string TempFile(string extension, byte[] content)
@@ -254,7 +234,7 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void OpenReceiptIsReportedThenCancelled()
         {
-            FiscalReceiptArgument open = Sale("Apa", 2m, 1, FiscalReceiptProcessType.Open);
+            FiscalReceiptArgument open = RunningService.Sale("Apa", 2m, 1, FiscalReceiptProcessType.Open);
             Core.Instance.FiscalModule.FiscalReceiptOpen(open);
 
             ResponseBase info = _service.CommandExec(DriverCommandType.SystemConfig, new SystemConfigArgument { ArgumentType = SystemConfigArgumentType.GetLastReceiptInfo });
@@ -281,9 +261,9 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void ReceiptOpenedThenItemsThenPaidAndClosed()
         {
-            Core.Instance.FiscalModule.FiscalReceiptOpen(Sale("-", 0m, 1, FiscalReceiptProcessType.Open));
-            Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, Sale("Suc", 4m, 2, FiscalReceiptProcessType.Item));
-            FiscalReceiptResponse closed = Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, Sale("Suc", 4m, 2, FiscalReceiptProcessType.PayAndClose));
+            Core.Instance.FiscalModule.FiscalReceiptOpen(RunningService.Sale("-", 0m, 1, FiscalReceiptProcessType.Open));
+            _service.Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, RunningService.Sale("Suc", 4m, 2, FiscalReceiptProcessType.Item));
+            FiscalReceiptResponse closed = _service.Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, RunningService.Sale("Suc", 4m, 2, FiscalReceiptProcessType.PayAndClose));
 
             Doc receipt = _printer.Docs.Last();
             Assert.Equal((uint)receipt.Slip, closed.SlipNumber);
@@ -323,8 +303,8 @@ namespace brimelio.FiscalPOS.Tests.Device
         {
             var receipt = new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Comanda 17" }), Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.Dash }) } };
 
-            int first = Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, receipt).SlipNumber;
-            int second = Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, receipt).SlipNumber;
+            int first = _service.Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, receipt).SlipNumber;
+            int second = _service.Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, receipt).SlipNumber;
 
             Assert.Equal(first + 1, second);
             Assert.Contains("Comanda 17", _printer.Docs.Last().Lines);
@@ -333,7 +313,7 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void CustomerDisplayShowsBothLines()
         {
-            Run<CustomerDisplayResponse>(DriverCommandType.CustomerDisplay, new CustomerDisplayArgument { Line1 = "Total", Line2 = "12.50 RON" });
+            _service.Run<CustomerDisplayResponse>(DriverCommandType.CustomerDisplay, new CustomerDisplayArgument { Line1 = "Total", Line2 = "12.50 RON" });
 
             Assert.Equal(new[] { "Total".PadRight(20), "12.50 RON".PadRight(20) }, _printer.Display);
         }
@@ -343,8 +323,8 @@ namespace brimelio.FiscalPOS.Tests.Device
         {
             decimal cash = _printer.Cash;
 
-            Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 10m });
-            CashInCashOutResponse result = Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = -4m });
+            _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 10m });
+            CashInCashOutResponse result = _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = -4m });
 
             Assert.Equal(new[] { cash + 6m, _printer.CashIn, _printer.CashOut }, new[] { result.CashAmount, result.CashIn, result.CashOut });
             Assert.Equal(4m, _printer.CashOut);
@@ -353,8 +333,8 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void FiscalizationReadsTheDeviceAndPrintsTheTestReceipt()
         {
-            FiscalizationResponse read = Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Read, ReadDiagnosticInformation = true });
-            Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Test, CompanyName = "SC NOU SRL", CompanyAddress1 = "STR. NOUA 2", FiscalNumber = "4400000002", TaxNumber = "RO7654321" });
+            FiscalizationResponse read = _service.Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Read, ReadDiagnosticInformation = true });
+            _service.Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Test, CompanyName = "SC NOU SRL", CompanyAddress1 = "STR. NOUA 2", FiscalNumber = "4400000002", TaxNumber = "RO7654321" });
 
             Assert.Equal(new object[] { true, _printer.SerialNumber, _printer.FiscalNumber, _printer.TaxNumber, "1.00RO" }, new object[] { read.IsFiscalized, read.SerialNumber, read.FiscalNumber, read.TaxNumber, read.DiagnosticInformation.FirmwareVersion });
             Assert.Contains("SC NOU SRL", _printer.Docs.Last().Lines);
@@ -367,8 +347,8 @@ namespace brimelio.FiscalPOS.Tests.Device
             Receipt("Paine", 3m);
             int z = _printer.ZNumber;
 
-            Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.SetSerialNumber, SerialNumber = "DT700002" });
-            FiscalizationResponse written = Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Write, CompanyName = "SC NOU SRL", CompanyAddress1 = "STR. NOUA 2", FiscalNumber = "4400000002", TaxNumber = "RO7654321", VATRegistered = true });
+            _service.Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.SetSerialNumber, SerialNumber = "DT700002" });
+            FiscalizationResponse written = _service.Run<FiscalizationResponse>(DriverCommandType.Fiscalization, new FiscalizationArgument { ArgumentType = FiscalizationArgumentType.Write, CompanyName = "SC NOU SRL", CompanyAddress1 = "STR. NOUA 2", FiscalNumber = "4400000002", TaxNumber = "RO7654321", VATRegistered = true });
 
             Assert.True(written.IsFiscalized);
             Assert.Equal(new object[] { "DT700002", "4400000002", "RO7654321", z + 1, "SC NOU SRL" }, new object[] { _printer.SerialNumber, _printer.FiscalNumber, _printer.TaxNumber, _printer.ZNumber, _printer.Params["Header|0"] });
@@ -383,10 +363,10 @@ namespace brimelio.FiscalPOS.Tests.Device
             int z = _printer.ZNumber;
             string folder = TempFolder();
 
-            FiscalMemoryReportResponse text = Run<FiscalMemoryReportResponse>(DriverCommandType.FiscalMemoryReport, new FiscalMemoryReportArgument { PeriodType = FiscalMemoryReportPeriodType.Z, StartZ = z, EndZ = z, OutputType = FiscalMemoryReportOutputType.Text, DetailType = FiscalMemoryReportDetailType.Large });
-            FiscalMemoryReportResponse file = Run<FiscalMemoryReportResponse>(DriverCommandType.FiscalMemoryReport, new FiscalMemoryReportArgument { PeriodType = FiscalMemoryReportPeriodType.Date, StartDate = DateTime.Today, EndDate = DateTime.Today, OutputType = FiscalMemoryReportOutputType.File, DestinationFolder = folder });
+            FiscalMemoryReportResponse text = _service.Run<FiscalMemoryReportResponse>(DriverCommandType.FiscalMemoryReport, new FiscalMemoryReportArgument { PeriodType = FiscalMemoryReportPeriodType.Z, StartZ = z, EndZ = z, OutputType = FiscalMemoryReportOutputType.Text, DetailType = FiscalMemoryReportDetailType.Large });
+            FiscalMemoryReportResponse file = _service.Run<FiscalMemoryReportResponse>(DriverCommandType.FiscalMemoryReport, new FiscalMemoryReportArgument { PeriodType = FiscalMemoryReportPeriodType.Date, StartDate = DateTime.Today, EndDate = DateTime.Today, OutputType = FiscalMemoryReportOutputType.File, DestinationFolder = folder });
             int paper = _printer.Paper.Count;
-            Run<FiscalMemoryReportResponse>(DriverCommandType.FiscalMemoryReport, new FiscalMemoryReportArgument { PeriodType = FiscalMemoryReportPeriodType.Z, StartZ = z, EndZ = z, OutputType = FiscalMemoryReportOutputType.Paper });
+            _service.Run<FiscalMemoryReportResponse>(DriverCommandType.FiscalMemoryReport, new FiscalMemoryReportArgument { PeriodType = FiscalMemoryReportPeriodType.Z, StartZ = z, EndZ = z, OutputType = FiscalMemoryReportOutputType.Paper });
 
             Assert.Contains(string.Format("Z {0:0000} {1:dd-MM-yy} TOTAL 7.00", z, DateTime.Today), text.OutputText);
             Assert.Contains("TOTAL A 19.00% 7.00 TVA 1.12", text.OutputText);
@@ -399,7 +379,7 @@ namespace brimelio.FiscalPOS.Tests.Device
         {
             FiscalReceiptResponse receipt = Receipt("Cozonac", 12m);
             int slip = _printer.Slip, z = (int)receipt.ZNumber, n = (int)receipt.ZFiscalReceiptsCount;
-            Func<ElectronicJournalReportArgument, ElectronicJournalReportResponse> ej = a => Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, a);
+            Func<ElectronicJournalReportArgument, ElectronicJournalReportResponse> ej = a => _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, a);
 
             string byNumber = ej(new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.FiscalReceipts, PeriodType = ElectronicJournalPeriodType.DocumentNo, OutputType = ElectronicJournalOutputType.Text, StartZ = z, EndZ = z, DocumentStartNumber = n, DocumentEndNumber = n }).OutputText;
             string byDate = File.ReadAllText(ej(new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.FiscalReceipts, PeriodType = ElectronicJournalPeriodType.Date, OutputType = ElectronicJournalOutputType.File, StartDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1), DestinationFolder = TempFolder() }).OutputFile);
@@ -416,18 +396,18 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void ElectronicJournalReturnsEachDocumentTypeByNumber()
         {
-            FiscalReceiptArgument invoice = Sale("Factura", 3m, 1);
+            FiscalReceiptArgument invoice = RunningService.Sale("Factura", 3m, 1);
             invoice.ClientTAXNumber = "RO111";
             Core.Instance.FiscalModule.FiscalReceiptBulk(invoice);
             int invoiceSlip = _printer.Slip;
-            int nonFiscal = Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Nota 5" }) } }).SlipNumber;
-            Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 2m });
+            int nonFiscal = _service.Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Nota 5" }) } }).SlipNumber;
+            _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 2m });
             int cash = _printer.Slip;
             int z = (int)Report(CurrentBusinessDayReportType.Z).DailyClosureNumber;
 
             foreach (var expected in new[] { Tuple.Create(ElectronicJournalReportType.InvoiceReceipts, invoiceSlip, "CIF CLIENT: RO111"), Tuple.Create(ElectronicJournalReportType.NonFiscalReceipts, nonFiscal, "Nota 5"), Tuple.Create(ElectronicJournalReportType.CashDrawerIO, cash, "INTRODUS NUMERAR 2.00"), Tuple.Create(ElectronicJournalReportType.ZReports, z, "RAPORT Z"), Tuple.Create(ElectronicJournalReportType.FullEJContentPerZReport, z, "Factura 3.00 A") })
             {
-                ElectronicJournalReportResponse report = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = expected.Item1, PeriodType = ElectronicJournalPeriodType.DocumentNo, OutputType = ElectronicJournalOutputType.Text, DocumentStartNumber = expected.Item2, DocumentEndNumber = expected.Item2 });
+                ElectronicJournalReportResponse report = _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = expected.Item1, PeriodType = ElectronicJournalPeriodType.DocumentNo, OutputType = ElectronicJournalOutputType.Text, DocumentStartNumber = expected.Item2, DocumentEndNumber = expected.Item2 });
                 Assert.Contains(expected.Item3, report.OutputText);
             }
         }
@@ -438,9 +418,9 @@ namespace brimelio.FiscalPOS.Tests.Device
             Receipt("Paine", 4m);
             Report(CurrentBusinessDayReportType.Z);
 
-            ElectronicJournalReportResponse z = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportECRValidation, OutputType = ElectronicJournalOutputType.Text, StartZ = _printer.ZNumber });
-            string file = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportECRValidation, OutputType = ElectronicJournalOutputType.File, StartZ = _printer.ZNumber, DestinationFolder = TempFolder() }).OutputFile;
-            ElectronicJournalReportResponse fromFile = Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportFileValidation, OutputType = ElectronicJournalOutputType.Text, SourceFile = file });
+            ElectronicJournalReportResponse z = _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportECRValidation, OutputType = ElectronicJournalOutputType.Text, StartZ = _printer.ZNumber });
+            string file = _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportECRValidation, OutputType = ElectronicJournalOutputType.File, StartZ = _printer.ZNumber, DestinationFolder = TempFolder() }).OutputFile;
+            ElectronicJournalReportResponse fromFile = _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.ZReportFileValidation, OutputType = ElectronicJournalOutputType.Text, SourceFile = file });
 
             Assert.True(z.IsValid);
             Assert.Contains("Paine 4.00 A", z.OutputText);
@@ -465,8 +445,8 @@ namespace brimelio.FiscalPOS.Tests.Device
             int z = _printer.ZNumber;
             string folder = TempFolder();
 
-            ANAFDataResponse base64 = Run<ANAFDataResponse>(DriverCommandType.ANAFData, new ANAFDataArgument { PeriodType = ANAFDataPeriodType.Z, StartZ = z, EndZ = z, OutputType = ANAFDataOutputType.Base64Text, DestinationFolder = folder });
-            Run<ANAFDataResponse>(DriverCommandType.ANAFData, new ANAFDataArgument { PeriodType = ANAFDataPeriodType.Date, StartDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1), OutputType = ANAFDataOutputType.File, DestinationFolder = folder });
+            ANAFDataResponse base64 = _service.Run<ANAFDataResponse>(DriverCommandType.ANAFData, new ANAFDataArgument { PeriodType = ANAFDataPeriodType.Z, StartZ = z, EndZ = z, OutputType = ANAFDataOutputType.Base64Text, DestinationFolder = folder });
+            _service.Run<ANAFDataResponse>(DriverCommandType.ANAFData, new ANAFDataArgument { PeriodType = ANAFDataPeriodType.Date, StartDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1), OutputType = ANAFDataOutputType.File, DestinationFolder = folder });
 
             ANAFBase64Data data = Assert.Single(base64.Base64Data);
             Assert.Equal(string.Format("{0}_Z{1:0000}.xml", _printer.FiscalNumber, z), data.Name);
@@ -479,9 +459,9 @@ namespace brimelio.FiscalPOS.Tests.Device
         {
             Config(SystemConfigArgumentType.SetPLU, a => a.PLUItems = new[] { new PLUItem { ID = 7, VATCategoryID = 1, DepartmentID = 1, PLUCategoryID = 1, Price = 1m, Name = "Covrig", BarCode1 = "", BarCode2 = "", BarCode3 = "", BarCode4 = "" } });
 
-            Run<PLUReportResponse>(DriverCommandType.PLUReport, new PLUReportArgument { StartPLU = 1, EndPLU = 10 });
+            _service.Run<PLUReportResponse>(DriverCommandType.PLUReport, new PLUReportArgument { StartPLU = 1, EndPLU = 10 });
             Assert.Contains("PLU 7 Covrig 0.000 0.00", _printer.Docs.Last().Lines);
-            Run<UserReportReponse>(DriverCommandType.UserReport, new UserReportArgument { StartUser = 1, EndUser = 2 });
+            _service.Run<UserReportReponse>(DriverCommandType.UserReport, new UserReportArgument { StartUser = 1, EndUser = 2 });
             Assert.Contains("OPERATOR 1 " + _printer.Params["OperName|0"], _printer.Docs.Last().Lines);
         }
     }

@@ -1,13 +1,10 @@
-using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Xml.Linq;
 using brimelio.FiscalPOS.Driver;
-using brimelio.FiscalPOS.Driver.License.Data;
 using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Contract;
-using brimelio.FiscalPOS.Model.Model;
 using brimelio.FiscalPOS.Model.Request;
 using brimelio.FiscalPOS.Tests.Common;
 using Xunit;
@@ -24,15 +21,6 @@ namespace brimelio.FiscalPOS.Tests.Service
         public ServiceTests(ServiceWithoutDevice service)
         {
             _service = service;
-        }
-
-        private static FiscalReceiptArgument Receipt(FiscalReceiptProcessType processType, decimal paid)
-        {
-            var receipt = new FiscalReceiptArgument { ProcessType = processType };
-            receipt.NewDetailItem(Item.NewItem(ItemType.Order,
-                new Order { ProductName = "Paine", SalePriceWithVAT = 5m, Quantity = 2m, VATCategoryIndex = 1 }));
-            receipt.NewPayment(new Payment { Code = "0", Amount = paid });
-            return receipt;
         }
 
         [Fact]
@@ -79,39 +67,14 @@ namespace brimelio.FiscalPOS.Tests.Service
 
         [Fact]
         public void ReceiptPaidLessThanItsSalesIsRefusedBeforeTheDevice()
-
         {
-            ResponseBase response = _service.CommandExec(DriverCommandType.FiscalReceipt, Receipt(FiscalReceiptProcessType.PayAndClose, 5m));
+            FiscalReceiptArgument receipt = RunningService.Sale("Paine", 10m, 1, FiscalReceiptProcessType.PayAndClose);
+            receipt.Payment[0].Amount = 5m;
+            ResponseBase response = _service.CommandExec(DriverCommandType.FiscalReceipt, receipt);
 
             ResponseCode error = Assert.Single(response.Errors);
             Assert.Equal(ResponseCodeType.ServiceArgumentFault, error.Code);
             Assert.StartsWith("plata 5", error.Message);
-        }
-
-        /// <summary>
-        /// A device with no credential gets its receipt (here it reaches the absent device); the
-        /// registration tried meanwhile is refused, and the device's next receipts are refused
-        /// with the License Service's message.
-        /// </summary>
-        [Fact]
-        public void LicenceFirstReceiptProceedsLaterReceiptsRefusedAfterRefusedRegistration()
-        {
-            string serial = "DT" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Core.Instance.FiscalModule.ActiveFiscalDeviceNumber = serial;
-            Assert.Null(Driver.License.Core.Instance.FiscalDeviceCredential(serial));
-
-            ResponseBase first = _service.CommandExec(DriverCommandType.FiscalReceipt, Receipt(FiscalReceiptProcessType.Bulk, 10m));
-
-            Assert.Equal(ResponseCodeType.CROffline, Assert.Single(first.Errors).Code);
-            FiscalDeviceCredential credential = Driver.License.Core.Instance.FiscalDeviceCredential(serial);
-            Assert.Equal(FiscalDeviceRegistrationStateType.Unregistered, credential.RegistrationStateType);
-            Assert.Contains(serial, credential.LastMessage);
-
-            foreach (FiscalReceiptProcessType processType in new[] { FiscalReceiptProcessType.Bulk, FiscalReceiptProcessType.Open })
-            {
-                ResponseBase refused = _service.CommandExec(DriverCommandType.FiscalReceipt, Receipt(processType, 10m));
-                Assert.Equal(credential.LastMessage, Assert.Single(refused.Errors).Message);
-            }
         }
     }
 }
