@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.Model.Request;
 using brimelio.FiscalPOS.UI.Controls;
-using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Models;
 using brimelio.FiscalPOS.UI.ViewModels;
 
