@@ -9,7 +9,6 @@ namespace WinFormAnimation
 {
     public enum KnownAnimationFunctions
     {
-        None,
         Liner
     }
 }

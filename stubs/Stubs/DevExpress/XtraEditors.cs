@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -90,15 +89,8 @@ namespace DevExpress.XtraEditors
             if (appearance.Options.UseForeColor) ForeColor = appearance.ForeColor;
             if (appearance.Options.UseFont && appearance.Font != null) Font = appearance.Font;
             if (appearance.Options.UseTextOptions)
-                TextAlign = appearance.TextOptions.HAlignment == HorzAlignment.Far ? HorizontalAlignment.Right
-                    : appearance.TextOptions.HAlignment == HorzAlignment.Center ? HorizontalAlignment.Center : HorizontalAlignment.Left;
+                TextAlign = appearance.TextOptions.HAlignment == HorzAlignment.Far ? HorizontalAlignment.Right : HorizontalAlignment.Left;
             BorderStyle = properties.BorderStyle == BorderStyles.Simple ? System.Windows.Forms.BorderStyle.FixedSingle : System.Windows.Forms.BorderStyle.Fixed3D;
-        }
-
-        protected override void OnEnter(EventArgs e)
-        {
-            if (properties.AppearanceFocused.Options.UseFont && properties.AppearanceFocused.Font != null) Font = properties.AppearanceFocused.Font;
-            base.OnEnter(e);
         }
     }
 
@@ -113,7 +105,7 @@ namespace DevExpress.XtraEditors
             Appearance = new AppearanceObject();
         }
 
-        public new AppearanceObject Appearance { get; private set; }
+        public AppearanceObject Appearance { get; private set; }
     }
 
     public class PictureEdit : PictureBox

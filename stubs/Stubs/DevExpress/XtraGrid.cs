@@ -4,8 +4,6 @@
 // and bands.
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
@@ -17,7 +15,6 @@ namespace DevExpress.XtraGrid
     public class GridControl : Control
     {
         private object dataSource;
-        private int updateCount;
 
         public GridControl()
         {
@@ -37,8 +34,6 @@ namespace DevExpress.XtraGrid
                 dataSource = value;
                 foreach (var view in ViewCollection)
                     view.ResetRows();
-                if (updateCount == 0)
-                    Invalidate();
             }
         }
 
@@ -47,19 +42,15 @@ namespace DevExpress.XtraGrid
             get { return dataSource == null ? null : ListBindingHelper.GetList(dataSource) as IList; }
         }
 
+        /// <summary>
+        /// The stand-in draws no rows, so there is no repainting to hold back.
+        /// </summary>
         public void BeginUpdate()
         {
-            if (updateCount++ == 0)
-                SuspendLayout();
         }
 
         public void EndUpdate()
         {
-            if (updateCount > 0 && --updateCount == 0)
-            {
-                ResumeLayout();
-                Invalidate();
-            }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace DevExpress.XtraScheduler
 
     public enum RecurrenceRange { NoEndDate, OccurrenceCount, EndByDate }
 
-    public enum AppointmentType { Normal, Pattern, Occurrence }
+    public enum AppointmentType { Occurrence }
 
     /// <summary>
     /// A rule: from Start, one occurrence per minute, hour, day, week (7 days), month or year,
@@ -65,10 +65,7 @@ namespace DevExpress.XtraScheduler
     {
         public Appointment(AppointmentType type)
         {
-            Type = type;
         }
-
-        public AppointmentType Type { get; private set; }
 
         public void Dispose()
         {
