@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace brimeLio.Utilities.Connection
 {
@@ -9,20 +8,5 @@ namespace brimeLio.Utilities.Connection
     /// </summary>
     public class ConnectorTimeOutException : ApplicationException
     {
-        #region Constructors
-        public ConnectorTimeOutException()
-        {
-        }
-
-        public ConnectorTimeOutException(string message)
-            : base(message)
-        {
-        }
-
-        protected ConnectorTimeOutException(SerializationInfo info, StreamingContext context)
-            : base(info, context)
-        {
-        }
-        #endregion
     }
 }
