@@ -1,13 +1,13 @@
 using System;
 using System.Data;
 using System.Diagnostics;
-using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using brimeLio.Utilities.Connection;
 using brimeLio.Utilities.Protocol;
+using brimelio.FiscalPOS.Tests.Common;
 using Xunit;
 
 namespace brimelio.FiscalPOS.Tests.Utilities
@@ -26,19 +26,10 @@ namespace brimelio.FiscalPOS.Tests.Utilities
 
     public class ConnectionTests
     {
-        internal static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public void Mail_with_an_attachment_reaches_the_local_smtp_server()
         {
-            var port = FreePort();
+            var port = RunningService.FreePort();
             var output = new StringBuilder();
             using (var server = Process.Start(new ProcessStartInfo("python3", "-u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:" + port) { UseShellExecute = false, RedirectStandardOutput = true }))
             {
@@ -97,7 +88,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
         [Fact]
         public void SocketTCP_carries_messages_both_ways_and_stops_when_the_server_closes()
         {
-            var port = FreePort();
+            var port = RunningService.FreePort();
             string atServer = null, atClient = null;
             int clientReceives = 0;
             var server = new SocketTCP(port) { ReceivedText = text => atServer = text };
@@ -126,7 +117,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
         [Fact]
         public void SocketUDP_sends_a_datagram_to_the_listening_end()
         {
-            var port = FreePort();
+            var port = RunningService.FreePort();
             string received = null;
             using (var listener = new SocketUDP(port) { ReceivedText = text => received = text })
             using (var sender = new SocketUDP(0))
@@ -141,7 +132,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
         [Fact]
         public void SelfHostWCF_serves_a_contract_that_WCFChannelCall_reaches()
         {
-            var port = FreePort();
+            var port = RunningService.FreePort();
             var url = SelfHostWCF.UrlAddressBuilder("127.0.0.1", port, "brimelio/Echo");
             using (var host = new SelfHostWCF(url, typeof(EchoService), typeof(IEcho)))
             {
