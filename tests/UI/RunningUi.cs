@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using brimelio.FiscalPOS.Tests.Common;
 using brimelio.FiscalPOS.UI.Helpers;
-using brimelio.FiscalPOS.UI.Services;
 using brimelio.FiscalPOS.UI.Views;
 using DatecsPrinter;
 using Xunit;
@@ -128,7 +127,6 @@ namespace brimelio.FiscalPOS.Tests.UI
 
         public void Dispose()
         {
-            LocalService.Instance.OnStop();
             Service.Dispose();
         }
     }

@@ -41,13 +41,6 @@ namespace brimelio.FiscalPOS.UI.Services
                 Static.ShowErrorNotification(ex);
             }
         }
-
-        public void OnStop()
-        {
-            if (host != null)
-                host.Disconnect();
-            host = null;
-        }
     }
 
     /// <summary>
