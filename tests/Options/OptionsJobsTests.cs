@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model;
+using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Request;
 using brimelio.FiscalPOS.Tests.UI;
 using static brimelio.FiscalPOS.Tests.UI.RunningUi;
@@ -32,27 +33,53 @@ namespace brimelio.FiscalPOS.Tests.Options
             this.ui = ui;
         }
 
+        /// <summary>The page in a window, once its grid is bound, as OptionsView shows it.</summary>
+        private static void OnScreen(OptionsPageView page, string grid, Action<DataGridView> test)
+        {
+            using (var form = new Form { Size = new System.Drawing.Size(800, 660) })
+            {
+                page.Dock = DockStyle.Fill;
+                form.Controls.Add(page);
+                form.Show();
+                var view = Field<DataGridView>(page, grid);
+                RunningUi.WaitFor(() => view.Rows.Count > 1);
+                test(view);
+            }
+        }
+
+        /// <summary>Types the value into the cell as the operator does (F2, the text, Enter).</summary>
+        private static void Edit(DataGridView grid, int row, string column, string value)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = value;
+            Assert.True(grid.EndEdit());
+        }
+
         [Fact]
-        public void PrinterVatRateChangeReachesThePrinter()
+        public void PrinterVatRateEditedInTheGridReachesThePrinter()
         {
             WithMainView(messages, () =>
             {
-                var options = new OptionsViewModel();
-                Run(options.LoadVAT());
-                decimal rate = options.CRVATCategories[1].Rate;
+                // The printer takes new rates on a closed day only.
+                Assert.Empty(ui.Service.CommandExec(DriverCommandType.CurrentBusinessDayReport, new CurrentBusinessDayReportArgument { ReportType = CurrentBusinessDayReportType.Z }).Errors);
+                var page = new VatRatesView(new OptionsViewModel());
+                decimal rate = ui.Printer.VatRates[1];
                 try
                 {
-                    options.CRVATCategories[1].Rate = rate + 1;
+                    OnScreen(page, "grdPrinter", grid =>
+                    {
+                        Edit(grid, 1, "Rate", (rate + 1).ToString());
+                        Click(page, "Salveaza cotele imprimantei");
 
-                    Assert.NotNull(Run(options.SaveVAT(false)));
-                    Assert.Equal(rate + 1, ui.Printer.VatRates[1]);
-                    Assert.Equal(rate + 1, options.CRVATCategories[1].Rate);
+                        RunningUi.WaitFor(() => ui.Printer.VatRates[1] == rate + 1);
+                    });
                 }
                 finally
                 {
                     // The printer's rates differ from the system's now: back as they were.
-                    options.CRVATCategories[1].Rate = rate;
-                    Run(options.SaveVAT(false));
+                    page.ViewModel.CRVATCategories[1].Rate = rate;
+                    Run(page.ViewModel.SaveVAT(false));
                 }
             });
         }
@@ -135,20 +162,25 @@ namespace brimelio.FiscalPOS.Tests.Options
         }
 
         [Fact]
-        public void OperatorRenamedAndItsPasswordChanged()
+        public void OperatorRenamedInTheGridAndItsPasswordChanged()
         {
-            var options = new OptionsViewModel();
-            Run(options.LoadUsers());
-            var user = options.Users[1];
+            WithMainView(messages, () =>
+            {
+                var page = new OperatorsView(new OptionsViewModel());
+                OnScreen(page, "grdUsers", grid =>
+                {
+                    grid.CurrentCell = grid.Rows[1].Cells["ID"];
+                    Assert.False(grid.BeginEdit(true));
+                    Edit(grid, 1, "Name", "Casier Doi");
+                    Click(page, "Salveaza numele");
+                    RunningUi.WaitFor(() => ui.Printer.Params["OperName|1"].Trim() == "Casier Doi");
 
-            user.Name = "Casier Doi";
-            Assert.NotNull(Run(options.SaveUserNames()));
-            Assert.Equal("Casier Doi", ui.Printer.Params["OperName|1"].Trim());
-
-            user.OldPassword = "0000";
-            user.NewPassword = "4321";
-            Assert.True(Run(options.SaveUserPassword(user)));
-            Assert.Equal("4321", ui.Printer.Params["OperPasw|1"]);
+                    Field<TextBox>(page, "txtOldPassword").Text = "0000";
+                    Field<TextBox>(page, "txtNewPassword").Text = "4321";
+                    Click(page, "Schimba parola");
+                    RunningUi.WaitFor(() => ui.Printer.Params["OperPasw|1"] == "4321");
+                });
+            });
         }
 
         [Fact]
@@ -157,13 +189,18 @@ namespace brimelio.FiscalPOS.Tests.Options
             WithMainView(messages, () =>
             {
                 Static.ECRModel = Settings.ExcludedFiscalDevices.First();
-                var network = new NetworkViewModel();
-                RunningUi.WaitFor(() => network.NetworkItem != null);
+                using (var form = new Form())
+                {
+                    var network = new NetworkView();
+                    form.Controls.Add(network);
+                    form.Show();
+                    RunningUi.WaitFor(() => network.ViewModel.NetworkItem != null);
 
-                network.NetworkItem.LANIP = "192.168.0.150";
-                Run(network.OnSave());
+                    Field<MaskedTextBox>(network, "txtLanIp").Text = "192.168.0.150";
+                    Click(network, "Salveaza");
 
-                Assert.Equal("192.168.0.150", ui.Printer.Params["LAN_IP|0"]);
+                    RunningUi.WaitFor(() => ui.Printer.Params["LAN_IP|0"] == "192.168.0.150");
+                }
             });
         }
 
@@ -196,6 +233,26 @@ namespace brimelio.FiscalPOS.Tests.Options
             info.TaxNumber = "C.I.F.:RO7654321";
             info.FiscalNumber = "4400000002";
             return options;
+        }
+
+        [Fact]
+        public void FiscalizationTestOnTheLoadedDataPrintsTheTaxNumberWithinItsMask()
+        {
+            WithMainView(messages, () =>
+            {
+                using (var form = new Form())
+                {
+                    var page = new FiscalizationView(new OptionsViewModel());
+                    form.Controls.Add(page);
+                    form.Show();
+                    RunningUi.WaitFor(() => page.ViewModel.FiscalizationInfo != null);
+                    int paper = ui.Printer.Paper.Count;
+
+                    Click(page, "Test");
+
+                    RunningUi.WaitFor(() => ui.Printer.Paper.Skip(paper).Any(line => line.Trim() == "C.I.F.:" + ui.Printer.TaxNumber));
+                }
+            });
         }
 
         [Fact]

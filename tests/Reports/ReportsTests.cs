@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Model;
@@ -56,7 +55,7 @@ namespace brimelio.FiscalPOS.Tests.Reports
 
         private T Field<T>(string name)
         {
-            return (T)typeof(ReportsView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_view);
+            return RunningUi.Field<T>(_view, name);
         }
 
         /// <summary>Clicks the button of the tab, then pumps the UI until the condition holds and the screen is not busy.</summary>

@@ -45,10 +45,12 @@ namespace brimelio.FiscalPOS.Tests.Sale
                 PLUSaleViewModel sale = Open(PLUSaleViewModel.LiveReceiptInfo());
                 Assert.Equal(new[] { "Bine ati venit", "" }, _printer.Display.Select(l => l.Trim()));
 
-                Assert.True(Run(sale.AddItem(sale.PLUs[0], 2m)));
+                Assert.True(Run(sale.AddItem(sale.PLUs[0], 20m)));
+                // The display's 20 columns show the amount whole.
+                Assert.EndsWith("90.00", _printer.Display[1].Trim());
                 Assert.True(Run(sale.AddItem(sale.PLUs[1], 1m)));
                 Assert.Equal("Lapte", _printer.Display[0].Trim());
-                Assert.Equal(15.2m, sale.TotalAmount);
+                Assert.Equal(96.2m, sale.TotalAmount);
 
                 sale.Payments.Single(p => p.IsCash()).Amount = 10m;
                 Assert.False(Run(sale.Pay()));
@@ -62,7 +64,7 @@ namespace brimelio.FiscalPOS.Tests.Sale
                 Assert.True(Run(continued.Pay()));
 
                 Assert.Equal((uint)_printer.LastReceipt.Slip, continued.SlipNumber);
-                Assert.Equal(15.2m, _printer.LastReceipt.Sale);
+                Assert.Equal(96.2m, _printer.LastReceipt.Sale);
                 Assert.Equal(new[] { "Va multumim", "" }, _printer.Display.Select(l => l.Trim()));
 
                 // Once the device's registration is refused, the screen's receipt does not open.

@@ -55,6 +55,22 @@ namespace brimelio.FiscalPOS.Tests.UI
             Assert.True(condition());
         }
 
+        /// <summary>A view's private field, such as one of its controls.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>Clicks the button with this text, wherever it stands in the view.</summary>
+        public static void Click(Control view, string text)
+        {
+            foreach (Control child in view.Controls)
+                if (child is Button && child.Text == text)
+                    ((Button)child).PerformClick();
+                else
+                    Click(child, text);
+        }
+
         public static T Run<T>(Task<T> task)
         {
             WaitFor(() => task.IsCompleted);

@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using brimelio.FiscalPOS.Driver;
+using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Request;
 
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Services;
 using brimelio.FiscalPOS.UI.ViewModels;
+using brimelio.FiscalPOS.UI.Views;
 using Xunit;
 
 namespace brimelio.FiscalPOS.Tests.UI
@@ -75,6 +78,37 @@ namespace brimelio.FiscalPOS.Tests.UI
             dashboard.SetClockValuesCommand.Execute();
 
             RunningUi.WaitFor(() => Math.Abs(ui.Printer.ClockOffset.TotalSeconds) < 5);
+        }
+
+        [Fact]
+        public void ClockConflictShowsItsMessageAndStaysOnTheDashboardWhoseClockCommandSetsTheClock()
+        {
+            var messages = new List<string>();
+            RunningUi.WithMainView(messages, () =>
+            {
+                ui.Printer.ClockOffset = TimeSpan.FromHours(2);
+                var dashboard = LoadedDashboard();
+
+                Assert.Contains(messages, message => message.Contains("CRDateTimeFault"));
+                Assert.Empty(FiscalPOS.UI.Program.MainPage.Controls.Find("OptionsView", true));
+                dashboard.SetClockValuesCommand.Execute();
+                RunningUi.WaitFor(() => Math.Abs(ui.Printer.ClockOffset.TotalSeconds) < 5);
+            });
+        }
+
+        [Fact]
+        public void AboutShowsTheVersionsAtItsFirstOpening()
+        {
+            // As MainView adds it to its window, shown.
+            using (var form = new Form())
+            {
+                form.Show();
+                var about = new AboutView();
+                form.Controls.Add(about);
+                Application.DoEvents();
+
+                Assert.Contains("Versiune driver: " + Definition.DriverVersion, RunningUi.Field<Label>(about, "lblAbout").Text);
+            }
         }
 
         [Fact]

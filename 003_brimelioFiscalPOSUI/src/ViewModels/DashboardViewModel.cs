@@ -134,11 +134,12 @@ namespace brimelio.FiscalPOS.UI.ViewModels
         }
 
         /// <summary>
-        /// The system's VAT rates or clock differ from the printer's: the options open on the VAT page.
+        /// The system's VAT rates differ from the printer's: the options open on the VAT page. A clock
+        /// conflict only shows its message; the dashboard's clock command sets the printer's clock.
         /// </summary>
         private void OnConflict(ResponseCodeType code)
         {
-            if (code == ResponseCodeType.CRVATFault || code == ResponseCodeType.CRDateTimeFault)
+            if (code == ResponseCodeType.CRVATFault)
                 Program.MainPage.InvokeSafe(mainPage => mainPage.ShowOption(OptionsViewModel.OptionEnum.VAT, code));
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -134,8 +135,10 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             Items.Add(item);
             TotalAmount += item.TotalAmount;
             IOrderCustomeDisplayData line = item;
-            await CustomerDisplay(line.Name, string.Format("{0:0.###} {1} x {2:n2} = {3:n2}",
-                line.Quantity, line.UM == null ? "" : line.UM.Name, line.SalePrice, line.SaleAmount));
+            // The display has 20 columns: the price is cut to fit, never the amount.
+            string amount = string.Format("={0:n2}", line.SaleAmount);
+            string price = string.Format("{0:0.###} {1} x {2:n2}", line.Quantity, line.UM == null ? "" : line.UM.Name, line.SalePrice);
+            await CustomerDisplay(line.Name, price.Substring(0, Math.Min(price.Length, 20 - amount.Length)) + amount);
             return true;
         }
 

@@ -20,14 +20,21 @@ namespace brimelio.FiscalPOS.UI.Views
         public AboutView()
         {
             InitializeComponent();
+            ShowVersions();
         }
 
         /// <summary>
-        /// The view is kept between showings; the model is read again each time it is shown.
+        /// The view is kept between showings; the model is read again each time it is shown (the
+        /// first showing raises no VisibleChanged, so the constructor reads it too).
         /// </summary>
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
+            ShowVersions();
+        }
+
+        private void ShowVersions()
+        {
             lblAbout.Text = string.Format("Brimelio Fiscal POS{0}{0}Versiune aplicatie: {1}{0}Versiune driver: {2}{0}Imprimanta: {3}{0}{0}Copyright © Brimelio Technology SRL",
                 Environment.NewLine, Definition.ApplicationVersion, Definition.DriverVersion, Static.ECRModel);
         }

@@ -54,6 +54,8 @@ namespace brimelio.FiscalPOS.UI.Views
             BindingHelper.ClassicBinding(chkVatRegistered, "Checked", info, "VatRegistered");
             txtTaxNumber.Mask = Static.GetFiscalizationMask(info.VatRegistered);
             BindingHelper.ClassicBinding(txtTaxNumber, "Text", info, "TaxNumber");
+            // The loaded number as the box shows it, within its mask: the prefix Validate strips, then the digits.
+            info.TaxNumber = txtTaxNumber.Text;
             BindingHelper.ClassicBinding(txtFiscalNumber, "Text", info, "FiscalNumber");
             BindingHelper.ClassicBinding(txtSerialNumber, "Text", info, "SerialNumber");
             BindingHelper.Bind(chkIsFiscalized, "Checked", info, "IsFiscalized");

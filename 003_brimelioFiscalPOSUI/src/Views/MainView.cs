@@ -249,6 +249,8 @@ namespace brimelio.FiscalPOS.UI.Views
 				reportsView.OnCloseAction = ShowDashboard;
 			}
 
+			// Undocked, the view takes back its own width, not the one it had docked last time.
+			reportsView.Dock = DockStyle.None;
 			this.Width = reportsView.Width;
 			AddControl(reportsView);
 		}

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows.Forms;
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Models;
@@ -28,7 +29,7 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void BindData()
         {
-            grdUsers.DataSource = ViewModel.Users;
+            grdUsers.DataSource = new BindingList<UserModel>(ViewModel.Users);
             foreach (DataGridViewColumn column in grdUsers.Columns)
                 column.Visible = column.DataPropertyName == "ID" || column.DataPropertyName == "Name";
             grdUsers.Columns["ID"].ReadOnly = true;

@@ -72,6 +72,10 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void ShowPage(Control newPage)
         {
+            // The menu takes the focus first, as a click on it does on Windows: a page disposed while
+            // it holds the focus leaves the form with none, and Mono's MaskedTextBox, unlike its
+            // TextBox, then takes no focus from a click.
+            trvMenu.Focus();
             if (page != null)
                 page.Dispose();
             page = newPage;

@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using System.Windows.Forms;
+using brimelio.FiscalPOS.Model.Model;
 using brimelio.FiscalPOS.UI.ViewModels;
 
 namespace brimelio.FiscalPOS.UI.Views
@@ -35,8 +37,9 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void BindData()
         {
-            grdPrinter.DataSource = ViewModel.CRVATCategories;
-            grdSystem.DataSource = ViewModel.SYSVATCategories;
+            // A BindingList, not the array: Mono's grid shows an array's columns read-only.
+            grdPrinter.DataSource = new BindingList<VATCategory>(ViewModel.CRVATCategories);
+            grdSystem.DataSource = new BindingList<VATCategory>(ViewModel.SYSVATCategories);
         }
 
         protected override void Dispose(bool disposing)
