@@ -77,6 +77,7 @@ namespace brimelio.FiscalPOS.Driver
                 _configWatcher = new FileSystemWatcher(ApplicationPath(), Definition.CashRegisterServiceConfigFileName);
                 _configWatcher.Changed += (sender, e) => _configReload.Change(500, Timeout.Infinite);
                 _configWatcher.Created += (sender, e) => _configReload.Change(500, Timeout.Infinite);
+                _configWatcher.Renamed += (sender, e) => _configReload.Change(500, Timeout.Infinite);
                 ConfigWatchEnabled(true);
 
                 _host = new SelfHostWCF(

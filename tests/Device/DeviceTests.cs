@@ -321,13 +321,13 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void CashInThenCashOut()
         {
-            decimal cash = _printer.Cash;
+            decimal cash = _printer.Cash, cashOut = _printer.CashOut;
 
             _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 10m });
             CashInCashOutResponse result = _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = -4m });
 
             Assert.Equal(new[] { cash + 6m, _printer.CashIn, _printer.CashOut }, new[] { result.CashAmount, result.CashIn, result.CashOut });
-            Assert.Equal(4m, _printer.CashOut);
+            Assert.Equal(cashOut + 4m, _printer.CashOut);
         }
 
         [Fact]
@@ -403,6 +403,12 @@ namespace brimelio.FiscalPOS.Tests.Device
             int nonFiscal = _service.Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Nota 5" }) } }).SlipNumber;
             _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = 2m });
             int cash = _printer.Slip;
+            _service.Run<CashInCashOutResponse>(DriverCommandType.CashInCashOut, new CashInCashOutArgument { Amount = -1m });
+            Func<ElectronicJournalPeriodType, string> cashDrawer = period => _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.CashDrawerIO, PeriodType = period, OutputType = ElectronicJournalOutputType.Text, StartDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1), DocumentStartNumber = cash, DocumentEndNumber = _printer.Slip }).OutputText;
+            string cashByNumber = cashDrawer(ElectronicJournalPeriodType.DocumentNo);
+            Assert.Contains("SCOS NUMERAR 1.00", cashByNumber);
+            // By date the day's cash documents come back, these two among them.
+            Assert.Contains(cashByNumber, cashDrawer(ElectronicJournalPeriodType.Date));
             int z = (int)Report(CurrentBusinessDayReportType.Z).DailyClosureNumber;
 
             foreach (var expected in new[] { Tuple.Create(ElectronicJournalReportType.InvoiceReceipts, invoiceSlip, "CIF CLIENT: RO111"), Tuple.Create(ElectronicJournalReportType.NonFiscalReceipts, nonFiscal, "Nota 5"), Tuple.Create(ElectronicJournalReportType.CashDrawerIO, cash, "INTRODUS NUMERAR 2.00"), Tuple.Create(ElectronicJournalReportType.ZReports, z, "RAPORT Z"), Tuple.Create(ElectronicJournalReportType.FullEJContentPerZReport, z, "Factura 3.00 A") })

@@ -55,7 +55,9 @@ namespace brimelio.FiscalPOS.Tests.Service
             int printerPort = RunningService.FreePort();
             XElement config = XElement.Load(file);
             config.Element("CR").Element("Connection").SetAttributeValue("Port", printerPort);
-            config.Save(file);
+            // Saved as editors and sed -i save it: a new file renamed over the old one.
+            config.Save(file + ".new");
+            File.Replace(file + ".new", file, null);
 
             Stopwatch wait = Stopwatch.StartNew();
             while (Core.Instance.FiscalModule.Config.Communication.Port != printerPort && wait.ElapsedMilliseconds < 10000)

@@ -58,8 +58,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
         #region ElectronicJournal
         /// <summary>
-        /// Search-by-date variant: ZReports, FullEJContentPerZReport and CashDrawerIO all share code "2",
-        /// unlike the by-number mapping below.
+        /// Search-by-date variant: ZReports and FullEJContentPerZReport share code "2"; CashDrawerIO
+        /// (the paid-out documents) goes as "0", as in the by-number mapping below.
         /// </summary>
         public static string ElectronicJournalDocumentTypeParameterOnSearchByDate(ElectronicJournalReportType reportType)
         {
@@ -69,12 +69,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             {
                 case ElectronicJournalReportType.FiscalReceipts: retValue = "1"; break;
                 case ElectronicJournalReportType.ZReports:
-                case ElectronicJournalReportType.FullEJContentPerZReport:
-                case ElectronicJournalReportType.CashDrawerIO: retValue = "2"; break;
+                case ElectronicJournalReportType.FullEJContentPerZReport: retValue = "2"; break;
                 case ElectronicJournalReportType.InvoiceReceipts: retValue = "3"; break;
                 case ElectronicJournalReportType.NonFiscalReceipts: retValue = "4"; break;
-                // AllDocuments and any unlisted type send "0".
+                // AllDocuments, CashDrawerIO and any unlisted type send "0".
                 case ElectronicJournalReportType.AllDocuments:
+                case ElectronicJournalReportType.CashDrawerIO:
                 default: retValue = "0"; break;
             }
 
