@@ -173,12 +173,14 @@ namespace brimelio.FiscalPOS.Tests.Options
                     Assert.False(grid.BeginEdit(true));
                     Edit(grid, 1, "Name", "Casier Doi");
                     Click(page, "Salveaza numele");
-                    RunningUi.WaitFor(() => ui.Printer.Params["OperName|1"].Trim() == "Casier Doi");
+                    RunningUi.WaitFor(() => messages.Contains("Salvare efectuata."));
+                    Assert.Equal("Casier Doi", ui.Printer.Params["OperName|1"].Trim());
 
                     Field<TextBox>(page, "txtOldPassword").Text = "0000";
                     Field<TextBox>(page, "txtNewPassword").Text = "4321";
                     Click(page, "Schimba parola");
-                    RunningUi.WaitFor(() => ui.Printer.Params["OperPasw|1"] == "4321");
+                    RunningUi.WaitFor(() => messages.Contains("Parola salvata."));
+                    Assert.Equal("4321", ui.Printer.Params["OperPasw|1"]);
                 });
             });
         }
@@ -199,7 +201,8 @@ namespace brimelio.FiscalPOS.Tests.Options
                     Field<MaskedTextBox>(network, "txtLanIp").Text = "192.168.0.150";
                     Click(network, "Salveaza");
 
-                    RunningUi.WaitFor(() => ui.Printer.Params["LAN_IP|0"] == "192.168.0.150");
+                    RunningUi.WaitFor(() => messages.Contains("Salvare efectuata."));
+                    Assert.Equal("192.168.0.150", ui.Printer.Params["LAN_IP|0"]);
                 }
             });
         }

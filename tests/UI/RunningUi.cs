@@ -89,14 +89,16 @@ namespace brimelio.FiscalPOS.Tests.UI
         /// to messages), any other dialog OK (null is added), so a folder dialog takes its default
         /// folder. The views' continuations come back to this thread through the main window: Mono's
         /// WinForms context would send them to the first thread that made a control, which may be
-        /// another test's.
+        /// another test's. The handlers and commands that the test started (async void) end before
+        /// the main window does, as xunit waits for them in a test without it.
         /// </summary>
         public static void WithMainView(List<string> messages, Action test)
         {
             var context = SynchronizationContext.Current;
             var main = new MainView();
+            var mainContext = new MainViewContext(main);
             WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new MainViewContext(main));
+            SynchronizationContext.SetSynchronizationContext(mainContext);
             var answer = new System.Windows.Forms.Timer { Interval = 50 };
             answer.Tick += (s, e) =>
             {
@@ -111,6 +113,7 @@ namespace brimelio.FiscalPOS.Tests.UI
             try
             {
                 test();
+                WaitFor(() => mainContext.Running == 0);
             }
             finally
             {
@@ -126,10 +129,21 @@ namespace brimelio.FiscalPOS.Tests.UI
         private class MainViewContext : SynchronizationContext
         {
             private readonly MainView _main;
+            public int Running;
 
             public MainViewContext(MainView main)
             {
                 _main = main;
+            }
+
+            public override void OperationStarted()
+            {
+                Interlocked.Increment(ref Running);
+            }
+
+            public override void OperationCompleted()
+            {
+                Interlocked.Decrement(ref Running);
             }
 
             public override void Post(SendOrPostCallback d, object state)

@@ -177,18 +177,7 @@ namespace brimelio.FiscalPOS.UI.Services
                         var responseStatus = default(ResponseBase);
                         do
                         {
-                            // Under Mono the HTTP channel may finish the call through the UI thread's context, which
-                            // this synchronous call blocks: the call runs without it.
-                            var context = System.Threading.SynchronizationContext.Current;
-                            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
-                            try
-                            {
-                                responseStatus = channel.CommandExec(commandType, commandArgument);
-                            }
-                            finally
-                            {
-                                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
-                            }
+                            responseStatus = channel.CommandExec(commandType, commandArgument);
                             overloadCounter--;
                         }
                         while (responseStatus == null && overloadCounter > 0);

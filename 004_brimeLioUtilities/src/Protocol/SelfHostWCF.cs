@@ -194,6 +194,10 @@ namespace brimeLio.Utilities.Protocol
             Exception exception = null;
             ChannelFactory<T> factory = null;
             var channel = default(T);
+            // Under Mono the HTTP channel may finish the call through the calling thread's context (a
+            // window's, whose thread this synchronous call blocks): the call runs without it.
+            var context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 factory = TryGetChannelFactory<T>(urlAddress);
@@ -218,6 +222,7 @@ namespace brimeLio.Utilities.Protocol
                 }
 
                 factory = null;
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
             }
 
             return exception;
