@@ -57,6 +57,24 @@ namespace brimelio.FiscalPOS.Tests.Device
         }
 
         [Fact]
+        public void ServiceStartedWithTheDeviceClockFarAnswersTheSysInfoWithTheDateConflictAsAWarning()
+        {
+            // As after a summer-time change while the till was off.
+            Core.Instance.Stop();
+            _printer.ClockOffset = TimeSpan.FromHours(2);
+            Core.Instance.Start();
+
+            ResponseBase info = Config(SystemConfigArgumentType.GetSysInfo);
+            Assert.False(Config(SystemConfigArgumentType.SetCRDateTimeNow).HaveErros());
+
+            Assert.Empty(info.Errors);
+            Assert.Contains(info.Warnings, w => w.Code == ResponseCodeType.CRDateTimeFault);
+            var sysInfo = JsonConvert.DeserializeObject<SystemConfigResponse>(info.JsonValue);
+            Assert.InRange(sysInfo.CRDateTimeSecondsAheadSystem.Value, 7195, 7205);
+            Assert.Equal("FP-700MX", sysInfo.ModelName);
+        }
+
+        [Fact]
         public void VATRatesDifferingFromTheConfigAreAVATConflictUntilTheConfigRatesAreWritten()
         {
             _printer.VatRates[1] = 11m;

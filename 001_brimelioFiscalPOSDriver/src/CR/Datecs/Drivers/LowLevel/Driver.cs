@@ -2666,7 +2666,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             {
                 var result = CommandExec(255, "PrintColumns", "0", "");
                 res.Value = Tools.Convert<ushort?>(result.First());
-            }, true, null, 0).Value;
+            }, false, null, 0).Value;
             return _receiptGetPrintColumns.Value;
         }
 
