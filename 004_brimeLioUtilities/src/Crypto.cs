@@ -239,6 +239,7 @@ namespace brimeLio.Utilities
             }
             catch
             {
+                result = "";
             }
             return result;
         }

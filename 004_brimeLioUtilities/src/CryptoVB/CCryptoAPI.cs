@@ -128,10 +128,12 @@ namespace brimeLio.Utilities.CryptoVB
 
                     sErrSource = "CCryptoAPI";
                     sErrDescription = "Cannot generate user keys!";
+                    err = Crypto.CryptReleaseContext(ctx, 0);
 
                     throw new System.Exception(string.Format("{0}: {1}", sErrSource, sErrDescription));
                 }
             }
+            err = Crypto.CryptDestroyKey(key);
 
             err = Crypto.CryptGetUserKey(ctx, 1, out key);
             if (err == false)
@@ -142,10 +144,12 @@ namespace brimeLio.Utilities.CryptoVB
 
                     sErrSource = "CCryptoAPI";
                     sErrDescription = "Cannot generate user keys!";
+                    err = Crypto.CryptReleaseContext(ctx, 0);
 
                     throw new System.Exception(string.Format("{0}: {1}", sErrSource, sErrDescription));
                 }
             }
+            err = Crypto.CryptDestroyKey(key);
 
             err = Crypto.CryptReleaseContext(ctx, 0);
         }
@@ -233,6 +237,7 @@ namespace brimeLio.Utilities.CryptoVB
 
                 sErrSource = "CCryptoAPI";
                 sErrDescription = "Cannot hash data!";
+                err = Crypto.CryptDestroyHash(hXHash);
 
                 throw new System.Exception(string.Format("{0}: {1}", sErrSource, sErrDescription));
             }
@@ -246,6 +251,7 @@ namespace brimeLio.Utilities.CryptoVB
 
                 sErrSource = "CCryptoAPI";
                 sErrDescription = "Cannot derive key!";
+                err = Crypto.CryptDestroyHash(hXHash);
 
                 throw new System.Exception(string.Format("{0}: {1}", sErrSource, sErrDescription));
             }
@@ -295,6 +301,7 @@ namespace brimeLio.Utilities.CryptoVB
 
                 sErrSource = "CCryptoAPI";
                 sErrDescription = "Cannot encrypt!";
+                err = Crypto.CryptDestroyKey(hKey);
 
                 throw new System.Exception(string.Format("{0}: {1}", sErrSource, sErrDescription));
             }
@@ -393,6 +400,7 @@ namespace brimeLio.Utilities.CryptoVB
 
                 sErrSource = "CCryptoAPI";
                 sErrDescription = "Cannot hash data!";
+                err = Crypto.CryptDestroyHash(hXHash);
 
                 return string.Empty;
             }
@@ -406,6 +414,7 @@ namespace brimeLio.Utilities.CryptoVB
 
                 sErrSource = "CCryptoAPI";
                 sErrDescription = "Cannot derive key!";
+                err = Crypto.CryptDestroyHash(hXHash);
 
                 return string.Empty;
             }
@@ -434,6 +443,7 @@ namespace brimeLio.Utilities.CryptoVB
 
                 sErrSource = "CCryptoAPI";
                 sErrDescription = "Cannot decrypt!";
+                err = Crypto.CryptDestroyKey(hKey);
 
                 return string.Empty;
             }
@@ -792,10 +802,10 @@ namespace brimeLio.Utilities.CryptoVB
         private static String sErrSource;
         private static String sErrDescription;
 
-        //    ' global provider handle
-        private static IntPtr hPH;
+        //    ' provider handle
+        private IntPtr hPH;
 
-        //    ' global password
-        private static String sPassword;
+        //    ' password
+        private String sPassword;
     }
 }
