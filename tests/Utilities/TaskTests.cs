@@ -29,6 +29,13 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                 queue.Wait();
                 Assert.Equal("bon respins", failure.Message);
                 Assert.Equal(1, errors);
+
+                // A job that clears the queue ends its drain; the next job still runs.
+                var ran = false;
+                queue.AsyncExecution = false;
+                queue.Add(new QueueJob(() => queue.Clear()));
+                queue.Add(new QueueJob(() => ran = true));
+                Assert.True(ran);
             }
         }
 
@@ -61,6 +68,15 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                 gate.Set();
             }
             Assert.Equal(2, ran);
+
+            // A callback that throws with a job queued behind it does not stop the queue.
+            var hold = new ManualResetEvent(false);
+            var next = new ManualResetEvent(false);
+            var failing = new QueueJobs(QueueJobsType.Default);
+            failing.EnqJob(P => { hold.WaitOne(); throw new InvalidOperationException("imprimanta oprita"); }, null);
+            failing.EnqJob(P => next.Set(), null);
+            hold.Set();
+            Assert.True(next.WaitOne(5000));
         }
 
         [Fact]

@@ -39,15 +39,20 @@ namespace brimeLio.Utilities.Task {
                 TimeOutCallback = actionTimeoutCallback,
             };
 
-            queueActions.Add(task.Key, task);
+            lock (this.queueActions) {
+                queueActions.Add(task.Key, task);
+            }
             task.Start();
         }
 
         public void Wait() {
+            List<KeyValuePair<Guid, ThreadTask>> tasks;
             lock (this.queueActions) {
                 // ToList takes a copy first, so the dictionary is not enumerated while it changes.
-                this.queueActions.Where(P => P.Value != null).ToList().ForEach(P => P.Value.Wait());
+                tasks = this.queueActions.Where(P => P.Value != null).ToList();
             }
+            // Waited outside the lock, so a running task can still Execute another one.
+            tasks.ForEach(P => P.Value.Wait());
         }
 
         public void Abort() {
@@ -80,7 +85,9 @@ namespace brimeLio.Utilities.Task {
         /// </summary>
         public void Dispose() {
             this.Wait();
-            this.queueActions.Clear();
+            lock (this.queueActions) {
+                this.queueActions.Clear();
+            }
             this.exceptionCallback = null;
             GC.SuppressFinalize(this);
         }

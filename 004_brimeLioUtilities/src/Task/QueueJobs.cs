@@ -49,10 +49,10 @@ namespace brimeLio.Utilities.Task
             if (!_queue.TryGetValue(queueKey, out record))
             {
                 record = new QueueJobsRecords(_queueJobsType);
-                // If another thread added the key first, this job is dropped rather than queued.
+                // If another thread added the key first, this job goes to that thread's queue.
                 if (!_queue.TryAdd(queueKey, record))
                 {
-                    return;
+                    record = _queue[queueKey];
                 }
             }
 

@@ -41,12 +41,13 @@ namespace brimeLio.Utilities.Task
         {
             // The counter is reserved before enqueueing, so a rejected job hands its slot back and
             // never reaches the queue.
-            if (Interlocked.Increment(ref _step) <= _maximumStep)
+            var step = Interlocked.Increment(ref _step);
+            if (step <= _maximumStep)
             {
                 _queue.Enqueue(new QueueJobsRecord { Callback = callback, Argument = argument });
                 // Only the caller that moved the count from zero starts a worker; later callers
                 // rely on it to drain the queue.
-                if (Interlocked.Read(ref _step) == 1)
+                if (step == 1)
                 {
                     Tools.AsyncRunActions(false, Run);
                 }
@@ -70,6 +71,12 @@ namespace brimeLio.Utilities.Task
                         {
                             record.Callback(record.Argument);
                         }
+                    }
+                    catch
+                    {
+                        // The exception ends this worker; another one drains the jobs still counted.
+                        Tools.AsyncRunActions(false, Run);
+                        throw;
                     }
                     finally
                     {

@@ -75,6 +75,8 @@ namespace brimeLio.Utilities.Task {
         /// runs.
         /// </summary>
         private void DequeueActions() {
+            var failed = false;
+            var again = false;
             try {
                 while ((this._queueActions.Count > 0) && (!this._aborting)) {
                     QueueJob action = null;
@@ -86,6 +88,7 @@ namespace brimeLio.Utilities.Task {
                     }
                 }
             } catch (Exception e) {
+                failed = true;
                 // After a failure the current job and every job still queued get OnError. The
                 // queued jobs stay queued and the loop stops.
                 if (CurrentJob != null)
@@ -97,14 +100,23 @@ namespace brimeLio.Utilities.Task {
                 if (ExceptionCallback != null)
                     ExceptionCallback(this, e);                
             } finally {
-                // Releases the step that Add kept when it started this drain.
-                Interlocked.Decrement(ref this._executeStep);
+                // Releases the step that Add kept when it started this drain. Add queues under the
+                // same lock, so a job queued after the loop's last look is run by this drain.
+                lock (this._queueActions) {
+                    again = !failed && (this._queueActions.Count > 0) && (!this._aborting);
+                    if (!again) {
+                        Interlocked.Decrement(ref this._executeStep);
+                    }
+                }
+            }
+            if (again) {
+                this.DequeueActions();
             }
         }
 
         /// <summary>
-        /// _aborting stops a running drain. Resetting the counter to 0 lets the next Add start a
-        /// new drain.
+        /// _aborting stops a running drain; the drain gives its step back itself, so the next Add
+        /// starts a new one.
         /// </summary>
         public void Clear() {
             this._aborting = true;
@@ -115,13 +127,15 @@ namespace brimeLio.Utilities.Task {
                 }
             } finally {
                 this._aborting = false;
-                Interlocked.Exchange(ref this._executeStep, 0);
             }
         }
 
         public void Add(QueueJob job) {
-            var step = Interlocked.Increment(ref this._executeStep);
-            this._queueActions.Enqueue(job);
+            long step;
+            lock (this._queueActions) {
+                step = Interlocked.Increment(ref this._executeStep);
+                this._queueActions.Enqueue(job);
+            }
             // Only the caller that moves the counter from 0 to 1 starts a drain. Otherwise the job
             // is picked up by the running one, so the extra step is given back: 1 -> 2 -> 1.
             if (step == 1) {
