@@ -52,10 +52,12 @@ namespace brimeLio.Utilities
                                // call it before building instances.
                                if (processPerformanceCouterInstance.ContainsKey(process.Id))
                                {
-                                   PerformanceCounter pc = new PerformanceCounter("Process", "Working Set - Private", processPerformanceCouterInstance[process.Id]);
-                                   // The counter reports bytes, so dividing by 1024 gives KB, e.g.
-                                   // 52428800 becomes 51200.
-                                   MEMUsage = pc.NextValue() / 1024;
+                                   using (PerformanceCounter pc = new PerformanceCounter("Process", "Working Set - Private", processPerformanceCouterInstance[process.Id]))
+                                   {
+                                       // The counter reports bytes, so dividing by 1024 gives KB, e.g.
+                                       // 52428800 becomes 51200.
+                                       MEMUsage = pc.NextValue() / 1024;
+                                   }
                                }
                            });
         }

@@ -162,5 +162,21 @@ namespace brimelio.FiscalPOS.Tests.Utilities
             threads.ForEach(P => P.Join());
             Assert.Equal(1, most);
         }
+
+        private class Receipt { public int Number { get; set; } }
+        private class FiscalReceipt : Receipt { public string Operator { get; set; } }
+        private struct ReceiptLine { public string Name { get; set; } }
+
+        [Fact]
+        public void SystemExtension_clones_objects_and_reads_table_rows()
+        {
+            Receipt receipt = new FiscalReceipt { Number = 12, Operator = "Ana" };
+            Assert.Equal(12, receipt.Clone().Number);
+
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Name");
+            table.Rows.Add("Apa plata");
+            Assert.Equal("Apa plata", table.ToList<ReceiptLine>().Single().Name);
+        }
     }
 }

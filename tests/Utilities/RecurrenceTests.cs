@@ -15,11 +15,15 @@ namespace brimelio.FiscalPOS.Tests.Utilities
 
             // The reference day's own occurrence still counts, even once its hour has passed.
             Assert.Equal(new DateTime(2024, 5, 10, 9, 0, 0), daily.NextOccurence(new DateTime(2024, 5, 10, 12, 0, 0), null));
+            Assert.Equal(new DateTime(2024, 5, 10, 9, 0, 0), daily.NextOccurence(new DateTime(2024, 5, 10, 8, 0, 0), null));
 
             var read = BaseRecurrence.RecurenceInfo("<Recurrence type=\"0\">" + daily.ToXml() + "</Recurrence>");
             Assert.IsType<BaseRecurrence>(read);
             Assert.Equal(new DateTime(2024, 5, 10, 9, 0, 0), read.NextOccurence(new DateTime(2024, 5, 10, 12, 0, 0), null));
             Assert.Equal(new DateTime(2024, 6, 1, 9, 0, 0), read.NextOccurence(new DateTime(2024, 5, 1), new DateTime(2024, 6, 1, 9, 0, 0)));
+
+            read.RecurrenceInfo.Type = DevExpress.XtraScheduler.RecurrenceType.Hourly;
+            Assert.Equal(new DateTime(2024, 6, 2, 13, 0, 0), read.NextOccurence(new DateTime(2024, 6, 2, 12, 30, 0), null));
         }
 
         [Fact]

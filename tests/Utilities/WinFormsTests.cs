@@ -23,7 +23,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
         {
             var translator = Translator.Instance;
             translator.Language = new Language { ID = 7, Name = "en" };
-            translator.NewTranslation = (int language, string key, ref bool handled) => key == "Anulare" ? "Cancel" : "[" + key + "]";
+            translator.NewTranslation = (int language, string key, ref bool handled) => key == "Anulare" ? "Cancel" : key == "Casa" ? null : "[" + key + "]";
             try
             {
                 using (var form = new Form())
@@ -53,6 +53,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                 }
                 Assert.Equal("Cancel", translator.TranslateText("Anulare"));
                 Assert.Equal("[Total 5]", translator.TranslateText("Total {0}", "5"));
+                Assert.Equal("Casa", translator.TranslateText("Casa"));
             }
             finally
             {
@@ -102,8 +103,9 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                 button.Click += (sender, e) => clicks++;
                 var layout = new LayoutControl();
                 layout.Items.Add(new LayoutControlItem { Control = button });
-                var panel = new Panel();
+                var panel = new Panel { Size = new System.Drawing.Size(300, 200) };
                 panel.ClearAndAdd(layout);
+                Assert.Equal(panel.ClientSize, layout.Size);
                 view.Controls.Add(panel);
 
                 Assert.Equal(new Control[] { button, layout, panel }, view.GetAllControls<Control>().ToArray());
@@ -117,6 +119,11 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                 view.RemoveAllDelegates(true, true);
                 Assert.Null(view.OnPrint);
                 Assert.Null(view.Title);
+
+                var second = new LayoutControl();
+                panel.Controls.Add(second);
+                view.DisposeLayoutControls();
+                Assert.True(layout.IsDisposed && second.IsDisposed);
             }
         }
     }

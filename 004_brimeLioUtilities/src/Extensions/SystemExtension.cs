@@ -26,9 +26,13 @@ namespace brimeLio.Utilities.Extensions
             if (timer.Dispose(wh))
             {
                 // If the timeout passes first, WaitAll returns false and the method goes on
-                // without error, so a callback may still be running.
-                WaitHandle.WaitAll(new WaitHandle[] { wh }, millisecondsTimeout);
+                // without error, so a callback may still be running; the timer signals wh then,
+                // so it is disposed only once signalled.
+                if (WaitHandle.WaitAll(new WaitHandle[] { wh }, millisecondsTimeout))
+                    wh.Dispose();
             }
+            else
+                wh.Dispose();
 
             timer = null;
         }
@@ -220,7 +224,7 @@ namespace brimeLio.Utilities.Extensions
             var commonHeaders = tsourceHeaders.Intersect(dataTableHeaders).ToList();   //Property共同的Column
             foreach (DataRow dr in dataTable.AsEnumerable().ToList())                  //迴圈DataRow
             {
-                var item = new TSource();
+                object item = new TSource();
                 foreach (var aHeader in commonHeaders)                                 //迴圈Column Name
                 {
                     PropertyInfo propInfo = item.GetType().GetProperty(aHeader.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -240,7 +244,9 @@ namespace brimeLio.Utilities.Extensions
                         {
                             // The item is passed by ref so that, when TSource is a struct, the
                             // setter's changes reach the instance added to the list.
-                            setters[aHeader.Name](dr[aHeader.Name], ref item);      //輸出時需對此欄位作特別處理
+                            var typedItem = (TSource)item;
+                            setters[aHeader.Name](dr[aHeader.Name], ref typedItem);      //輸出時需對此欄位作特別處理
+                            item = typedItem;
                         }
                         else
                         {
@@ -257,7 +263,7 @@ namespace brimeLio.Utilities.Extensions
                         }
                     }
                 }
-                lstItem.Add(item);
+                lstItem.Add((TSource)item);
             }
 
             return lstItem;
@@ -368,7 +374,7 @@ namespace brimeLio.Utilities.Extensions
             }
 
             var obj = new T();
-            var properties = sourceObject.GetType().GetProperties();
+            var properties = obj.GetType().GetProperties();
             foreach (var property in properties)
             {
                 //跳過不需複製的property

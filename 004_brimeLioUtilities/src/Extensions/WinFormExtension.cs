@@ -184,7 +184,7 @@ namespace brimeLio.Utilities.Extensions
                 containter.Controls.Clear();
                 containter.Controls.Add(child);
             }
-            finally { containter.ResumeLayout(false); }
+            finally { containter.ResumeLayout(); }
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace brimeLio.Utilities.Extensions
 
         public static void DisposeLayoutControls(this Control control)
         {
-            foreach (var item in control.GetAllControls<LayoutControl>())
+            foreach (var item in control.GetAllControls<LayoutControl>().ToArray())
                 item.Dispose();
         }
     }

@@ -44,9 +44,11 @@ namespace brimeLio.Utilities.Recurrence
            //****Before Execute****//
 		    DateTime result;
 		   
-			// Searching from a day earlier lets an occurrence on the reference day itself count;
-			// e.g. reference 10 May 09:00 starts the search at 9 May 09:00.
-			dateReference = dateReference.AddDays(-1);
+			// Searching from the start of the reference day lets an occurrence on the reference day
+			// itself count; e.g. reference 10 May 09:00 starts the search just before 10 May 00:00.
+			// A minutely or hourly schedule is searched from the reference itself.
+			if (recurrenceInfo.Type != DevExpress.XtraScheduler.RecurrenceType.Minutely && recurrenceInfo.Type != DevExpress.XtraScheduler.RecurrenceType.Hourly)
+				dateReference = dateReference.Date.AddTicks(-1);
             
 			if(dateStart.HasValue)
 			{

@@ -42,15 +42,16 @@ namespace brimeLio.Utilities.Translation
     {
         public int TextHash { get; set; }
         public int LanguageId { get; set; }
+        public string Text { get; set; }
 
         public RecordHash()
         {
         }
 
         /// <summary>
-        /// Two records are equal when both the text hash and the language match. The hash XORs
-        /// them, so a text hash of 5 in language 3 and a text hash of 3 in language 5 share a
-        /// bucket but still compare unequal.
+        /// Two records are equal when the text, its hash and the language match. The hash XORs
+        /// the text hash and the language, so a text hash of 5 in language 3 and a text hash of 3
+        /// in language 5 share a bucket but still compare unequal.
         /// </summary>
         public class EqualityComparer : IEqualityComparer<RecordHash>
         {
@@ -58,7 +59,8 @@ namespace brimeLio.Utilities.Translation
             public bool Equals(RecordHash x, RecordHash y)
             {
                 return x.TextHash == y.TextHash
-                       && x.LanguageId == y.LanguageId;
+                       && x.LanguageId == y.LanguageId
+                       && x.Text == y.Text;
             }
 
             public int GetHashCode(RecordHash obj)
@@ -93,9 +95,9 @@ namespace brimeLio.Utilities.Translation
         static RecordHash testRecord;
 
         /// <summary>
-        /// An empty or null normalized translation is never stored. The key text itself is not
-        /// kept, only the hash of its normalized form. A later call for the same key and language
-        /// replaces the earlier value.
+        /// An empty or null normalized translation is never stored. The key is kept in its
+        /// normalized form, with its hash. A later call for the same key and language replaces
+        /// the earlier value.
         /// </summary>
         public void AddTranslation(int language, string key, string translation)
         {
@@ -105,7 +107,8 @@ namespace brimeLio.Utilities.Translation
             var hash = new RecordHash
             {
                 LanguageId = language,
-                TextHash = NormalizeText(key).GetHashCode()
+                TextHash = NormalizeText(key).GetHashCode(),
+                Text = NormalizeText(key)
             };
             TranslationDictionary.AddOrUpdate(hash, ntranslation, (RecordHash hashIn, string existingText) => ntranslation);
         }
@@ -143,8 +146,8 @@ namespace brimeLio.Utilities.Translation
             testRecord = new RecordHash();
             TranslationDictionary = new ConcurrentDictionary<RecordHash, string>(new RecordHash.EqualityComparer());
 
-            // Labels that must stay as written. They are keyed by the string's hash code, so a
-            // text is matched by hash, not by comparing characters.
+            // Labels that must stay as written. They are keyed by the string's hash code, and a
+            // text matches only the label stored under its hash.
             blackList = new Dictionary<int, string>();
             Action<string> addBlack = s => { if (!blackList.ContainsKey(s.GetHashCode())) blackList.Add(s.GetHashCode(), s); };
             addBlack("---->");
@@ -216,7 +219,7 @@ namespace brimeLio.Utilities.Translation
             if (string.IsNullOrWhiteSpace(text))
                 return true;
 
-            if (blackList.ContainsKey(text.GetHashCode()))
+            if (blackList.ContainsKey(text.GetHashCode()) && blackList[text.GetHashCode()] == text)
                 return true;
 
             if (text.Is<int>(int.TryParse, true)) // all number are reserved
@@ -253,7 +256,7 @@ namespace brimeLio.Utilities.Translation
             if (!string.IsNullOrWhiteSpace(debugLookupText))
             {
                 var privateLookup = debugLookupText.Equals(text, StringComparison.InvariantCultureIgnoreCase);
-                if (privateLookup)
+                if (privateLookup && Diagnostics.Debugger.IsAttached)
                     Diagnostics.Debugger.Break();
             }
 
@@ -266,6 +269,7 @@ namespace brimeLio.Utilities.Translation
                 
                 testRecord.LanguageId = language;
                 testRecord.TextHash = text.GetHashCode();
+                testRecord.Text = text;
                 // A cache hit returns the stored translation without asking either delegate again.
                 if (TranslationDictionary.TryGetValue(testRecord, out textToTranslate))
                     text = textToTranslate;
@@ -281,11 +285,11 @@ namespace brimeLio.Utilities.Translation
                         if (language == Language.ID)
                         {
                             if (NewTranslation != null)
-                                textToTranslate = NewTranslation(language, text, ref handled);
+                                textToTranslate = NewTranslation(language, text, ref handled) ?? text;
                         }
                         else if (ReadTranslation != null)
                         {
-                            textToTranslate = ReadTranslation(language, text, ref handled);
+                            textToTranslate = ReadTranslation(language, text, ref handled) ?? text;
                         }
                         AddTranslation(language, text, textToTranslate);
                     }
