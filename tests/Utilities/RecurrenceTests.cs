@@ -32,6 +32,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
             var read = BaseRecurrence.RecurenceInfo("<Recurrence type=\"6\"><RecurrenceInfo><Date>2024-05-03T08:00:00</Date><Date>2024-05-20T08:00:00</Date></RecurrenceInfo></Recurrence>");
             Assert.IsType<DateListRecurrence>(read);
             Assert.Equal(new DateTime(2024, 5, 20, 8, 0, 0), read.NextOccurence(new DateTime(2024, 5, 10), null));
+            Assert.Equal(new DateTime(2024, 5, 20, 8, 0, 0), read.NextOccurence(new DateTime(2024, 5, 4, 7, 0, 0), null));
             Assert.Equal(DateTime.MaxValue, read.NextOccurence(new DateTime(2024, 6, 1), null));
 
             var fallback = BaseRecurrence.RecurenceInfo("no xml");

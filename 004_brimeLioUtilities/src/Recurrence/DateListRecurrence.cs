@@ -43,12 +43,12 @@ namespace brimeLio.Utilities.Recurrence
         }
 
         /// <summary>
-        /// As BaseRecurrence: the first date after one day before dateReference, not before
+        /// As BaseRecurrence: the first date from the start of dateReference's day, not before
         /// dateStart; DateTime.MaxValue when none is left.
         /// </summary>
         public DateTime NextOccurence(DateTime dateReference, DateTime? dateStart)
         {
-            var after = dateReference.AddDays(-1);
+            var after = dateReference.Date.AddTicks(-1);
             return Dates.Where(P => P > after && (!dateStart.HasValue || P >= dateStart.Value))
                 .DefaultIfEmpty(DateTime.MaxValue).Min();
         }
