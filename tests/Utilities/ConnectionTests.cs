@@ -48,13 +48,15 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                         mail.Attach.Add(new brimeLio.Utilities.Mail.Attach("z.txt", Encoding.ASCII.GetBytes("TOTAL 123.45")));
                         JobsTests.Until(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch { return false; } });
                         mail.Send();
+                        mail.Send();
                     }
                     Func<string> text = () => { lock (output) return output.ToString(); };
-                    JobsTests.Until(() => text().Contains("END MESSAGE"));
+                    Func<string, int> count = part => text().Split(new[] { part }, StringSplitOptions.None).Length - 1;
+                    JobsTests.Until(() => count("END MESSAGE") == 2);
                     Assert.Contains("Subject: Raport Z", text());
                     Assert.Contains("contabil@brimelio.test", text());
                     Assert.Contains("z.txt", text());
-                    Assert.Contains(Convert.ToBase64String(Encoding.ASCII.GetBytes("TOTAL 123.45")), text());
+                    Assert.Equal(2, count(Convert.ToBase64String(Encoding.ASCII.GetBytes("TOTAL 123.45"))));
                 }
                 finally
                 {

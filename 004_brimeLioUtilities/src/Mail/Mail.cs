@@ -69,7 +69,18 @@ namespace brimeLio.Utilities.Mail
                     client.EnableSsl = Credentials.EnableSsl;
                 }
 
-                client.Send(message);
+                try
+                {
+                    client.Send(message);
+                }
+                finally
+                {
+                    // The streams stay with the Attach items: taken out so the message's dispose
+                    // leaves them open, and rewound for the next send.
+                    message.Attachments.Clear();
+                    client.Dispose();
+                    Attach.ForEach((P) => { if (P.FileData.CanSeek) P.FileData.Position = 0; });
+                }
             }
         }
 
