@@ -67,11 +67,12 @@ namespace brimelio.FiscalPOS.Tests.Utilities
 
         private class FailingConnection : IDbConnection
         {
+            public IDbTransaction Transaction;
             public string ConnectionString { get; set; }
             public int ConnectionTimeout { get { return 5; } }
             public string Database { get { return ""; } }
             public ConnectionState State { get { return ConnectionState.Closed; } }
-            public IDbTransaction BeginTransaction() { throw new NotSupportedException(); }
+            public IDbTransaction BeginTransaction() { var transaction = Transaction; Transaction = null; return transaction ?? throw new NotSupportedException(); }
             public IDbTransaction BeginTransaction(IsolationLevel il) { throw new NotSupportedException(); }
             public void ChangeDatabase(string databaseName) { }
             public void Close() { }
@@ -80,11 +81,52 @@ namespace brimelio.FiscalPOS.Tests.Utilities
             public void Dispose() { }
         }
 
+        // Opens after its timeout of 0 seconds; re-implements only these members of IDbConnection.
+        private class SlowConnection : FailingConnection, IDbConnection
+        {
+            public new int ConnectionTimeout { get { return 0; } }
+            public new ConnectionState State { get; private set; }
+            public new void Open() { Thread.Sleep(300); State = ConnectionState.Open; }
+            public new void Close() { State = ConnectionState.Closed; }
+        }
+
+        private class FakeTransaction : IDbTransaction
+        {
+            private bool disposed;
+            public IDbConnection Connection { get { return null; } }
+            public IsolationLevel IsolationLevel { get { return IsolationLevel.ReadCommitted; } }
+            public void Commit() { }
+            // As a SqlTransaction, a disposed one can no longer roll back.
+            public void Rollback() { if (disposed) throw new InvalidOperationException("tranzactia s-a incheiat"); }
+            public void Dispose() { disposed = true; }
+        }
+
         [Fact]
         public void Connect_rethrows_the_error_of_a_failed_open()
         {
             var error = Assert.Throws<InvalidOperationException>(() => new FailingConnection().Connect());
             Assert.Equal("serverul nu raspunde", error.Message);
+        }
+
+        [Fact]
+        public void Connect_closes_a_connection_whose_open_ends_after_the_timeout()
+        {
+            var connection = new SlowConnection();
+            Assert.Throws<ConnectorTimeOutException>(() => connection.Connect());
+            Thread.Sleep(1000);
+            Assert.Equal(ConnectionState.Closed, connection.State);
+        }
+
+        [Fact]
+        public void BeginTransaction_with_the_server_down_rethrows_the_reconnect_error_and_drops_the_old_transaction()
+        {
+            using (var driver = new GenericDriver<FailingConnection, IDbTransaction, NotSupportedException> { ActiveConnection = new FailingConnection { Transaction = new FakeTransaction() } })
+            {
+                driver.BeginTransaction();
+                var error = Assert.Throws<InvalidOperationException>(() => driver.BeginTransaction());
+                Assert.Equal("serverul nu raspunde", error.Message);
+                driver.RollbackTransaction();
+            }
         }
 
         [Fact]

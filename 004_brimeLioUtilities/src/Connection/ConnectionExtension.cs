@@ -32,6 +32,9 @@ namespace brimeLio.Utilities.Connection
                 // with its own exception instead of an AggregateException.
                 if (!((IAsyncResult)result).AsyncWaitHandle.WaitOne(connection.ConnectionTimeout * 1000))
                 {
+                    // The open cannot be stopped: the connection is closed when it ends, so it is not
+                    // left open behind a caller that was told it failed.
+                    result.ContinueWith(task => connection.Close(), TaskContinuationOptions.ExecuteSynchronously);
                     throw new ConnectorTimeOutException();
                 }
 

@@ -34,9 +34,11 @@ namespace brimeLio.Utilities.Connection
             if (ActiveTransaction != null)
             {
                 ActiveTransaction.Dispose();
+                ActiveTransaction = default(T);
             }
 
             int cDeadlockCounter = 0;
+            Exception connectError = null;
             while (true)
             {
                 try
@@ -51,7 +53,8 @@ namespace brimeLio.Utilities.Connection
                     }
                     if (cDeadlockCounter >= 10)
                     {
-                        ExceptionDispatchInfo.Capture(ex).Throw();
+                        // A failed reconnect is the cause of a begin on the closed connection.
+                        ExceptionDispatchInfo.Capture(connectError ?? ex).Throw();
                     }
                     cDeadlockCounter++;
                     try
@@ -65,10 +68,12 @@ namespace brimeLio.Utilities.Connection
                     try
                     {
                         ActiveConnection.Connect();
+                        connectError = null;
                     }
-                    catch
+                    catch (Exception error)
                     {
                         // reConnect
+                        connectError = error;
                     }
                     continue;
                 }

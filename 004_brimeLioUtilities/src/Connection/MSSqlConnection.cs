@@ -72,7 +72,15 @@ namespace brimeLio.Utilities.Connection
             }
 
             var conn = new SqlConnection(connectionString);
-            ConnectionExtension.Connect(conn);
+            try
+            {
+                ConnectionExtension.Connect(conn);
+            }
+            catch
+            {
+                conn.Dispose();
+                throw;
+            }
 
             return conn;
         }
