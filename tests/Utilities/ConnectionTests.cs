@@ -135,7 +135,7 @@ namespace brimelio.FiscalPOS.Tests.Utilities
             var port = RunningService.FreePort();
             string atServer = null, atClient = null;
             int clientReceives = 0;
-            var server = new SocketTCP(port) { ReceivedText = text => atServer = text };
+            var server = new SocketTCP(port, 9000) { ReceivedText = text => atServer = text };
             var client = new SocketTCP(port) { RemoteAddress = "127.0.0.1", ConnectionMode = SocketTCPConnectionMode.Client, ThrowExceptionOnCommunicationError = true };
             client.ReceivedBytes = data => { Interlocked.Increment(ref clientReceives); atClient = Encoding.Default.GetString(data); };
             try
@@ -145,6 +145,10 @@ namespace brimelio.FiscalPOS.Tests.Utilities
                 client.Send("bon 1");
                 JobsTests.Until(() => atServer != null);
                 Assert.Equal("bon 1", atServer);
+                atServer = null;
+                client.Send(new string('9', 8500));
+                JobsTests.Until(() => atServer != null);
+                Assert.Equal(8500, atServer.Length);
                 server.SendData(Encoding.Default.GetBytes("ACK"), "");
                 JobsTests.Until(() => atClient != null);
                 Assert.Equal("ACK", atClient);
@@ -156,6 +160,28 @@ namespace brimelio.FiscalPOS.Tests.Utilities
             Thread.Sleep(300);
             Assert.InRange(clientReceives, 1, 2);
             client.Dispose();
+            Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", port));
+        }
+
+        [Fact]
+        public void SocketTCP_server_closes_the_first_client_when_a_second_one_connects()
+        {
+            var port = RunningService.FreePort();
+            string atServer = null;
+            using (var server = new SocketTCP(port) { ReceivedText = text => atServer = text })
+            using (var first = new TcpClient())
+            {
+                server.Connect();
+                first.Connect("127.0.0.1", port);
+                using (var second = new TcpClient("127.0.0.1", port))
+                {
+                    first.GetStream().ReadTimeout = 3000;
+                    Assert.Equal(0, first.GetStream().Read(new byte[1], 0, 1));
+                    second.GetStream().Write(Encoding.Default.GetBytes("bon 2"), 0, 5);
+                    JobsTests.Until(() => atServer != null);
+                    Assert.Equal("bon 2", atServer);
+                }
+            }
         }
 
         [Fact]
@@ -180,6 +206,10 @@ namespace brimelio.FiscalPOS.Tests.Utilities
             var url = SelfHostWCF.UrlAddressBuilder("127.0.0.1", port, "brimelio/Echo");
             using (var host = new SelfHostWCF(url, typeof(EchoService), typeof(IEcho)))
             {
+                var busy = new TcpListener(System.Net.IPAddress.Loopback, port);
+                busy.Start();
+                Assert.ThrowsAny<Exception>(() => host.Connect());
+                busy.Stop();
                 host.Connect();
                 string answer = null;
                 Assert.Null(SelfHostWCF.WCFChannelCall<IEcho>(url, channel => answer = channel.Echo("Z")));

@@ -216,7 +216,7 @@ namespace brimeLio.Utilities.Protocol
 
         /// <summary>
         /// Returns null when the port is closed or the read fails, including a timeout. The buffer
-        /// has length from + lenght and data starts at offset from.
+        /// has length from plus the bytes read (at most lenght) and data starts at offset from.
         /// </summary>
         public byte[] Read(int from, int lenght)
         {
@@ -225,7 +225,7 @@ namespace brimeLio.Utilities.Protocol
             byte[] buffer = new byte[from + lenght];
             try
             {
-                myPort.Read(buffer, from, lenght);
+                Array.Resize(ref buffer, from + myPort.Read(buffer, from, lenght));
                 return buffer;
             }
             catch

@@ -56,14 +56,15 @@ namespace brimeLio.Utilities.Protocol
             {
                 if (_host == null)
                 {
-                    // The host is built once and kept until Disconnect clears it.
+                    // The host is built once and kept until Disconnect, or a failed attempt, clears
+                    // it.
                     _host = new ServiceHost(_serviceType, new Uri(_urlAddress));
                 }
                 
                 if (_host.State != CommunicationState.Opened)
                 {
-                    // Adds the endpoint and metadata behavior on every open attempt, so the same
-                    // host must not get a second attempt after it has opened once.
+                    // Adds the endpoint and metadata behavior on every open attempt, so a host whose
+                    // attempt fails is aborted below and the next attempt builds a new one.
                     _host.AddServiceEndpoint(_implementedContract, NewBasicHttpBinding(), "");
 
                     // HttpGetEnabled publishes the service metadata over HTTP GET at the base
@@ -85,6 +86,12 @@ namespace brimeLio.Utilities.Protocol
                 {
                     Audit.ToLog("Address[{0}] service connect exception[{1}]", 
                         _urlAddress, exception.ToString());
+                }
+
+                if (_host != null && _host.State != CommunicationState.Opened)
+                {
+                    _host.Abort();
+                    _host = null;
                 }
 
                 if (ThrowExceptionOnCommunicationError)

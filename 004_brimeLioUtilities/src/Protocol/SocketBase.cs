@@ -31,6 +31,8 @@ namespace brimeLio.Utilities.Protocol
         /// </summary>
         protected internal byte[] byteIn;
         protected internal int _remotePort;
+        // A TCP server's listening socket, once Socket holds the accepted connection.
+        protected internal Socket _listenSocket;
         public readonly int ListenPort;
 
         public string LocalPreferredAddress { get; set; }
@@ -138,6 +140,23 @@ namespace brimeLio.Utilities.Protocol
             catch (Exception e)
             {
                 System.Console.WriteLine(e.Message);
+
+                // A datagram socket outlives an error ending one receive (a reset, a datagram longer
+                // than the buffer), so the receive is armed again on a cleared buffer; a closed
+                // socket ends it.
+                Socket socket = ar.AsyncState as Socket;
+                if (releaseCallback == null && socket != null && socket.SocketType == SocketType.Dgram)
+                {
+                    try
+                    {
+                        Flush();
+                        socket.BeginReceiveFrom(this.byteIn, 0, this.byteIn.Length, SocketFlags.None, ref epSender, this.OnReceiveClientCallback, socket);
+                    }
+                    catch (Exception)
+                    {
+                        //nothing to do
+                    }
+                }
             }
         }
 
@@ -344,6 +363,7 @@ namespace brimeLio.Utilities.Protocol
 
         /// <summary>
         /// Disposing the socket makes pending receive callbacks end with ObjectDisposedException.
+        /// A TCP server's listening socket is disposed too.
         /// </summary>
         public void Disconnect()
         {
@@ -353,6 +373,12 @@ namespace brimeLio.Utilities.Protocol
             {
                 Socket.Dispose();
                 Socket = null;
+            }
+
+            if (_listenSocket != null)
+            {
+                _listenSocket.Dispose();
+                _listenSocket = null;
             }
         }
 

@@ -52,6 +52,7 @@ namespace brimeLio.Utilities.Protocol
                     // Int32.MaxValue asks for the largest backlog; the OS caps it at its own
                     // limit.
                     Socket.Listen(Int32.MaxValue);
+                    _listenSocket = Socket;
                     Socket.BeginAccept(OnAcceptCallback, Socket);
                     break;
 
@@ -104,6 +105,7 @@ namespace brimeLio.Utilities.Protocol
         {
             // Clearing Socket first makes sends during the handover drop instead of going to the
             // previous connection.
+            var previous = Socket;
             Socket = null;
 
             try
@@ -115,8 +117,10 @@ namespace brimeLio.Utilities.Protocol
                 var socket = (Socket)ar.AsyncState;
                 
                 // Only the latest accepted connection is kept in Socket, so one more client
-                // replaces the one before.
+                // replaces the one before, which is closed.
                 Socket = socket.EndAccept(ar);
+                if (previous != null && previous != socket)
+                    previous.Close();
                 Socket.NoDelay = false;
                 Socket.BeginReceive(byteIn, 0, byteIn.Length, SocketFlags.None, OnReceiveServerCallback, Socket);
 
@@ -132,6 +136,17 @@ namespace brimeLio.Utilities.Protocol
                 if (Audit != null)
                 {
                     Audit.ToLog("SocketTCP: OnAcceptCallbackException[{0}]", exception.Message);
+                }
+
+                // A connection that fails does not stop the server: it goes on accepting. A
+                // listener that is closed or cannot accept ends it.
+                try
+                {
+                    ((Socket)ar.AsyncState).BeginAccept(OnAcceptCallback, ar.AsyncState);
+                }
+                catch (Exception)
+                {
+                    //nothing to do
                 }
             }
         }
