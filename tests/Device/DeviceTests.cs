@@ -271,6 +271,19 @@ namespace brimelio.FiscalPOS.Tests.Device
         }
 
         [Fact]
+        public void ReceiptPaidWithoutAPaymentListIsPaidInCashAndClosed()
+        {
+            Core.Instance.FiscalModule.FiscalReceiptOpen(RunningService.Sale("-", 0m, 1, FiscalReceiptProcessType.Open));
+            _service.Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, RunningService.Sale("Suc", 4m, 2, FiscalReceiptProcessType.Item));
+            FiscalReceiptArgument pay = RunningService.Sale("Suc", 4m, 2, FiscalReceiptProcessType.PayAndClose);
+            pay.Payment = null;
+            FiscalReceiptResponse closed = _service.Run<FiscalReceiptResponse>(DriverCommandType.FiscalReceipt, pay);
+
+            Assert.Null(_printer.Receipt);
+            Assert.Equal(new object[] { (uint)_printer.Docs.Last().Slip, 4m }, new object[] { closed.SlipNumber, _printer.Docs.Last().Paid });
+        }
+
+        [Fact]
         public void XReportTotalsAreTheDaysSalesAndZReportClearsThem()
         {
             Report(CurrentBusinessDayReportType.Z);
@@ -282,6 +295,7 @@ namespace brimelio.FiscalPOS.Tests.Device
 
             Assert.Equal(new[] { 10m, 5m, 0m, 0m, 0m, 0m, 0m }, x.VATAmounts.OrderBy(v => v.Index).Select(v => v.Amount));
             Assert.Equal(new ushort[] { 1, 2, 3, 4, 5, 6, 7 }, x.VATAmounts.Select(v => v.Index).OrderBy(i => i));
+            Assert.Equal(19m, x.VATAmounts.Single(v => v.Amount == 10m).Rate);
             Assert.Equal(new object[] { 15m, 2.01m, (uint)_printer.ZNumber }, new object[] { x.TotalSaleAmount, x.TotalVATAmount, x.DailyClosureNumber });
             Assert.Equal(15m, z.TotalSaleAmount);
             Assert.Equal(0m, Report(CurrentBusinessDayReportType.X).TotalSaleAmount);
@@ -301,13 +315,14 @@ namespace brimelio.FiscalPOS.Tests.Device
         [Fact]
         public void NonFiscalReceiptIsPrintedWithTheNextSlipNumber()
         {
-            var receipt = new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Comanda 17" }), Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.Dash }) } };
+            var receipt = new NonFiscalReceiptArgument { Lines = new[] { Item.NewItem(ItemType.FreeText, new FreeText { Text = "Comanda 17" }), Item.NewItem(ItemType.Delimitator, new Delimitator { DelimitatorType = DelimitatorType.Dash }), Item.NewItem(ItemType.FreeText, new FreeText { Text = new string('*', 48) + "Masa 4" }) } };
 
             int first = _service.Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, receipt).SlipNumber;
             int second = _service.Run<NonFiscalReceiptResponse>(DriverCommandType.NonFiscalReceipt, receipt).SlipNumber;
 
             Assert.Equal(first + 1, second);
             Assert.Contains("Comanda 17", _printer.Docs.Last().Lines);
+            Assert.Equal(new[] { new string('*', 48), "Masa 4" }, _printer.Docs.Last().Lines.SkipWhile(l => !l.StartsWith("*")).Take(2));
         }
 
         [Fact]
@@ -391,6 +406,22 @@ namespace brimelio.FiscalPOS.Tests.Device
             Assert.All(new[] { byNumber, byDate, allDocuments, files }, text => Assert.Contains("Cozonac 12.00 A", text));
             Assert.Equal(48, byDate.Split('\n').First(l => l.Contains("RAPORT JE")).TrimEnd('\r').Length);
             Assert.Contains("Cozonac 12.00 A", _printer.Paper.Skip(paper));
+        }
+
+        [Fact]
+        public void ElectronicJournalOfFiscalReceiptsByDateTakesEachZWhole()
+        {
+            Receipt("Biscuiti", 1m);
+            Receipt("Chifla", 2m);
+            Report(CurrentBusinessDayReportType.Z);
+            Receipt("Gogoasa", 3m);
+
+            Func<ElectronicJournalOutputType, string> ej = output => _service.Run<ElectronicJournalReportResponse>(DriverCommandType.ElectronicJournalReport, new ElectronicJournalReportArgument { ReportType = ElectronicJournalReportType.FiscalReceipts, PeriodType = ElectronicJournalPeriodType.Date, OutputType = output, StartDate = DateTime.Today, EndDate = DateTime.Today.AddDays(1) }).OutputText;
+            string text = ej(ElectronicJournalOutputType.Text);
+            int paper = _printer.Paper.Count;
+            ej(ElectronicJournalOutputType.Paper);
+
+            Assert.All(new[] { "Biscuiti 1.00 A", "Chifla 2.00 A", "Gogoasa 3.00 A" }, line => { Assert.Contains(line, text); Assert.Contains(line, _printer.Paper.Skip(paper)); });
         }
 
         [Fact]

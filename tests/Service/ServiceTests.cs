@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Xml.Linq;
 using brimelio.FiscalPOS.Driver;
+using brimelio.FiscalPOS.Driver.Common;
 using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Request;
@@ -77,6 +78,44 @@ namespace brimelio.FiscalPOS.Tests.Service
             ResponseCode error = Assert.Single(response.Errors);
             Assert.Equal(ResponseCodeType.ServiceArgumentFault, error.Code);
             Assert.StartsWith("plata 5", error.Message);
+        }
+
+        [Fact]
+        public void QueueListingSkipsAPartlyWrittenFile()
+        {
+            string partly = Path.Combine(Core.QueueFolder(), "partly.txt");
+            File.WriteAllText(partly, "{\"Key\":\"bon");
+            BatchJob job = Driver.CR.Helper.SetBatchJob(new BatchJob { Key = "bon 1" });
+            try
+            {
+                Assert.Equal(job.FileName, Driver.CR.Helper.GetBatches()["bon 1"].FileName);
+            }
+            finally
+            {
+                File.Delete(partly);
+                Driver.CR.Helper.DelBatchJob(job);
+            }
+        }
+
+        [Fact]
+        public void ANAFFolderResetEmptiesTheFolderOfItsEarlierReports()
+        {
+            string folder = Driver.CR.Datecs.Helper.ANAFDirectoryPath("reset");
+            File.WriteAllText(Path.Combine(folder, "Z0001.xml"), "<z/>");
+
+            Assert.Empty(Directory.GetFiles(Driver.CR.Datecs.Helper.ANAFDirectoryPath("reset")));
+        }
+
+        [Fact]
+        public void LeftAndRightTextsOneColumnShortOfTheLineKeepASpace()
+        {
+            Assert.Equal("LA Z:0001 BF:0001", Driver.CR.Helper.FreeTextLeftRight("LA", "Z:0001 BF:0001", 17));
+        }
+
+        [Fact]
+        public void DoubleAmountIsWrittenWithADotAndFixedDecimals()
+        {
+            Assert.Equal("1234.50", 1234.5.ToText(2));
         }
     }
 }

@@ -210,7 +210,7 @@ namespace brimelio.FiscalPOS.Driver.CR
             // overflows.
             int len = lineLength - leftText.Length - rightText.Length - 1;
 
-            if (len < 0)
+            if (len < 1)
             {
                 len = 1;
             }
@@ -303,7 +303,14 @@ namespace brimelio.FiscalPOS.Driver.CR
 
             foreach (FileInfo item in jobs)
             {
-                BatchJob job = JsonConvert.DeserializeObject<BatchJob>(File.ReadAllText(item.FullName));
+                BatchJob job = null;
+                try
+                {
+                    job = JsonConvert.DeserializeObject<BatchJob>(File.ReadAllText(item.FullName));
+                }
+                catch (JsonException)
+                {
+                }
                 if ((job != null) && (!string.IsNullOrEmpty(job.Key)))
                 {
                     job.FileName = item.Name;

@@ -81,8 +81,8 @@ namespace brimelio.FiscalPOS.Driver.Common
                 string lineText;
                 if (text.Length > lineLength)
                 {
-                    lineText = text.Substring(0, lineLength - 1);
-                    text = text.Substring(lineLength - 1);
+                    lineText = text.Substring(0, lineLength);
+                    text = text.Substring(lineLength);
                 }
                 else
                 {
@@ -103,8 +103,7 @@ namespace brimelio.FiscalPOS.Driver.Common
         public static string ToText(this double value, ushort decimals)
         {
             var roundResult = Math.Round(value, decimals, MidpointRounding.AwayFromZero);
-            OnlyDigitsAndDotAsDecimalDelimitator(roundResult.ToString($"n{(int)decimals}"), decimals);
-            return roundResult.ToString();
+            return OnlyDigitsAndDotAsDecimalDelimitator(roundResult.ToString($"n{(int)decimals}"), decimals);
         }
         /// <summary>
         /// Drops signs, group separators and the culture's decimal mark; the dot is put back by

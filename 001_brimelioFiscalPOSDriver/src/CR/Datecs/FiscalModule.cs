@@ -339,7 +339,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             string total = "";
             decimal totalVal = 0.0m;
-            if (argument.Payment.Count() == 0)
+            if (argument.Payment == null || argument.Payment.Count() == 0)
             {
                 _datecsDriver.ReceiptFiscalTotal(new Payment() { Code = "0", Amount = 0.0m }, ref total, ref totalVal);
             }
@@ -885,12 +885,18 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             bool haveData = false;
             for (int z = argument.StartZ.Value; z <= argument.EndZ.Value; z++)
             {
-                for (int d = argument.DocumentStartNumber.Value; d <= argument.DocumentEndNumber.Value; d++)
+                // The range runs from the start number in the first Z to the end number in the last;
+                // a Z before the last runs on to the first number that the journal does not hold.
+                for (int d = z == argument.StartZ.Value ? argument.DocumentStartNumber.Value : 1; z < argument.EndZ.Value || d <= argument.DocumentEndNumber.Value; d++)
                 {
                     string documentNumberForZ = string.Format("{0}{1:0000}", z, d);
 
                     if (argument.OutputType == ElectronicJournalOutputType.Paper)
                     {
+                        if (z < argument.EndZ.Value && !_datecsDriver.ElectronicJournalSetDocumentForReading(int.Parse(documentNumberForZ), Datecs.Helper.ElectronicJournalDocumentTypeParameter(argument.ReportType), out _))
+                        {
+                            break;
+                        }
                         _datecsDriver.ElectronicJournalPrintDocument(int.Parse(documentNumberForZ), Datecs.Helper.ElectronicJournalDocumentTypeParameter(argument.ReportType));
                         haveData = true;
                     }
@@ -911,6 +917,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
                                 reportText.AppendLine(responseText ?? "");
                             }
+                        }
+                        else if (z < argument.EndZ.Value)
+                        {
+                            break;
                         }
                     }
                 }

@@ -231,11 +231,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         {
             string workDir = Path.Combine(Core.ApplicationPath(), "Reports", "ANAF", destinationFolder);
             DirectoryInfo di = new DirectoryInfo(workDir);
-            // DirectoryInfo.Delete() without recursion throws if the folder still holds files or
-            // subfolders.
+            // The folder is deleted with the files and subfolders it holds, then created empty.
             if (di.Exists)
             {
-                di.Delete();
+                di.Delete(true);
             }
             di.Create();
             return workDir;

@@ -76,8 +76,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 }
                 catch (Exception ex)
                 {
-                    // The first full failure switches on handshake and tries once more; later
-                    // failures are wrapped and thrown.
+                    // The unopened port is released. The first full failure switches on handshake
+                    // and tries once more; later failures are wrapped and thrown.
+                    _port.Dispose();
+                    _port = null;
                     if (!_withHandshake.HasValue)
                     {
                         _withHandshake = true;
