@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -8,6 +9,8 @@ using brimelio.FiscalPOS.Driver;
 using brimelio.FiscalPOS.Model;
 using brimelio.FiscalPOS.Model.Contract;
 using brimelio.FiscalPOS.Model.Request;
+using brimelio.FiscalPOS.Tests.Common;
+using brimelio.FiscalPOS.UI.Controls;
 
 using brimelio.FiscalPOS.UI.Helpers;
 using brimelio.FiscalPOS.UI.Services;
@@ -53,6 +56,7 @@ namespace brimelio.FiscalPOS.Tests.UI
             Assert.False(string.IsNullOrEmpty(Static.ECRModel));
             Assert.Equal(30, (dashboard.ClockValues.PrinterClock - dashboard.ClockValues.SystemClock).TotalMinutes, 0);
             Assert.Contains(ui.Printer.FiscalNumber, dashboard.FiscalizationInfo.Formatted());
+            Assert.Contains("CUI: " + ui.Printer.TaxNumber + Environment.NewLine, dashboard.FiscalizationInfo.Formatted());
             Assert.NotNull(dashboard.Profile);
             Assert.True(dashboard.ServiceQueueEnabled);
         }
@@ -126,6 +130,35 @@ namespace brimelio.FiscalPOS.Tests.UI
         }
 
         [Fact]
+        public void ServiceSwitchClickedWhileTheServiceDoesNotStartStaysOff()
+        {
+            FieldInfo port = typeof(Settings).GetField("serviceCommunicationPort", BindingFlags.NonPublic | BindingFlags.Static);
+            RunningUi.WithMainView(new List<string>(), () =>
+            {
+                port.SetValue(null, RunningService.FreePort());
+                try
+                {
+                    using (var form = new Form { Size = new System.Drawing.Size(1800, 1000) })
+                    {
+                        var dashboard = new DashboardView();
+                        form.Controls.Add(dashboard);
+                        form.Show();
+                        var sw = RunningUi.Field<SwitchX>(dashboard, "swServiceQueueStatus");
+                        var click = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+                        typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sw, new object[] { click });
+                        typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sw, new object[] { click });
+
+                        Assert.False(sw.Checked);
+                    }
+                }
+                finally
+                {
+                    port.SetValue(null, ui.Service.WCFPort);
+                }
+            });
+        }
+
+        [Fact]
         public void TechnicalReportIsPrinted()
         {
             int lines = ui.Printer.Paper.Count;
@@ -186,6 +219,10 @@ namespace brimelio.FiscalPOS.Tests.UI
             Assert.Equal(ui.LocalPort, Settings.LocalCommunicationPort);
             Assert.Equal("Bine ati venit", Settings.CustomerDisplayBeginTransactionLine1);
             Assert.Contains("FP-700", Settings.ExcludedFiscalDevices);
+            // Read first, as at the program's start, the folder is the one in the file.
+            Settings.FolderDefaultPath = System.IO.Path.GetTempPath();
+            typeof(Settings).GetField("folderDefaultPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Assert.Equal(System.IO.Path.GetTempPath(), Settings.FolderDefaultPath);
         }
     }
 }

@@ -126,7 +126,7 @@ namespace brimelio.FiscalPOS.UI.Controls
                 YPosition = (this.Size.Height - this.Image.Height) / 2;
             }
             Rectangle rectBack = this.ClientRectangle;
-            GraphicsPath path = new GraphicsPath();
+            GraphicsPath path = null;
 
             StringFormat format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
 
@@ -200,11 +200,13 @@ namespace brimelio.FiscalPOS.UI.Controls
 
             fgBrush.Dispose();
             bgBrush.Dispose();
+            btBrush.Dispose();
             format.Dispose();
 
             // The control's window region is the rounded path, so the corners outside it are
             // clipped and take no clicks.
             this.Region = new Region(path);
+            path.Dispose();
         }
 
         //Properties

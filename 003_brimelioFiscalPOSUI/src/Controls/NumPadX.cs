@@ -48,10 +48,13 @@ namespace brimelio.FiscalPOS.UI.Controls
 
         protected override void OnHandleDestroyed(EventArgs e)
         {
-            foreach (var button in flowPanel.Controls.OfType<EllipseButtonX>())
-            {
-                button.Click -= ButtonClick;
-            }
+            // Only when the pad goes for good: a handle made again (the pad shown again) keeps
+            // the handlers, which the constructor adds once.
+            if (Disposing)
+                foreach (var button in flowPanel.Controls.OfType<EllipseButtonX>())
+                {
+                    button.Click -= ButtonClick;
+                }
 
             base.OnHandleDestroyed(e);
         }

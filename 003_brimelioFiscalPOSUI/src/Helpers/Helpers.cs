@@ -354,7 +354,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
         {
             if (control == null || menu == null)
                 return;
-            if (control.PointToScreen(new Point(control.Left, control.Bottom)).Y + menu.Size.Height > Screen.FromControl(control).WorkingArea.Height)
+            if (control.PointToScreen(new Point(0, control.Height)).Y + menu.Size.Height > Screen.FromControl(control).WorkingArea.Bottom)
                 menu.Show(control, new Point(0, -menu.Size.Height));
             else
                 menu.Show(control, new Point(0, control.Height));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 
 namespace brimelio.FiscalPOS.UI.Helpers
 {
@@ -82,8 +83,8 @@ namespace brimelio.FiscalPOS.UI.Helpers
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));
             OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             // The index is the old Count, e.g. adding 3 items to 5 existing gives one Add event
-            // starting at index 5.
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,(System.Collections.IList) changedItems, index));
+            // starting at index 5; the event carries the items inserted (the clones, if cloned).
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,(System.Collections.IList) Items.Skip(index).ToList(), index));
         }
 
         /// <summary>
@@ -104,8 +105,9 @@ namespace brimelio.FiscalPOS.UI.Helpers
                 Items.Remove(i);
             }
 
-            // Unlike AddRange, neither RemoveRange raises Count or Item[] property changes, and
-            // neither calls CheckReentrancy.
+            // Unlike AddRange, neither RemoveRange calls CheckReentrancy.
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
@@ -128,6 +130,8 @@ namespace brimelio.FiscalPOS.UI.Helpers
             remover.Remove(Items);
             remover = null;
 
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 

@@ -81,6 +81,10 @@ namespace brimelio.FiscalPOS.UI.Helpers
             {
                 if(string.IsNullOrEmpty(folderDefaultPath))
                 {
+                    GetSettings();
+                }
+                if(string.IsNullOrEmpty(folderDefaultPath))
+                {
                     folderDefaultPath = "C:\\";
                     // Writing the default back stores it in the file so the next start finds a
                     // value.

@@ -125,7 +125,7 @@ namespace brimelio.FiscalPOS.UI.Models
         }
         
         /// <summary>
-        /// {0} is the line break. The "CUI" label is followed by FiscalNumber, and TaxNumber sits
+        /// {0} is the line break. The "CUI" label is followed by TaxNumber, and FiscalNumber sits
         /// on its own line. Each address line is printed on a separate line even when empty.
         /// </summary>
         public string Formatted()
@@ -133,8 +133,8 @@ namespace brimelio.FiscalPOS.UI.Models
             return string.Format("Companie: {1}{0}CUI: {2}{0}{3}{0}Adresa: {4}{0}{5}{0}{6}",
                 Environment.NewLine,
                 this.companyName,
-                this.FiscalNumber,
                 this.TaxNumber,
+                this.FiscalNumber,
                 this.companyAddress1,
                 this.companyAddress2 , 
                 this.companyAddress3 );

@@ -272,6 +272,7 @@ namespace brimelio.FiscalPOS.UI.Views
             // Modal and owned by the main page, so this call returns only after the sale view
             // closes.
             view.ShowDialog(Program.MainPage);
+            view.Dispose();
         }
 
         private void OnShowReports()
@@ -421,16 +422,16 @@ namespace brimelio.FiscalPOS.UI.Views
         }
 
         /// <summary>
-        /// Puts the switch back on after a click. The user therefore cannot turn it off here, and
-        /// it shows off only when the view model or ServiceState sets it.
+        /// Puts the switch back on after a click while the service runs, so the user cannot turn it
+        /// off here; after a start that failed it stays off, as ServiceState set it. Otherwise it
+        /// shows off only when the view model sets it.
         /// </summary>
         private void swServiceQueueStatus_MouseUp(object sender, MouseEventArgs e)
         {
             var sw = sender as SwitchX;
             if (sw == null) return;
 
-            if(!sw.Checked)
-                sw.Checked = true;
+            sw.Checked = ViewModel.IsServiceRunning;
         }
 
         private void btnNotificationLog_Click(object sender, EventArgs e)

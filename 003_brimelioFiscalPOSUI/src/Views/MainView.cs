@@ -377,8 +377,9 @@ namespace brimelio.FiscalPOS.UI.Views
 				if (isShowingDashboard) return;
 				// WM_NCHITTEST packs the cursor position in screen coordinates into LParam: low 16
 				// bits are x, high 16 bits are y. Casting x to short keeps negative values on
-				// monitors left of the primary one.
-				var pos = this.PointToClient(new Point((short)(m.LParam.ToInt32() & 0xffff), m.LParam.ToInt32() >> 16));
+				// monitors left of the primary one; the low 32 bits are taken whole, as a 64-bit
+				// process may get them without the sign extended.
+				var pos = this.PointToClient(new Point((short)((int)m.LParam.ToInt64() & 0xffff), (int)m.LParam.ToInt64() >> 16));
 				if (sizeGripRectangle.Contains(pos))
 				{
 					// Reporting the bottom-right sizing border lets Windows resize this borderless
@@ -431,7 +432,8 @@ namespace brimelio.FiscalPOS.UI.Views
 			base.OnPaint(e);
 			// gripPath is built on the first size change after construction; painting relies on
 			// that having happened.
-			e.Graphics.FillPath(new SolidBrush(ProjectColors.MainColor), gripPath);
+			using (var brush = new SolidBrush(ProjectColors.MainColor))
+				e.Graphics.FillPath(brush, gripPath);
 		}
 		#endregion
 
