@@ -30,30 +30,30 @@ namespace brimelio.FiscalPOS.Model.Model {
         /// throws on null.
         /// </summary>
         public void NewHeaderItem(Item item) {
-            List<Item> arguments = Header.ToList();
-            arguments.Add(item);
-            Header = arguments.ToArray();
+            List<Item> items = Header.ToList();
+            items.Add(item);
+            Header = items.ToArray();
         }
 
         /// <summary>
         /// Same copy-on-append as the header. Details must be non-null.
         /// </summary>
         public void NewDetailItem(Item item) {
-            List<Item> arguments = Details.ToList();
-            arguments.Add(item);
-            Details = arguments.ToArray();
+            List<Item> items = Details.ToList();
+            items.Add(item);
+            Details = items.ToArray();
         }
 
         public void NewPayment(Payment item) {
-            List<Payment> arguments = Payment.ToList();
-            arguments.Add(item);
-            Payment = arguments.ToArray();
+            List<Payment> payments = Payment.ToList();
+            payments.Add(item);
+            Payment = payments.ToArray();
         }
 
         public void NewFooterItem(Item item) {
-            List<Item> arguments = Footer.ToList();
-            arguments.Add(item);
-            Footer = arguments.ToArray();
+            List<Item> items = Footer.ToList();
+            items.Add(item);
+            Footer = items.ToArray();
         }
 
         /// <summary>
