@@ -1,7 +1,7 @@
 namespace brimelio.FiscalPOS.Model.Request
 {
     /// <summary>
-    /// Members carry implicit values 0 to 8 in the order listed. Add new members only at the end.
+    /// Members carry implicit values 0 to 12 in the order listed. Add new members only at the end.
     /// </summary>
     public enum CurrentBusinessDayReportType
     {
