@@ -108,7 +108,7 @@ namespace brimelio.FiscalPOS.UI.Views
             }
             else
             {
-                swServiceQueueStatus.InvokeSafe(c => c.Checked = true); ;
+                swServiceQueueStatus.InvokeSafe(c => c.Checked = true);
                 lblServiceQueueStatus.InvokeSafe(lbl => lbl.Text = "Serviciu activ.");
             }
         }
@@ -152,7 +152,7 @@ namespace brimelio.FiscalPOS.UI.Views
             menu.Items.Add(GetMenuItem("Raport tehnic", () =>
             {
                 // Every menu entry closes the drop-down before it runs its action.
-                if ((menu != null))
+                if (menu != null)
                     menu.Hide();
                 ViewModel.FiscalDiagnosticCommand.Execute();
             }));
@@ -442,7 +442,7 @@ namespace brimelio.FiscalPOS.UI.Views
 
         private void OnShowAbout()
         {
-            if ((menu != null))
+            if (menu != null)
                 menu.Hide();
             if (OnShowAboutAction != null)
                 OnShowAboutAction();
