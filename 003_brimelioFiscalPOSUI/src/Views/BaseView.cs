@@ -42,7 +42,7 @@ namespace brimelio.FiscalPOS.UI.Views
             Program.ActiveView = this;
             try
             {
-                return ShowDialog(owner ?? (IWin32Window)previousView ?? Program.MainPage);
+                return ShowDialog(owner ?? previousView ?? Program.MainPage);
             }
             finally
             {
