@@ -22,7 +22,7 @@ namespace brimelio.FiscalPOS.UI.Views
             string editMask;
             if (decimals == 0)
             {
-                editMask = $"#######0";
+                editMask = "#######0";
             }
             else
             {
