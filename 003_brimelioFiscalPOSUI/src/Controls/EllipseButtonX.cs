@@ -116,7 +116,7 @@ namespace brimelio.FiscalPOS.UI.Controls
             fgBrush = new SolidBrush(this.ForeColor);
             btBrush = new SolidBrush(ControlPaint.Dark(this.EllipseColor));
             // Measured but unused in drawing; text is centered through the StringFormat instead.
-            SizeF fontSize = e.Graphics.MeasureString(this.Text, this.Font);
+            SizeF textSize = e.Graphics.MeasureString(this.Text, this.Font);
             int XPosition = 0;
             int YPosition = 0;
             // Centers the image; with no image it stays at 0,0 and is not drawn.
@@ -186,9 +186,9 @@ namespace brimelio.FiscalPOS.UI.Controls
                 Font font = this.Font;
                 // Label size comes from the 9 point shortcut font but the text is drawn in the
                 // button's own font, with 10 px extra width and 2 px extra height.
-                Size fontShortcutSize = e.Graphics.MeasureString(shortcutText, ShortcutFont()).ToSize();
+                Size shortcutTextSize = e.Graphics.MeasureString(shortcutText, ShortcutFont()).ToSize();
                 // Drawing the label rectangle
-                Size labelSize = new Size(fontShortcutSize.Width + 10, fontShortcutSize.Height + 2);
+                Size labelSize = new Size(shortcutTextSize.Width + 10, shortcutTextSize.Height + 2);
                 Rectangle labelRectangle = new Rectangle(new Point(this.Width - labelSize.Width, 0), labelSize);
 
                 e.Graphics.FillRectangle(brushBackground, labelRectangle);
