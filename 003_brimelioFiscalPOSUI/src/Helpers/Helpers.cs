@@ -306,14 +306,14 @@ namespace brimelio.FiscalPOS.UI.Helpers
             string folder = "";
             try
             {
-                FolderBrowserDialog openFileDialog = new FolderBrowserDialog();
-                openFileDialog.Description = "Selectati folder";
-                openFileDialog.ShowNewFolderButton = true;
-                openFileDialog.SelectedPath = Settings.FolderDefaultPath;
-                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
+                folderBrowserDialog.Description = "Selectati folder";
+                folderBrowserDialog.ShowNewFolderButton = true;
+                folderBrowserDialog.SelectedPath = Settings.FolderDefaultPath;
+                if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
                 {
-                    folder = openFileDialog.SelectedPath;
-                    Settings.FolderDefaultPath = openFileDialog.SelectedPath;
+                    folder = folderBrowserDialog.SelectedPath;
+                    Settings.FolderDefaultPath = folderBrowserDialog.SelectedPath;
                     Settings.SetSettings();
                 }
             }
