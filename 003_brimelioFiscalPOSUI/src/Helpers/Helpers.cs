@@ -50,7 +50,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
         /// Initialized with the static fields, so it reads ApplicationPath, the folder of the
         /// executing assembly, before any other member runs.
         /// </summary>
-        public static readonly Audit Audit = new Audit(Static.ApplicationPath, "brimelio.FiscalPOS.UI")
+        public static readonly Audit Audit = new Audit(Static.ApplicationPath, appLogName)
         {
             IncludeFileNameInPath = false,
         };

@@ -50,7 +50,7 @@ namespace brimelio.FiscalPOS.UI.Services
                 try
                 {
                     var exception = SelfHostWCF.WCFChannelCall<brimelio.FiscalPOS.Model.Contract.IDriver>(
-                        SelfHostWCF.UrlAddressBuilder(Settings.ServiceCommunicationHost, Settings.ServiceCommunicationPort, "brimelio/ECRService"),
+                        SelfHostWCF.UrlAddressBuilder(Settings.ServiceCommunicationHost, Settings.ServiceCommunicationPort, Model.Definition.CashRegisterServiceRelativeURL),
                         channel =>
                         {
                             var overloadCounter = 10;
@@ -170,7 +170,7 @@ namespace brimelio.FiscalPOS.UI.Services
             try
             {
                 var exception = SelfHostWCF.WCFChannelCall<brimelio.FiscalPOS.Model.Contract.IDriver>(
-                    SelfHostWCF.UrlAddressBuilder(Settings.ServiceCommunicationHost, Settings.ServiceCommunicationPort, "brimelio/ECRService"),
+                    SelfHostWCF.UrlAddressBuilder(Settings.ServiceCommunicationHost, Settings.ServiceCommunicationPort, Model.Definition.CashRegisterServiceRelativeURL),
                     channel =>
                     {
                         var overloadCounter = 10;

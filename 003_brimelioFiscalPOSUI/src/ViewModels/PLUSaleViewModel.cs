@@ -138,7 +138,7 @@ namespace brimelio.FiscalPOS.UI.ViewModels
             // The display has 20 columns: the price is cut to fit, never the amount.
             string amount = string.Format("={0:n2}", line.SaleAmount);
             string price = string.Format("{0:0.###} {1} x {2:n2}", line.Quantity, line.UM == null ? "" : line.UM.Name, line.SalePrice);
-            await CustomerDisplay(line.Name, price.Substring(0, Math.Min(price.Length, 20 - amount.Length)) + amount);
+            await CustomerDisplay(line.Name, price.Substring(0, Math.Min(price.Length, Model.Definition.CustomerDisplayLineLength - amount.Length)) + amount);
             return true;
         }
 
