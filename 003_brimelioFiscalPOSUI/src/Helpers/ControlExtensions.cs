@@ -82,8 +82,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
         public static bool FocusedSafe(this Control control)
         {
             // Focused must be read on the owning thread, hence the wrapping in InvokeSafe.
-            Func<bool> c = () => control.Focused;
-            return control.InvokeSafe<Control,bool>(c);
+            return control.InvokeSafe<Control,bool>(() => control.Focused);
         }
 
         /// <summary>
@@ -150,7 +149,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
             if(gridControl.InvokeRequired)
             {
                 gridControl
-                    .BeginInvoke((Delegate)new brimeLio.Utilities.DelegateBase.GenericNoArgumentDelegate(() =>
+                    .BeginInvoke(new brimeLio.Utilities.DelegateBase.GenericNoArgumentDelegate(() =>
                 {
                     gridView
                         .DataSourceUpdate(dataSource,selectedRowHandle);
@@ -173,7 +172,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
                     // Top row and selection are captured before the data source is replaced,
                     // because rebinding resets both.
                     topRowHandle = gridView.TopRowIndex;
-                    selectedRows.AddRange(gridView.GetSelectedRows()); ;
+                    selectedRows.AddRange(gridView.GetSelectedRows());
                 }
 
                 // The lock does not stop other threads touching the grid; all changes still happen

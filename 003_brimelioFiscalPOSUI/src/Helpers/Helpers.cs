@@ -337,9 +337,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
                 DefaultValueHandling = DefaultValueHandling.Ignore
             };
 
-            string serializedObject = JsonConvert.SerializeObject(value, settings);
-
-            return serializedObject;
+            return JsonConvert.SerializeObject(value, settings);
         }
 
         #endregion

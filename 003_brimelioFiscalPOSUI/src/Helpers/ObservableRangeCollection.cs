@@ -84,7 +84,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
             OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             // The index is the old Count, e.g. adding 3 items to 5 existing gives one Add event
             // starting at index 5; the event carries the items inserted (the clones, if cloned).
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,(System.Collections.IList) Items.Skip(index).ToList(), index));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,Items.Skip(index).ToList(), index));
         }
 
         /// <summary>

@@ -126,8 +126,8 @@ namespace brimelio.FiscalPOS.UI.Helpers
                 // Any missing element or attribute throws a NullReferenceException, which ends
                 // loading at that point; fields set earlier keep their new values.
                 XElement configFile = XElement.Load(System.IO.Path.Combine(Static.ApplicationPath,settingsFileName));
-                localCommunicationPort = int.Parse(configFile.Element("COMMUNICATION").Attribute("LOCALPORT").Value.ToString());
-                serviceCommunicationPort = int.Parse(configFile.Element("COMMUNICATION").Attribute("SERVICEPORT").Value.ToString());
+                localCommunicationPort = int.Parse(configFile.Element("COMMUNICATION").Attribute("LOCALPORT").Value);
+                serviceCommunicationPort = int.Parse(configFile.Element("COMMUNICATION").Attribute("SERVICEPORT").Value);
                 CustomerDisplayBeginTransactionLine1 = configFile.Element("CUSTOMERDISPLAY").Element("BEGINTRANSACTION").Attribute("LINE1").Value;
                 CustomerDisplayBeginTransactionLine2 = configFile.Element("CUSTOMERDISPLAY").Element("BEGINTRANSACTION").Attribute("LINE2").Value;
                 CustomerDisplayEndTransactionLine1 = configFile.Element("CUSTOMERDISPLAY").Element("ENDTRANSACTION").Attribute("LINE1").Value;
