@@ -92,7 +92,6 @@ namespace brimelio.FiscalPOS.UI.Models
                 return "Completati codul fiscal";
 
             string taxNumberDigits = string.Empty;
-            taxNumberDigits.IntegerValue();
 
             // A VAT-registered tax number must be at least 9 characters long, otherwise at least
             // 7. Only the part after that many characters is checked as digits. For example, a
@@ -109,12 +108,12 @@ namespace brimelio.FiscalPOS.UI.Models
             }
 
             // The remainder must parse as an unsigned big integer and must not be zero.
-            if (string.IsNullOrEmpty(taxNumberDigits) || !taxNumberDigits.IsUBigInteger() || taxNumberDigits.UBigIntegerValue() / 1 == 0)
+            if (string.IsNullOrEmpty(taxNumberDigits) || !taxNumberDigits.IsUBigInteger() || taxNumberDigits.UBigIntegerValue() == 0)
                 return "Cod fiscal invalid";
 
             // The fiscal number must be numeric and non-zero before its length is checked, so
             // "0000000000" gets the "complete" message, not the length message.
-            if (string.IsNullOrEmpty(fiscalNumber) || !fiscalNumber.IsUBigInteger() || fiscalNumber.UBigIntegerValue() / 1 == 0)
+            if (string.IsNullOrEmpty(fiscalNumber) || !fiscalNumber.IsUBigInteger() || fiscalNumber.UBigIntegerValue() == 0)
                 return "Completati seria fiscala";
 
             // Exactly 10 characters. Together with the numeric check this means 10 digits.
