@@ -239,7 +239,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
             {
                 // Exclusion compares exact runtime types; subclasses of an excluded type are still
                 // returned.
-                allControls=allControls.Where(P=>!exceptions.Contains(P.GetType()));    
+                allControls=allControls.Where(descendant=>!exceptions.Contains(descendant.GetType()));    
             }
             return allControls;
         }
@@ -255,7 +255,7 @@ namespace brimelio.FiscalPOS.UI.Helpers
             IEnumerable<Control> controls = control.Controls.Cast<Control>();
             // Recursive and lazy: children's descendants come first, then the direct children, and
             // the tree is walked again on each enumeration.
-            return controls.SelectMany(P=>P.GetAllControls())
+            return controls.SelectMany(child=>child.GetAllControls())
                                   .Concat(controls)
                                   .OfType<T>();
         }
