@@ -65,7 +65,7 @@ namespace brimelio.FiscalPOS.Driver.CR
         public string DriverVersion()
         {
             Core.Instance.ToLogVerbose(() => $" 3PC -> XFPS: get driver version");
-            return "23.02.28.0";
+            return Definition.DriverVersion;
         }
 
         public ResponseBase CommandExec(DriverCommandType commandType, string arg)

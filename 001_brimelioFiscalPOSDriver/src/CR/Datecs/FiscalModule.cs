@@ -263,7 +263,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
             _datecsDriver.ReceiptFiscalText(new FreeText
             {
-                Text = string.Format("(c) Brimelio Fiscal POS {0} v{1}", _deviceModelName, "1.1"),
+                Text = string.Format("(c) Brimelio Fiscal POS {0} v{1}", _deviceModelName, Model.Definition.ApplicationVersion),
                 AlignType = AlignType.Center,
                 Bold = true
             });
@@ -364,7 +364,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             }
 
             PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
-            _datecsDriver.ReceiptFiscalText(new FreeText { Text = "(c) Brimelio Fiscal POS " + _deviceModelName + " v" + "1.1", AlignType = AlignType.Center, Bold = true });
+            _datecsDriver.ReceiptFiscalText(new FreeText { Text = "(c) Brimelio Fiscal POS " + _deviceModelName + " v" + Model.Definition.ApplicationVersion, AlignType = AlignType.Center, Bold = true });
             PrintDelimitator(new Delimitator { DelimitatorType = DelimitatorType.BlankLine });
 
             response = _datecsDriver.ReceiptFiscalClose();
@@ -505,8 +505,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         private void PrintCustomerDisplay(CustomerDisplay customerDisplay)
         {
             _datecsDriver.DisplayClear();
-            _datecsDriver.DisplayUpperLine(CR.Helper.CustomerDisplayReadyText(customerDisplay.Line1, 20));
-            _datecsDriver.DisplayLowerLine(CR.Helper.CustomerDisplayReadyText(customerDisplay.Line2, 20));
+            _datecsDriver.DisplayUpperLine(CR.Helper.CustomerDisplayReadyText(customerDisplay.Line1, Model.Definition.CustomerDisplayLineLength));
+            _datecsDriver.DisplayLowerLine(CR.Helper.CustomerDisplayReadyText(customerDisplay.Line2, Model.Definition.CustomerDisplayLineLength));
         }
 
         private void PrintBarCode(BarCode barCode)
