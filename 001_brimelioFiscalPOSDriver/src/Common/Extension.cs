@@ -98,12 +98,12 @@ namespace brimelio.FiscalPOS.Driver.Common
         {
             // Rounds half away from zero, then keeps only the digits and puts a dot before the
             // last decimals digits: 1234.5 with 2 gives "1234.50".
-            return OnlyDigitsAndDotAsDecimalDelimitator(Math.Round(value, decimals, MidpointRounding.AwayFromZero).ToString($"n{(int)decimals}"), decimals);
+            return OnlyDigitsAndDotAsDecimalDelimitator(Math.Round(value, decimals, MidpointRounding.AwayFromZero).ToString($"n{decimals}"), decimals);
         }
         public static string ToText(this double value, ushort decimals)
         {
             var roundResult = Math.Round(value, decimals, MidpointRounding.AwayFromZero);
-            return OnlyDigitsAndDotAsDecimalDelimitator(roundResult.ToString($"n{(int)decimals}"), decimals);
+            return OnlyDigitsAndDotAsDecimalDelimitator(roundResult.ToString($"n{decimals}"), decimals);
         }
         /// <summary>
         /// Drops signs, group separators and the culture's decimal mark; the dot is put back by

@@ -1827,7 +1827,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 }
 
                 if (string.IsNullOrEmpty(textToPrint)) { textToPrint = " "; }
-                _datecsDriver.ConfigSetHeaderLineToBuffer((short)item.ID, textToPrint.TextLeft((int)_datecsDriver.ReceiptGetPrintColumns()));
+                _datecsDriver.ConfigSetHeaderLineToBuffer((short)item.ID, textToPrint.TextLeft(_datecsDriver.ReceiptGetPrintColumns()));
             }
 
             _datecsDriver.ConfigSetHeaderLineToFM();
@@ -1859,7 +1859,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 {
                     string textToPrint = item.Text;
                     if (string.IsNullOrEmpty(textToPrint)) { textToPrint = " "; }
-                    _datecsDriver.ConfigSetFooterText(i - 1, textToPrint.TextLeft((int)_datecsDriver.ReceiptGetPrintColumns()));
+                    _datecsDriver.ConfigSetFooterText(i - 1, textToPrint.TextLeft(_datecsDriver.ReceiptGetPrintColumns()));
                 }
             }
         }
@@ -1952,7 +1952,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         {
             SystemConfigResponse response = new SystemConfigResponse
             {
-                NetInterfaceToUse = (uint)_datecsDriver.ConfigGetNetInterfaceToUse().Value
+                NetInterfaceToUse = _datecsDriver.ConfigGetNetInterfaceToUse().Value
             };
             return response;
         }
