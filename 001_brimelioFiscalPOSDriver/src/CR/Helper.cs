@@ -267,12 +267,11 @@ namespace brimelio.FiscalPOS.Driver.CR
             // A GUID file name avoids clashes between writers. The job is written before FileName
             // is set, so the stored JSON holds FileName as it was on input.
             string fileName = Guid.NewGuid().ToString().Replace("-", "") + ".txt";
-            BatchJob setJob = job;
-            string text = Routines.JsonText(setJob);
+            string text = Routines.JsonText(job);
             File.WriteAllText(Path.Combine(Core.QueueFolder(), fileName), text);
-            setJob.FileName = fileName;
+            job.FileName = fileName;
 
-            return setJob;
+            return job;
         }
 
         public static void DelBatchJob(BatchJob job)

@@ -180,8 +180,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             FiscalReceiptResponse recoveredResponse = RecoverReceipt(argument, info);
             if (recoveredResponse != null)
             {
-                response = recoveredResponse;
-                return response;
+                return recoveredResponse;
             }
 
             info.ItemsCount = 0;
@@ -1950,11 +1949,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
         private SystemConfigResponse SystemConfigGetNetInterfaceToUse()
         {
-            SystemConfigResponse response = new SystemConfigResponse
+            return new SystemConfigResponse
             {
                 NetInterfaceToUse = _datecsDriver.ConfigGetNetInterfaceToUse().Value
             };
-            return response;
         }
 
         private void SystemConfigSetNetInterfaceToUse(SystemConfigArgument argument)

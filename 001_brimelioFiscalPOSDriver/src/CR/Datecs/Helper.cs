@@ -275,10 +275,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             h = date.Length >= 11 ? int.Parse(date.Substring(9, 2)) : 0;
             min = date.Length >= 14 ? int.Parse(date.Substring(12, 2)) : 0;
             s = date.Length >= 17 ? int.Parse(date.Substring(15, 2)) : 0;
-            var iret = new DateTime(y, m, d, h, min, s);
-
-
-            return iret;
+            return new DateTime(y, m, d, h, min, s);
         }
 
         /// <summary>
@@ -309,9 +306,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             // Passes through double, so values beyond about 15 significant digits may lose
             // precision.
-            decimal retValue = (decimal)(brimeLio.Utilities.Tools.Convert<double>(text) / (pow > 0 ? Math.Pow(10, pow) : 1));
-
-            return retValue;
+            return (decimal)(brimeLio.Utilities.Tools.Convert<double>(text) / (pow > 0 ? Math.Pow(10, pow) : 1));
         }
 
         /// <summary>
