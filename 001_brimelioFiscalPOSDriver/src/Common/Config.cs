@@ -86,9 +86,9 @@ namespace brimelio.FiscalPOS.Driver.Common
                 // earlier values.
                 CRType = document.GetAttributeValue<DataType.CRType>("Type", true, "CR");
                 //
-                var type = document.GetAttributeValue<ECRCommunicationType>("Type", true, "CR", "Connection");
+                var connectionType = document.GetAttributeValue<ECRCommunicationType>("Type", true, "CR", "Connection");
                 // An unknown connection type leaves the current Communication in place.
-                switch (type)
+                switch (connectionType)
                 {
                     case ECRCommunicationType.RS232:
                         Communication = new RS232Communication
@@ -155,15 +155,15 @@ namespace brimelio.FiscalPOS.Driver.Common
 
                 if (Communication.CommunicationType == ECRCommunicationType.RS232)
                 {
-                    var data = (RS232Communication)Communication;
-                    connectionNode.Add(new XAttribute("BaudRate", data.BaudRate));
+                    var rs232 = (RS232Communication)Communication;
+                    connectionNode.Add(new XAttribute("BaudRate", rs232.BaudRate));
                 }
                 else
                 {
                     // Anything other than RS232 is cast to RJ45, so a third communication type
                     // would throw here.
-                    var data = (RJ45Communication)Communication;
-                    connectionNode.Add(new XAttribute("IPAddress", data.IPAddress));
+                    var rj45 = (RJ45Communication)Communication;
+                    connectionNode.Add(new XAttribute("IPAddress", rj45.IPAddress));
                 }
                 //
                 var vatNode = new XElement("VAT");
