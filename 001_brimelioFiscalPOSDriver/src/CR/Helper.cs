@@ -124,9 +124,9 @@ namespace brimelio.FiscalPOS.Driver.CR
 
             foreach (char item in text)
             {
-                int asscii = item;
+                int charCode = item;
                 // Accepts printable ASCII from space (32) through 127.
-                output = (output && (asscii >= 32) && (asscii <= 127));
+                output = (output && (charCode >= 32) && (charCode <= 127));
                 if (!output)
                 {
                     break;
@@ -167,12 +167,12 @@ namespace brimelio.FiscalPOS.Driver.CR
         public static string FreeTextCentered(string text, ushort lineLength)
         {
             string output = text;
-            bool ind = true;
+            bool padLeft = true;
 
             while (output.Length < lineLength)
             {
-                output = (ind ? " " : "") + output + (!ind ? " " : "");
-                ind = !ind;
+                output = (padLeft ? " " : "") + output + (!padLeft ? " " : "");
+                padLeft = !padLeft;
             }
 
             return output;
@@ -181,7 +181,7 @@ namespace brimelio.FiscalPOS.Driver.CR
         /// <summary>
         /// Repeats the text and cuts it to lineLength. "ab" with lineLength 5 gives "ababa".
         /// </summary>
-        public static string FreeTextDuplicate(string text, ushort lineLenth)
+        public static string FreeTextDuplicate(string text, ushort lineLength)
         {
             if (string.IsNullOrEmpty(text))
             {
@@ -190,14 +190,14 @@ namespace brimelio.FiscalPOS.Driver.CR
 
             string output = text;
 
-            while (output.Length <= lineLenth)
+            while (output.Length <= lineLength)
             {
                 output += text;
             }
 
-            if (output.Length > lineLenth)
+            if (output.Length > lineLength)
             {
-                output = output.Substring(0, lineLenth);
+                output = output.Substring(0, lineLength);
             }
 
             return output;
@@ -208,14 +208,14 @@ namespace brimelio.FiscalPOS.Driver.CR
             // Leaves one column free. With lineLength 10, "ab" and "cd" gets 5 spaces, giving 9
             // characters. If the texts are too long, one space is still used and the line
             // overflows.
-            int len = lineLength - leftText.Length - rightText.Length - 1;
+            int spaceCount = lineLength - leftText.Length - rightText.Length - 1;
 
-            if (len < 1)
+            if (spaceCount < 1)
             {
-                len = 1;
+                spaceCount = 1;
             }
 
-            return leftText + new string(' ', len) + rightText;
+            return leftText + new string(' ', spaceCount) + rightText;
         }
 
         /// <summary>
