@@ -33,7 +33,7 @@ namespace brimelio.FiscalPOS.Driver.CR
         /// Initial count 1 lets only one command touch the device at a time, both for sync and
         /// async callers.
         /// </summary>
-        private readonly SemaphoreSlim _slim = new SemaphoreSlim(1);
+        private readonly SemaphoreSlim _commandLock = new SemaphoreSlim(1);
         private readonly ConcurrentDictionary<string, Peer> _peers = new ConcurrentDictionary<string, Peer>();
         public ResponseBase ActiveResponse { get; private set; }
         public Driver ActiveDriver { get; set; }
@@ -78,7 +78,7 @@ namespace brimelio.FiscalPOS.Driver.CR
 
         public async Task<ResponseBase> CommandExecAsync(DriverCommandType commandType, string arg)
         {
-            await this._slim.WaitAsync();
+            await this._commandLock.WaitAsync();
             try
             {
                 // Verbose buffer is cleared per command so that a dump on error holds only this
@@ -88,55 +88,55 @@ namespace brimelio.FiscalPOS.Driver.CR
                     $" 3PC -> XFPS: {commandType.ToString()}{Environment.NewLine}{arg}");
 
                 // Validation helpers write errors into ActiveResponse, so it must be reset before
-                // dispatch. An unknown command type leaves r null and returns an empty response.
+                // dispatch. An unknown command type leaves result null and returns an empty response.
                 ActiveResponse = new ResponseBase();
-                dynamic r = null;
+                dynamic result = null;
 
                 try
                 {
                     switch (commandType)
                     {
                         case DriverCommandType.SystemConfig:
-                            r = this.SystemConfig(arg);
+                            result = this.SystemConfig(arg);
                             break;
                         case DriverCommandType.NonFiscalReceipt:
-                            r = this.NonFiscalReceipt(arg);
+                            result = this.NonFiscalReceipt(arg);
                             break;
                         case DriverCommandType.CurrentBusinessDayReport:
-                            r = this.CurrentBusinessDayReport(arg);
+                            result = this.CurrentBusinessDayReport(arg);
                             break;
                         case DriverCommandType.CustomerDisplay:
-                            r = this.InfoSetCustomerDisplay(arg);
+                            result = this.InfoSetCustomerDisplay(arg);
                             break;
                         case DriverCommandType.Fiscalization:
-                            r = this.Fiscalization(arg);
+                            result = this.Fiscalization(arg);
                             break;
                         case DriverCommandType.CashInCashOut:
-                            r = this.ReceiptCashInCashOut(arg);
+                            result = this.ReceiptCashInCashOut(arg);
                             break;
                         case DriverCommandType.FiscalMemoryReport:
-                            r = this.FiscalMemoryReport(arg);
+                            result = this.FiscalMemoryReport(arg);
                             break;
                         case DriverCommandType.ElectronicJournalReport:
-                            r = this.ElectronicJournalReport(arg);
+                            result = this.ElectronicJournalReport(arg);
                             break;
                         case DriverCommandType.ANAFData:
-                            r = this.ANAFGetData(arg);
+                            result = this.ANAFGetData(arg);
                             break;
                         case DriverCommandType.FiscalReceipt:
-                            r = this.FiscalReceipt(arg);
+                            result = this.FiscalReceipt(arg);
                             break;
                         case DriverCommandType.PLUReport:
-                            r = this.PLUReport(arg);
+                            result = this.PLUReport(arg);
                             break;
                         case DriverCommandType.UserReport:
-                            r = this.UserReport(arg);
+                            result = this.UserReport(arg);
                             break;
                     }
 
-                    if (r != null)
+                    if (result != null)
                     {
-                        this.ActiveResponse.JsonValue = Routines.JsonText(r);
+                        this.ActiveResponse.JsonValue = Routines.JsonText(result);
                     }
                 }
                 catch (CRStackAbort)
@@ -150,13 +150,13 @@ namespace brimelio.FiscalPOS.Driver.CR
                 {
                     ActiveResponse.NewError(ResponseCodeType.ServiceArgumentFault, "argument de tip necunoscut");
                 }
-                catch (CRWarningException cRWarnings)
+                catch (CRWarningException warningException)
                 {
-                    this.ActiveResponse.Warnings = cRWarnings.Warnings;
+                    this.ActiveResponse.Warnings = warningException.Warnings;
                 }
-                catch (CRErrorException cRErrors)
+                catch (CRErrorException errorException)
                 {
-                    this.ActiveResponse.Errors = cRErrors.Conflicts;
+                    this.ActiveResponse.Errors = errorException.Conflicts;
                 }
                 catch (Exception ex)
                 {
@@ -213,7 +213,7 @@ namespace brimelio.FiscalPOS.Driver.CR
             }
             finally
             {
-                this._slim.Release();
+                this._commandLock.Release();
             }
         }
 
@@ -345,13 +345,13 @@ namespace brimelio.FiscalPOS.Driver.CR
                 throw new ArgumentNullException();
             }
 
-            T obj = JsonConvert.DeserializeObject<T>(arg);
-            if (obj == null)
+            T argument = JsonConvert.DeserializeObject<T>(arg);
+            if (argument == null)
             {
                 throw new ArgumentNullException();
             }
 
-            return obj;
+            return argument;
         }
 
         /// <summary>
