@@ -934,8 +934,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             switch (argument.OutputType)
             {
                 case ElectronicJournalOutputType.File:
-                    string reportText1 = ElectronicJournalReportFileContentHeader(argument) + reportText.ToString() + ElectronicJournalReportFileContentFooter(argument);
-                    string filePath = Helper.WriteFMReport(ElectronicJournalReportFileName(clientArgument), reportText1, argument.DestinationFolder);
+                    string fileContent = ElectronicJournalReportFileContentHeader(argument) + reportText.ToString() + ElectronicJournalReportFileContentFooter(argument);
+                    string filePath = Helper.WriteFMReport(ElectronicJournalReportFileName(clientArgument), fileContent, argument.DestinationFolder);
                     response.OutputFile = filePath;
                     return response;
 
@@ -1007,8 +1007,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             switch (argument.OutputType)
             {
                 case ElectronicJournalOutputType.File:
-                    string reportText1 = ElectronicJournalReportFileContentHeader(argument) + reportText.ToString() + ElectronicJournalReportFileContentFooter(argument);
-                    string filePath = Helper.WriteFMReport(ElectronicJournalReportFileName(clientArgument), reportText1, argument.DestinationFolder);
+                    string fileContent = ElectronicJournalReportFileContentHeader(argument) + reportText.ToString() + ElectronicJournalReportFileContentFooter(argument);
+                    string filePath = Helper.WriteFMReport(ElectronicJournalReportFileName(clientArgument), fileContent, argument.DestinationFolder);
                     response.OutputFile = filePath;
                     return response;
 
@@ -1071,8 +1071,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             switch (argument.OutputType)
             {
                 case ElectronicJournalOutputType.File:
-                    string reportText1 = GetEJFileContent(reportText.ToString());
-                    string filePath = Helper.WriteFMReport(ElectronicJournalReportFileName(clientArgument, false), reportText1, argument.DestinationFolder);
+                    string fileContent = GetEJFileContent(reportText.ToString());
+                    string filePath = Helper.WriteFMReport(ElectronicJournalReportFileName(clientArgument, false), fileContent, argument.DestinationFolder);
                     response.OutputFile = filePath;
                     break;
 
@@ -1694,17 +1694,17 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                     {
                         foreach (User item in argument.Users) { TextFieldError("Parola noua", item.NewPassword, 4, 8, true); }
 
-                        User[] usersRes = argument.Users.Select(P => new User { ID = P.ID, IsValidPassword = _datecsDriver.ConfigSetUserPassword(P.ID, P.OldPassword, P.NewPassword) }).ToArray();
+                        User[] users = argument.Users.Select(P => new User { ID = P.ID, IsValidPassword = _datecsDriver.ConfigSetUserPassword(P.ID, P.OldPassword, P.NewPassword) }).ToArray();
                         _defaultFiscalReceiptUser = null;
-                        response.Users = usersRes;
+                        response.Users = users;
                     }
                     break;
 
                 case SystemConfigArgumentType.GetUserValidPassword:
                     if (argument.Users != null)
                     {
-                        User[] usersRes = argument.Users.Select(P => new User { ID = P.ID, IsValidPassword = _datecsDriver.ConfigGetUserValidPassword(P.ID - 1, P.Password) }).ToArray();
-                        response.Users = usersRes;
+                        User[] users = argument.Users.Select(P => new User { ID = P.ID, IsValidPassword = _datecsDriver.ConfigGetUserValidPassword(P.ID - 1, P.Password) }).ToArray();
+                        response.Users = users;
                     }
                     break;
 
@@ -1941,8 +1941,8 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             {
                 PrintItem(item, null, 0.0m);
             }
-            OneValue<int> saveSlip = _datecsDriver.ReceiptNonFiscalClose();
-            response.SlipNumber = saveSlip.Value;
+            OneValue<int> slipNumber = _datecsDriver.ReceiptNonFiscalClose();
+            response.SlipNumber = slipNumber.Value;
 
             return response;
         }

@@ -290,12 +290,12 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 return 0m;
             }
 
-            int pindex = text.IndexOf(".");
+            int pointIndex = text.IndexOf(".");
             double pow;
             // A point at index 0 (".5") is not counted, so ".5" parses as 5.
-            if (pindex > 0)
+            if (pointIndex > 0)
             {
-                pow = text.Length - pindex - 1;
+                pow = text.Length - pointIndex - 1;
             }
             else
             {
@@ -314,7 +314,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
         /// </summary>
         public static bool TryCRDateToSYSDate(string date, out DateTime? value)
         {
-            var iret = true;
+            var parsed = true;
             value = null;
             try
             {
@@ -322,9 +322,9 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
             }
             catch
             {
-                iret = false;
+                parsed = false;
             }
-            return iret;
+            return parsed;
         }
 
         /// <summary>
