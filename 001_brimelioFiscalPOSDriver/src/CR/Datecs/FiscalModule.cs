@@ -528,10 +528,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
                     if (barCode.QRSize < 3 || barCode.QRSize > 10)
                     {
-                        ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, "invalid qrCode size: {0}, min 3, max 10", new string[]
-                        {
-                            barCode.QRSize.ToString()
-                        });
+                        ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, "invalid qrCode size: {0}, min 3, max 10", barCode.QRSize.ToString());
 
                         return;
                     }
@@ -545,7 +542,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             if (!basicConditions)
             {
-                ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, "{0} in format invalid: {1}", new string[] { barCode.BarCodeType.ToString(), barCode.Data });
+                ActiveResponse.NewWarning(ResponseCodeType.ServiceArgumentFault, "{0} in format invalid: {1}", barCode.BarCodeType.ToString(), barCode.Data);
                 return;
             }
 
@@ -591,7 +588,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 FileInfo certificate = new FileInfo(certificatePath);
                 if (!certificate.Exists)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidOperation, 0, "Fisierul specificat nu a fost gasit pe disk [{0}]", new string[] { certificatePath });
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidOperation, 0, "Fisierul specificat nu a fost gasit pe disk [{0}]", certificatePath);
                 }
 
                 if (certificate.Extension != ".crt")
@@ -615,7 +612,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                 FileInfo profile = new FileInfo(profilePath);
                 if (!profile.Exists)
                 {
-                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidOperation, 0, "Fisierul specificat nu a fost gasit pe disk [{0}]", new string[] { profilePath });
+                    throw new Exceptions.CRErrorException(ResponseCodeType.InvalidOperation, 0, "Fisierul specificat nu a fost gasit pe disk [{0}]", profilePath);
                 }
 
                 if (profile.Extension != ".p7b")
@@ -718,7 +715,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
 
             if (!new FileInfo(argument.SourceFile).Exists)
             {
-                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Fisierul '{0}' nu exista sau nu poate fi accesat", new string[] { argument.SourceFile });
+                throw new Exceptions.CRErrorException(ResponseCodeType.ServiceArgumentFault, 0, "Fisierul '{0}' nu exista sau nu poate fi accesat", argument.SourceFile);
             }
 
             string reportText = System.IO.File.ReadAllText(argument.SourceFile);
@@ -1515,7 +1512,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs
                             FileInfo logo = new FileInfo(argument.Options.LogoPath);
                             if (!logo.Exists)
                             {
-                                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidOperation, 0, "Fisierul specificat nu a fost gasit pe disk [{0}]", new string[] { argument.Options.LogoPath });
+                                throw new Exceptions.CRErrorException(ResponseCodeType.InvalidOperation, 0, "Fisierul specificat nu a fost gasit pe disk [{0}]", argument.Options.LogoPath);
                             }
 
                             if (logo.Extension != ".bmp")
