@@ -109,7 +109,7 @@ namespace brimeLio.Utilities.Connection
         public static DataSet DataSetFill(SqlConnection connection, SqlTransaction transaction, SqlCommand command,
             MissingSchemaAction missingSchemaAction, int commandTimeout = 600)
         {
-            var result = ManagedExecution(connection, () =>
+            return ManagedExecution(connection, () =>
             {
                 // The command is bound inside the callback so a retry after a deadlock reuses the
                 // same connection and transaction.
@@ -130,8 +130,6 @@ namespace brimeLio.Utilities.Connection
 
                 return set;
             });
-
-            return result;
         }
 
         public static int ExecuteNonQuery(SqlConnection connection, SqlTransaction transaction, string commandText, int commandTimeout = 600)
@@ -144,7 +142,7 @@ namespace brimeLio.Utilities.Connection
 
         public static int ExecuteNonQuery(SqlConnection connection, SqlTransaction transaction, SqlCommand command)
         {
-            var result = ManagedExecution(connection, () =>
+            return ManagedExecution(connection, () =>
             {
                 command.Connection = connection;
                 if (transaction != null)
@@ -154,8 +152,6 @@ namespace brimeLio.Utilities.Connection
 
                 return command.ExecuteNonQuery();
             });
-
-            return result;
         }
 
         /// <summary>

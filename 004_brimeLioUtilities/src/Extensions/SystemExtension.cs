@@ -295,8 +295,7 @@ namespace brimeLio.Utilities.Extensions
 
             if (text.Length > totalWidth)
             {
-                text = text.TextLeft(totalWidth);
-                return text;
+                return text.TextLeft(totalWidth);
             }
 
             // The inner format right-aligns the text to half the sum of the width and the text

@@ -165,10 +165,9 @@ namespace brimeLio.Utilities.Extensions
             else
                 controls = control.Controls.Cast<Control>();
 
-            var result = controls.SelectMany(P => P.GetAllControls())
+            return controls.SelectMany(P => P.GetAllControls())
                                       .Concat(controls)
                                       .OfType<T>();
-            return result;
         }
 
         /// <summary>

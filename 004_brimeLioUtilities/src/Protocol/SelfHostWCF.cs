@@ -258,8 +258,7 @@ namespace brimeLio.Utilities.Protocol
                 _channelFactories.TryAdd(hashKey, result);
             }
 
-            var returnValue = result as ChannelFactory<T>;
-            return returnValue;
+            return result as ChannelFactory<T>;
         }
 
         #endregion

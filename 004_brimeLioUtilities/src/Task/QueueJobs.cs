@@ -61,8 +61,7 @@ namespace brimeLio.Utilities.Task
 
         public bool InProgress()
         {
-            var result = _queue.Any(P => P.Value.InProgress());
-            return result;
+            return _queue.Any(P => P.Value.InProgress());
         }
 
         public void Dispose()
