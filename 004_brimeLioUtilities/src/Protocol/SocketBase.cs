@@ -106,7 +106,7 @@ namespace brimeLio.Utilities.Protocol
         {
             // Placeholder only. EndReceiveFrom fills epSender with the actual sender.
             IPEndPoint originalEndPoint = new IPEndPoint(IPAddress.Any, 0);
-            EndPoint epSender = (EndPoint)originalEndPoint;
+            EndPoint epSender = originalEndPoint;
 
             Action releaseCallback = null;
 

@@ -44,10 +44,8 @@ namespace brimeLio.Utilities.Protocol
 			IPAddress remoteAddress = IPAddress.Parse(RemoteAddress);
 			var remoteEndPoint = new IPEndPoint(remoteAddress, _remotePort);
 
-			EndPoint localSendEndPoint = remoteEndPoint;
-
 			// send it to the specified host and port.
-			socket.BeginSendTo(data, 0, data.Length, SocketFlags.None, localSendEndPoint, OnSendCallback, socket);
+			socket.BeginSendTo(data, 0, data.Length, SocketFlags.None, remoteEndPoint, OnSendCallback, socket);
 		}
 
 		internal override void LocalListen()
