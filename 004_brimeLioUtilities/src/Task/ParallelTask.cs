@@ -34,7 +34,7 @@ namespace brimeLio.Utilities.Task {
 
         public void Execute(Action action, TimeSpan? actionTimeout = null, DelegateBase.GenericNoArgumentDelegate actionTimeoutCallback = null) {
             var task = new ThreadTask(action, exceptionCallback) {
-                FinallyCallback = new DelegateBase.GenericArgumentDelegate<ThreadTask>(FinallyAction),
+                FinallyCallback = FinallyAction,
                 TimeOut = actionTimeout,
                 TimeOutCallback = actionTimeoutCallback,
             };

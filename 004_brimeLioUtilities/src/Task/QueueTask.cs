@@ -140,7 +140,7 @@ namespace brimeLio.Utilities.Task {
             // is picked up by the running one, so the extra step is given back: 1 -> 2 -> 1.
             if (step == 1) {
                 if (this.AsyncExecution) {
-                    Tools.AsyncRunActions(false, new Action(this.DequeueActions));
+                    Tools.AsyncRunActions(false, this.DequeueActions);
                 } else {
                     // Runs on the caller's thread, so Add returns only once the queue is empty.
                     this.DequeueActions();
