@@ -66,8 +66,8 @@ namespace brimeLio.Utilities
 
             try
             {
-                byte[] DecryptedData = Convert.FromBase64String(encryptedText);
-                MemoryStream encryptedStream = new MemoryStream(DecryptedData, 0, DecryptedData.Length);
+                byte[] EncryptedData = Convert.FromBase64String(encryptedText);
+                MemoryStream encryptedStream = new MemoryStream(EncryptedData, 0, EncryptedData.Length);
                 byte[] saltBytes = Encoding.ASCII.GetBytes(salt);
                 Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(decryptPassword, saltBytes);
                 RijndaelManaged RMCrypto = new RijndaelManaged();
