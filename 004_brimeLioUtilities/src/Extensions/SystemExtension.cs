@@ -215,7 +215,7 @@ namespace brimeLio.Utilities.Extensions
 
             // Non-public instance properties are matched too, so private properties can receive
             // column values.
-            var tsourceHeaders = typeof(TSource).GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Cast<PropertyInfo>().Select(aProp => new { Name = aProp.Name }).ToList();
+            var tsourceHeaders = typeof(TSource).GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(aProp => new { Name = aProp.Name }).ToList();
             var dataTableHeaders = dataTable.Columns.Cast<DataColumn>().Select(aHeader => new { Name = aHeader.ColumnName }).ToList();
 
             // Intersect on anonymous types compares by the Name value, so matching is exact and
