@@ -15,7 +15,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
     public abstract class Protocol
     {
         public const int NAK = 0x15;
-        public const int SOH = 0x16;
+        public const int SYN = 0x16;
         public const int STX = 0x01;
         public const int ETX = 0x03;
         public const int EOT = 0x04;

@@ -80,7 +80,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
         //
         private void OnTcpDataReceived(byte[] data)
         {
-            // Strips leading SOH bytes, which report the device as busy, and adds 50 ms to the
+            // Strips leading SYN bytes, which report the device as busy, and adds 50 ms to the
             // wait for each one; NAK stops collection at once.
             lock (_jobLocker)
             {
@@ -95,7 +95,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                         CommandExecStatus = CommandExecStatusType.Nak;
                         return;
                     }
-                    else if (data[0] == SOH)
+                    else if (data[0] == SYN)
                     {
                         CommandExecStatus = CommandExecStatusType.Syn;
                         Interlocked.Add(ref _timeOutMiliseconds, 50);
@@ -183,7 +183,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 do
                 {
                     // Polls every 25 ms; the budget starts at TimeOutMilliseconds and grows by 50
-                    // ms for each SOH, so 500 ms with two SOH bytes allows about 600 ms.
+                    // ms for each SYN, so 500 ms with two SYN bytes allows about 600 ms.
                     Thread.Sleep(_sleepBatch);
                     Interlocked.Add(ref _timeOutMiliseconds, -_sleepBatch);
                     if (CommandExecStatus == CommandExecStatusType.Ok || CommandExecStatus == CommandExecStatusType.Nak)

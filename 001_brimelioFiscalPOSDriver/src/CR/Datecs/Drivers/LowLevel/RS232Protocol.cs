@@ -150,7 +150,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             //
             lock (_jobLocker)
             {
-                // Strips leading SOH bytes as busy signals and extends the wait by 50 ms for each;
+                // Strips leading SYN bytes as busy signals and extends the wait by 50 ms for each;
                 // a NAK ends the call at once.
                 while (_dataReceiveEnabled)
                 {
@@ -163,7 +163,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                         CommandExecStatus = CommandExecStatusType.Nak;
                         return;
                     }
-                    else if (bytesReceived[0] == SOH)
+                    else if (bytesReceived[0] == SYN)
                     {
                         CommandExecStatus = CommandExecStatusType.Syn;
                         Interlocked.Add(ref _timeOutMiliseconds, 50);
