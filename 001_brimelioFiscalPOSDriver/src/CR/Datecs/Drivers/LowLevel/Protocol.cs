@@ -77,28 +77,28 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 throw new CRErrorException(ResponseCodeType.CROffline, 0, CommandExecStatus.ToString());
             }
             //
-            var i = 0;
+            var lastStxIndex = 0;
             var STXFounded = false;
-            // Finds the last byte of the first run of STX bytes; i ends up one before the first
-            // non-STX byte, and stays 0 if no such byte follows.
-            for (int o = 0; o < result.Length; o++)
+            // Finds the last byte of the first run of STX bytes; lastStxIndex ends up one before
+            // the first non-STX byte, and stays 0 if no such byte follows.
+            for (int index = 0; index < result.Length; index++)
             {
-                if (result[o] == STX)
+                if (result[index] == STX)
                 {
                     STXFounded = true;
                 }
                 else if (STXFounded)
                 {
-                    i = o - 1;
+                    lastStxIndex = index - 1;
                     break;
                 }
             }
-            var PackageLength = ConvertEx.ToInt(result.Skip(i + 1).Take(4).ToArray(), 30);
+            var PackageLength = ConvertEx.ToInt(result.Skip(lastStxIndex + 1).Take(4).ToArray(), 30);
             // Removes the header, trailer and offset from the decoded length, leaving only the
             // answer data length.
             PackageLength -= (ConvertEx.ToInt("20") + 10 + 1 + 8);
             // Fixed offsets are used here and below, so a reply with leading bytes before STX
-            // fails these checks even though i was found.
+            // fails these checks even though lastStxIndex was found.
             ValidateByte(result.Skip(5).Take(1).ToArray(), 20, _sequence, "sequence number");
             ValidateByte(result.Skip(6).Take(4).ToArray(), 30, commandNumber, "command number");
             var Answer = result.Skip(10).Take(PackageLength).ToArray();
@@ -113,15 +113,15 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
         private static byte[] CRC(List<byte> data)
         {
             var result = new List<byte>();
-            var decval = 0;
+            var sum = 0;
             foreach (var b in data)
             {
                 if (b != STX)
                 {
-                    decval += b;
+                    sum += b;
                 }
             }
-            result.AddRange(ConvertEx.ToBytes(decval.ToHex().PadLeft(4, '0'), 30));
+            result.AddRange(ConvertEx.ToBytes(sum.ToHex().PadLeft(4, '0'), 30));
             return result.ToArray();
         }
         /// <summary>
