@@ -40,8 +40,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
         {
             // Uses the system ANSI code page, so the bytes depend on the machine's regional
             // settings.
-            byte[] data = System.Text.Encoding.Default.GetBytes(text);
-            return data;
+            return System.Text.Encoding.Default.GetBytes(text);
         }
 
         /// <summary>

@@ -2555,8 +2555,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
 
         public override FiscalModule.CRMode InfoGetEcrMode()
         {
-            OneValue<FiscalModule.CRMode> result = null;
-            result = DatecsCommand<OneValue<FiscalModule.CRMode>>("255_info_Get_EcrMode", (res, cmd) =>
+            OneValue<FiscalModule.CRMode> result = DatecsCommand<OneValue<FiscalModule.CRMode>>("255_info_Get_EcrMode", (res, cmd) =>
             {
                 var response = CommandExec(255, "EcrMode", "0", "");
                 res.Value = Tools.Convert<FiscalModule.CRMode>(response[0]);

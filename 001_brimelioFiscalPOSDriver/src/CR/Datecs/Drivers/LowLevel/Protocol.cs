@@ -104,7 +104,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             var Answer = result.Skip(10).Take(PackageLength).ToArray();
             // Each of the eight status bytes is turned into an eight-character binary string, for
             // example 5 becomes "00000101".
-            var ErrorStatus = result.Skip(10 + PackageLength + 1).Take(8).Select(r => new { bites = Convert.ToString(r, 2).PadLeft(8, '0') }).Select(P => P.bites).ToArray();
+            var ErrorStatus = result.Skip(10 + PackageLength + 1).Take(8).Select(r => Convert.ToString(r, 2).PadLeft(8, '0')).ToArray();
             //
             LastECRStatus = ErrorStatus;
             return Answer;
