@@ -998,10 +998,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
 
         #endregion variables
 
-        public Driver(brimelio.FiscalPOS.Driver.CR.FiscalModule fiscalModule) : base((FiscalModule)(object)fiscalModule)
+        public Driver(brimelio.FiscalPOS.Driver.CR.FiscalModule fiscalModule) : base((FiscalModule)fiscalModule)
         {
-            // The base module type is cast through object to this namespace's FiscalModule.
-            _fiscalModule = (FiscalModule)(object)fiscalModule;
+            // The base module type is cast down to this namespace's FiscalModule.
+            _fiscalModule = (FiscalModule)fiscalModule;
         }
 
         #region private methods
@@ -1011,7 +1011,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
         /// </summary>
         private List<string> CommandExec(int commandNumber, params string[] commandParams)
         {
-            return CommandExec(commandNumber, commandParams.ToArray(), true, true);
+            return CommandExec(commandNumber, commandParams, true, true);
         }
 
         private List<string> CommandExec(int commandNumber, string[] commandParams, bool errorCodeValidation, bool throwError)
