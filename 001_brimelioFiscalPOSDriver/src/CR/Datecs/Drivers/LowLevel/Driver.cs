@@ -1946,11 +1946,11 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             }, false, new int[] { -112203 });
         }
 
-        public override bool ConfigGetIsForbiddenPayment(string paymentIndex)
+        public override bool ConfigGetIsForbiddenPayment(string paymentCode)
         {
             return DatecsCommand<OneValue<bool>>("255_config_Get_PaymentIsForbidden", (res, cmd) =>
             {
-                var result = CommandExec(255, "Payment_forbidden", paymentIndex.ToString(), "");
+                var result = CommandExec(255, "Payment_forbidden", paymentCode, "");
                 res.Value = result[0] == "1";
             }, false, null, 0).Value;
         }
