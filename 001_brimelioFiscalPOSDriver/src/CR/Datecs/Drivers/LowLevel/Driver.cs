@@ -1045,10 +1045,10 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             }
             if (errorCodeValidation)
             {
-                int i = -1;
+                int statusCode = -1;
                 // A first field that is not an integer counts as error -1. Without throwError the
                 // call goes on, and the first field is still dropped.
-                if (!Int32.TryParse(result.First(), out i))
+                if (!Int32.TryParse(result.First(), out statusCode))
                 {
                     LastErrorCode = -1;
                     LastErrorMessage = string.Format("cannot parse ECR response code [{0}]", result.First());
@@ -1059,7 +1059,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 }
                 else
                 {
-                    LastErrorCode = i;
+                    LastErrorCode = statusCode;
                 }
 
                 if (LastErrorCode != 0)
@@ -1069,7 +1069,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                     LastErrorMessage = ErrorMessage(LastErrorCode);
                     if (throwError)
                     {
-                        throw new DatecsExecutionException(i);
+                        throw new DatecsExecutionException(statusCode);
                     }
                 }
                 // The first reply field is the device status code. Dropping it here means callers
@@ -1087,14 +1087,14 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 // Each wrapped line fits the print width and goes out as its own command.
                 ushort printColumnCount = ReceiptGetPrintColumns();
                 // Command 54 prints inside a fiscal receipt and 42 inside a non-fiscal one.
-                int sefCommand = isFiscal ? 54 : 42;
+                int printCommand = isFiscal ? 54 : 42;
                 var toPrint = text.Text.TextWrap(printColumnCount);
 
                 foreach (var line in toPrint)
                 {
                     // The flags are "1"/"0" values for bold, italic, double height and underline.
                     // Alignment maps Left to "0", Right to "2" and anything else to "1".
-                    CommandExec(sefCommand, line, text.Bold ? "1" : "0", text.Italic ? "1" : "0", text.DoubleHeight ? "1" : "0", text.Underline ? "1" : "0", text.AlignType == AlignType.Left ? "0" : text.AlignType == AlignType.Right ? "2" : "1", "0");
+                    CommandExec(printCommand, line, text.Bold ? "1" : "0", text.Italic ? "1" : "0", text.DoubleHeight ? "1" : "0", text.Underline ? "1" : "0", text.AlignType == AlignType.Left ? "0" : text.AlignType == AlignType.Right ? "2" : "1", "0");
                 }
             }, true, null);
         }
