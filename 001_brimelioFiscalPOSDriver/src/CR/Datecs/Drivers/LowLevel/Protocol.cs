@@ -67,7 +67,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             //
             if (result != null)
             {
-                Core.Instance.ToLogVerbose(() => string.Format(" XFPS <- FP700; CMD {0}{1}{2}", commandNumber.ToString(), Environment.NewLine, BitConverter.ToString(result.ToArray()).Replace("-", " ")));
+                Core.Instance.ToLogVerbose(() => string.Format(" XFPS <- FP700; CMD {0}{1}{2}", commandNumber.ToString(), Environment.NewLine, BitConverter.ToString(result).Replace("-", " ")));
             }
             //
             if (CommandExecStatus != CommandExecStatusType.Ok)
