@@ -16,7 +16,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
     {
         public const int NAK = 0x15;
         public const int SYN = 0x16;
-        public const int STX = 0x01;
+        public const int SOH = 0x01;
         public const int ETX = 0x03;
         public const int EOT = 0x04;
         public const int ENQ = 0x05;
@@ -46,7 +46,7 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             }
             var textdata = ConvertEx.ToBytes(commandText);
             var data = new List<byte>();
-            data.Add(STX);
+            data.Add(SOH);
             // Length field: header, text, trailer and offset, written as four hex digits, each
             // digit sent as a byte with a 30 offset applied by ToBytes.
             data.AddRange(ConvertEx.ToBytes((4 + textdata.Count() + 1 + 4 + 1 + ConvertEx.ToInt("20")).ToHex().PadLeft(4, '0'), 30));
@@ -56,9 +56,9 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             data.AddRange(ConvertEx.ToBytes(commandNumber.ToHex().PadLeft(4, '0'), 30));
             data.AddRange(textdata);
             data.Add(ENQ);
-            // The checksum covers everything added so far except the STX byte, so it must be
+            // The checksum covers everything added so far except the SOH byte, so it must be
             // computed before ETX is appended.
-            data.AddRange(CRC(data));
+            data.AddRange(Checksum(data));
             data.Add(ETX);
             //
             Core.Instance.ToLogVerbose(() => string.Format(" XFPS -> FP700; CMD {0}{1}{2}", commandNumber.ToString(), Environment.NewLine, BitConverter.ToString(data.ToArray()).Replace("-", " ")));
@@ -77,28 +77,28 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
                 throw new CRErrorException(ResponseCodeType.CROffline, 0, CommandExecStatus.ToString());
             }
             //
-            var lastStxIndex = 0;
-            var STXFounded = false;
-            // Finds the last byte of the first run of STX bytes; lastStxIndex ends up one before
-            // the first non-STX byte, and stays 0 if no such byte follows.
+            var lastSohIndex = 0;
+            var SOHFound = false;
+            // Finds the last byte of the first run of SOH bytes; lastSohIndex ends up one before
+            // the first non-SOH byte, and stays 0 if no such byte follows.
             for (int index = 0; index < result.Length; index++)
             {
-                if (result[index] == STX)
+                if (result[index] == SOH)
                 {
-                    STXFounded = true;
+                    SOHFound = true;
                 }
-                else if (STXFounded)
+                else if (SOHFound)
                 {
-                    lastStxIndex = index - 1;
+                    lastSohIndex = index - 1;
                     break;
                 }
             }
-            var PackageLength = ConvertEx.ToInt(result.Skip(lastStxIndex + 1).Take(4).ToArray(), 30);
+            var PackageLength = ConvertEx.ToInt(result.Skip(lastSohIndex + 1).Take(4).ToArray(), 30);
             // Removes the header, trailer and offset from the decoded length, leaving only the
             // answer data length.
             PackageLength -= (ConvertEx.ToInt("20") + 10 + 1 + 8);
-            // Fixed offsets are used here and below, so a reply with leading bytes before STX
-            // fails these checks even though lastStxIndex was found.
+            // Fixed offsets are used here and below, so a reply with leading bytes before SOH
+            // fails these checks even though lastSohIndex was found.
             ValidateByte(result.Skip(5).Take(1).ToArray(), 20, _sequence, "sequence number");
             ValidateByte(result.Skip(6).Take(4).ToArray(), 30, commandNumber, "command number");
             var Answer = result.Skip(10).Take(PackageLength).ToArray();
@@ -110,13 +110,13 @@ namespace brimelio.FiscalPOS.Driver.CR.Datecs.Drivers.LowLevel
             return Answer;
         }
         //
-        private static byte[] CRC(List<byte> data)
+        private static byte[] Checksum(List<byte> data)
         {
             var result = new List<byte>();
             var sum = 0;
             foreach (var b in data)
             {
-                if (b != STX)
+                if (b != SOH)
                 {
                     sum += b;
                 }
